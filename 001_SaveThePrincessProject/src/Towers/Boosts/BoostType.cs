@@ -1,0 +1,14 @@
+namespace SaveThePrincessProject.Towers.Boosts
+{
+    /// <summary>
+    /// NONE means no boost.
+    /// </summary>
+    public enum BoostType
+    {
+        NONE,
+        SHORT,
+        MEDIUM,
+        LARGE,
+        XLARGE
+    }
+}
