@@ -1,0 +1,9 @@
+namespace WaveEngine.Common.Extensions
+{
+    /// <summary>
+    /// Extension methods on engine and framework types.
+    /// </summary>
+    internal class NamespaceDoc
+    {
+    }
+}

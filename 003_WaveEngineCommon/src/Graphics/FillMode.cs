@@ -1,0 +1,10 @@
+namespace WaveEngine.Common.Graphics
+{
+    /// <summary>
+    /// How triangles are filled.
+    /// </summary>
+    public enum FillMode
+    {
+        Solid
+    }
+}

@@ -1,0 +1,10 @@
+namespace WaveEngine.Common.Media
+{
+    /// <summary>
+    /// State of a sound instance.
+    /// </summary>
+    public enum SoundState
+    {
+        Stopped
+    }
+}
