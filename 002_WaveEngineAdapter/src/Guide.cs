@@ -2,8 +2,8 @@ namespace WaveEngine.Adapter
 {
     using Android.Content;
     using Android.Net;
-    using System;
-    using System.Linq;
+    using global::System;
+    using global::System.Linq;
     using WaveEngine.Common.Guide;
 
     /// <summary>
@@ -69,7 +69,7 @@ namespace WaveEngine.Adapter
         /// Shows the web browser.
         /// </summary>
         /// <param name="url">The URL.</param>
-        public void ShowWebBrowser(System.Uri url)
+        public void ShowWebBrowser(global::System.Uri url)
         {
             //http://stackoverflow.com/questions/6669855/how-to-launch-browser-from-my-android-application
             var uri = Android.Net.Uri.Parse(url.ToString());

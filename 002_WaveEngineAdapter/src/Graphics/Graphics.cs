@@ -416,7 +416,7 @@ namespace WaveEngine.Adapter.Graphics
 
                 // Only the indices are sorted and depthComparer looks up the queued sprites, so
                 // SpriteQueue and SpriteTextures stay aligned by their original index.
-                System.Array.Sort<int>(this.sortIndices, 0, this.spriteQueueCount, this.depthComparer);
+                global::System.Array.Sort<int>(this.sortIndices, 0, this.spriteQueueCount, this.depthComparer);
 
                 SpriteSettings[] sprites = this.sortedSprites;
 
@@ -655,8 +655,8 @@ namespace WaveEngine.Adapter.Graphics
                     {
                         if (currentSprite->Rotation != 0)
                         {
-                            s = (float)System.Math.Cos(currentSprite->Rotation);
-                            r = (float)System.Math.Sin(currentSprite->Rotation);
+                            s = (float)global::System.Math.Cos(currentSprite->Rotation);
+                            r = (float)global::System.Math.Sin(currentSprite->Rotation);
                         }
                         else
                         {

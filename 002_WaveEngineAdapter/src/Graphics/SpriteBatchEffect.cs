@@ -15,10 +15,10 @@ namespace WaveEngine.Adapter.Graphics
         /// <summary>
         /// Explicit 16-byte layout so the struct matches one vec4 of shader parameter data.
         /// </summary>
-        [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Explicit, Size = 16)]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Explicit, Size = 16)]
         private struct SpriteBatchEffectParameters
         {
-            [System.Runtime.InteropServices.FieldOffset(0)]
+            [global::System.Runtime.InteropServices.FieldOffset(0)]
             public Vector4 DiffuseColor;
         }
         #endregion
@@ -91,12 +91,12 @@ namespace WaveEngine.Adapter.Graphics
 
             string vsCode = ResourceLoader.GetEmbeddedTextFile(assembly, "WaveEngineOUYA.Adapter.Graphics.Shaders.SpriteBatchEffectvsSpriteBatch.vert");
             string psCode = ResourceLoader.GetEmbeddedTextFile(assembly, "WaveEngineOUYA.Adapter.Graphics.Shaders.SpriteBatchEffectpsSpriteBatch.frag");
-            graphics.ShaderManager.CreateTechnique(this, "SpriteBatchEffect", vsCode, psCode, VertexFormats.VertexPositionColorTexture.VertexFormat);
+            graphics.ShaderManager.CreateTechnique(this, "SpriteBatchEffect", vsCode, psCode, Common.Graphics.VertexFormats.VertexPositionColorTexture.VertexFormat);
 
             // Load alpha shader
             vsCode = ResourceLoader.GetEmbeddedTextFile(assembly, "WaveEngineOUYA.Adapter.Graphics.Shaders.SpriteBatchEffectvsSpriteBatch.vert");
             psCode = ResourceLoader.GetEmbeddedTextFile(assembly, "WaveEngineOUYA.Adapter.Graphics.Shaders.SpriteBatchEffectpsSpriteBatchAlphaOnly.frag");
-            graphics.ShaderManager.CreateTechnique(this, "SpriteBatchEffectAlphaOnly", vsCode, psCode, VertexFormats.VertexPositionColorTexture.VertexFormat);
+            graphics.ShaderManager.CreateTechnique(this, "SpriteBatchEffectAlphaOnly", vsCode, psCode, Common.Graphics.VertexFormats.VertexPositionColorTexture.VertexFormat);
 
             // The video shaders are skipped when video is unsupported, so the video technique
             // names stay unregistered.
@@ -105,12 +105,12 @@ namespace WaveEngine.Adapter.Graphics
                 //Load normal shader
               vsCode = ResourceLoader.GetEmbeddedTextFile(assembly, "WaveEngineOUYA.Adapter.Graphics.Shaders.SpriteBatchEffectvsSpriteBatchVideo.vert");
               psCode = ResourceLoader.GetEmbeddedTextFile(assembly, "WaveEngineOUYA.Adapter.Graphics.Shaders.SpriteBatchEffectpsSpriteBatchVideo.frag");
-              graphics.ShaderManager.CreateTechnique(this, "SpriteBatchEffectVideo", vsCode, psCode, VertexFormats.VertexPositionColorTexture.VertexFormat);
+              graphics.ShaderManager.CreateTechnique(this, "SpriteBatchEffectVideo", vsCode, psCode, Common.Graphics.VertexFormats.VertexPositionColorTexture.VertexFormat);
 
               // Load alpha shader
               vsCode = ResourceLoader.GetEmbeddedTextFile(assembly, "WaveEngineOUYA.Adapter.Graphics.Shaders.SpriteBatchEffectvsSpriteBatchVideo.vert");
               psCode = ResourceLoader.GetEmbeddedTextFile(assembly, "WaveEngineOUYA.Adapter.Graphics.Shaders.SpriteBatchEffectpsSpriteBatchAlphaOnlyVideo.frag");
-              graphics.ShaderManager.CreateTechnique(this, "SpriteBatchEffectAlphaOnlyVideo", vsCode, psCode, VertexFormats.VertexPositionColorTexture.VertexFormat);
+              graphics.ShaderManager.CreateTechnique(this, "SpriteBatchEffectAlphaOnlyVideo", vsCode, psCode, Common.Graphics.VertexFormats.VertexPositionColorTexture.VertexFormat);
             }
         }
         #endregion

@@ -1,8 +1,8 @@
 namespace WaveEngine.Adapter.IO
 {
-    using System;
-    using System.IO;
-    using System.IO.IsolatedStorage;
+    using global::System;
+    using global::System.IO;
+    using global::System.IO.IsolatedStorage;
     using WaveEngine.Common.IO;
 
     /// <summary>
@@ -79,7 +79,7 @@ namespace WaveEngine.Adapter.IO
         public Stream OpenStorageFile(string path, WaveEngine.Common.IO.FileMode mode)
         {
             // The engine's file mode and access values are passed straight to the isolated store.
-            return this.storageFile.OpenFile(path, mode);
+            return this.storageFile.OpenFile(path, (global::System.IO.FileMode)mode);
         }
 
         /// <summary>
@@ -93,7 +93,7 @@ namespace WaveEngine.Adapter.IO
         /// </returns>
         public Stream OpenStorageFile(string path, WaveEngine.Common.IO.FileMode mode, WaveEngine.Common.IO.FileAccess access)
         {
-            return this.storageFile.OpenFile(path, mode, access);
+            return this.storageFile.OpenFile(path, (global::System.IO.FileMode)mode, (global::System.IO.FileAccess)access);
         }
 
         /// <summary>
@@ -217,7 +217,7 @@ namespace WaveEngine.Adapter.IO
         /// </summary>
         /// <param name="fileName">Name of the file to save.</param>
         /// <param name="fileStream">File fileStream to save.</param>
-        public void SavePictureToLibrary(string fileName, System.IO.Stream fileStream)
+        public void SavePictureToLibrary(string fileName, global::System.IO.Stream fileStream)
         {
         }
 

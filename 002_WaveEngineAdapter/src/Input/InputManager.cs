@@ -1,6 +1,6 @@
 namespace WaveEngine.Adapter.Input
 {
-    using System;
+    using global::System;
     using Android.OS;
     using Android.Views;
     using WaveEngine.Common.Input;

@@ -7,7 +7,7 @@ namespace WaveEngine.Adapter.Media
     using Android.OS;
     using Java.IO;
     using OpenTK.Graphics.ES10;
-    using System;
+    using global::System;
     using WaveEngine.Common.Graphics;
     using WaveEngine.Common.Math;
     using WaveEngine.Common.Media;

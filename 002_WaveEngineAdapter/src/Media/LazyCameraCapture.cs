@@ -1,6 +1,6 @@
 namespace WaveEngine.Adapter.Media
 {
-    using System;
+    using global::System;
     using WaveEngine.Common.Graphics;
     using WaveEngine.Common.Media;
     

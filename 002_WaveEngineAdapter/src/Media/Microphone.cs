@@ -1,8 +1,8 @@
 namespace WaveEngine.Adapter.Media
 {
-    using System;
-    using System.IO;
-    using System.Threading;
+    using global::System;
+    using global::System.IO;
+    using global::System.Threading;
     using Android.Media;
     using WaveEngine.Common;
     using WaveEngine.Common.Media;
@@ -174,7 +174,7 @@ namespace WaveEngine.Adapter.Media
 
             if (!string.IsNullOrEmpty(recordSoundPath))
             {
-                Stream stream = this.adapter.IOManager.CreateStorageFile(recordSoundPath);
+                var stream = this.adapter.IOManager.CreateStorageFile(recordSoundPath);
                 writer = new WavFileWriter(stream, recordFormat);
             }
             
