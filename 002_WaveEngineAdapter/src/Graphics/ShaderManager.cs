@@ -37,8 +37,8 @@ namespace WaveEngine.Adapter.Graphics
         /// <param name="cached">Whether the effect is the one applied last.</param>
         public void ApplyEffect(Effect effect, bool cached)
         {
-            effect.SetParameters(cached);
             this.ActiveShader = this.techniques[Tuple.Create(effect.GetType(), effect.CurrentTechnique)];
+            effect.SetParameters(cached);
             this.ActiveShader.Apply(effect);
         }
 

@@ -5,7 +5,7 @@ namespace WaveEngine.Common.Media
     /// <summary>
     /// Records sound from the microphone into a storage file.
     /// </summary>
-    public interface IMicrophone
+    public interface IMicrophone : IDisposable
     {
         /// <summary>
         /// Raised with each block of recorded data.

@@ -821,7 +821,7 @@ namespace WaveEngine.Framework.Graphics
                     int numVertexToDraw = numLinesToDraw * 2;
                     this.vertexBuffer.SetData(this.vertexBufferData, numVertexToDraw, (int)startIndex);
                     this.graphicsDevice.BindVertexBuffer(this.vertexBuffer);
-                    this.graphicsDevice.DrawVertexBuffer(numVertexToDraw, numLinesToDraw, PrimitiveType.LineList, this.vertexBuffer, (int)startIndex, this.indexBuffer);
+                    this.graphicsDevice.DrawVertexBuffer(numVertexToDraw, numLinesToDraw, PrimitiveType.LineList, this.vertexBuffer, (int)startIndex, this.indexBuffer, 0);
                     this.graphicsDevice.UnsetBuffers();
 
                     startIndex += (uint)numVertexToDraw;

@@ -227,11 +227,11 @@ namespace WaveEngine.Framework.Graphics
         /// <param name="techniques">The techniques.</param>
         protected void InitializeTechniques(ShaderTechnique[] techniques)
         {
-            // The last technique is only created when the device has video support.
+            // A last technique named "...Video" is only created when the device has video support.
             int lastCommonTechnique = techniques.Length;
             // Callers must put the video-only technique last in the array, because it is skipped
             // simply by shortening the loop bound by one.
-            if (!WaveServices.GraphicsDevice.HasVideoSupport)
+            if (!WaveServices.GraphicsDevice.HasVideoSupport && techniques[lastCommonTechnique - 1].Name.EndsWith("Video"))
             {
                 lastCommonTechnique--;
             }

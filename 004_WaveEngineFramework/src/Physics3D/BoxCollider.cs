@@ -1,5 +1,6 @@
 using WaveEngine.Common.Graphics;
 using WaveEngine.Common.Math;
+using WaveEngine.Framework.Graphics;
 using WaveEngine.Physics;
 
 namespace WaveEngine.Framework.Physics3D

@@ -42,9 +42,7 @@ namespace WaveEngine.Framework.Physics3D
         /// </summary>
         protected override void Initialize()
         {
-            // The returned joint is not stored in PhysicsJoint3D, so DeleteDependencies here has
-            // no handle to remove from the simulation.
-            this.Owner.Scene.PhysicsManager.Simulation3D.CreateUniversalJoint(this.RigidBodyA.PhysicsBody, this.RigidBodyB.PhysicsBody, this.anchor);
+            this.PhysicsJoint3D = this.Owner.Scene.PhysicsManager.Simulation3D.CreateUniversalJoint(this.RigidBodyA.PhysicsBody, this.RigidBodyB.PhysicsBody, this.anchor);
         }
 
         /// <summary>
@@ -74,8 +72,12 @@ namespace WaveEngine.Framework.Physics3D
 
             this.connectedEntity = null;
             this.RigidBodyB = null;
-            // No simulation joint is removed here, unlike the other joint types.
             this.connectedEntity = null;
+            if (this.PhysicsJoint3D != null)
+            {
+                this.Owner.Scene.PhysicsManager.Simulation3D.RemoveJoint(this.PhysicsJoint3D);
+                this.PhysicsJoint3D = null;
+            }
         }
     }
 }

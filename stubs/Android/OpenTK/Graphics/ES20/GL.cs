@@ -1,7 +1,7 @@
 // Stands in for OpenTK's OpenTK.Graphics.ES20.GL, the OpenGL ES 2.0 driver of the device. It hands out
 // object names, keeps what is bound, the bytes uploaded to buffers, textures and renderbuffers, the
-// framebuffer attachments and the shader programs, and counts draw calls. It draws no pixels, so the
-// calls that only shape pixels (clears, blending, depth, uniforms, attribute pointers) change nothing.
+// framebuffer attachments, the shader programs and their uniform values, and counts draw calls. It draws
+// no pixels, so the calls that only shape pixels (clears, blending, depth, attribute pointers) change nothing.
 // Its state belongs to the calling thread, as a GL context is current on one thread.
 using System;
 using System.Collections.Generic;
@@ -25,6 +25,20 @@ namespace OpenTK.Graphics.ES20
         public static int DrawCalls
         {
             get { return S.DrawCalls; }
+        }
+
+        /// <summary>Gets the program in use on this thread's context.</summary>
+        public static int Program
+        {
+            get { return S.Program; }
+        }
+
+        /// <summary>Gets the values last uploaded to a uniform location of the program in use; null if none.</summary>
+        public static float[] Uniform(int location)
+        {
+            float[] values;
+            S.Uniforms.TryGetValue(Tuple.Create(S.Program, location), out values);
+            return values;
         }
 
         /// <summary>Gets the name bound to a target (for texture targets, on the active unit); 0 if none.</summary>
@@ -369,11 +383,13 @@ namespace OpenTK.Graphics.ES20
         /// <summary>glUniform4fv.</summary>
         public static void Uniform4(int location, int count, float[] value)
         {
+            S.Uniforms[Tuple.Create(S.Program, location)] = (float[])value.Clone();
         }
 
         /// <summary>glUniformMatrix4fv.</summary>
         public static void UniformMatrix4(int location, int count, bool transpose, float[] value)
         {
+            S.Uniforms[Tuple.Create(S.Program, location)] = (float[])value.Clone();
         }
 
         /// <summary>glEnableVertexAttribArray.</summary>
@@ -496,6 +512,7 @@ namespace OpenTK.Graphics.ES20
             public Dictionary<int, string> Sources = new Dictionary<int, string>();
             public Dictionary<int, List<int>> Programs = new Dictionary<int, List<int>>();
             public HashSet<int> Compiled = new HashSet<int>();
+            public Dictionary<Tuple<int, int>, float[]> Uniforms = new Dictionary<Tuple<int, int>, float[]>();
         }
     }
 }

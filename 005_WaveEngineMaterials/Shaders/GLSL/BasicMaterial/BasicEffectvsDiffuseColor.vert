@@ -1,0 +1,8 @@
+uniform mat4 WorldViewProj;
+
+attribute vec3 Position0;
+
+void main()
+{
+    gl_Position = WorldViewProj * vec4(Position0, 1.0);
+}

@@ -1,0 +1,12 @@
+uniform mat4 WorldViewProj;
+
+attribute vec3 Position0;
+attribute vec4 Color0;
+
+varying vec4 vColor;
+
+void main()
+{
+    gl_Position = WorldViewProj * vec4(Position0, 1.0);
+    vColor = Color0;
+}

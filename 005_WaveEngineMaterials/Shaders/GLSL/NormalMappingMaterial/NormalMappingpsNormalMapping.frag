@@ -1,0 +1,33 @@
+precision mediump float;
+
+uniform sampler2D Texture1;
+uniform vec4 Parameters[5];
+#define EyePosition Parameters[0].xyz
+#define AmbientColor Parameters[1].xyz
+#define DiffuseColor Parameters[2].xyz
+#define SpecularPower Parameters[2].w
+#define LightPosition Parameters[3].xyz
+#define LightAttenuation Parameters[3].w
+#define LightColor Parameters[4].xyz
+#define LightFalloff Parameters[4].w
+
+varying vec2 vTexCoord;
+varying vec3 vPosition;
+varying vec3 vNormal;
+varying vec3 vBinormal;
+varying vec3 vTangent;
+
+void main()
+{
+    vec4 color = vec4(DiffuseColor, 1.0);
+    vec3 bump = texture2D(Texture1, vTexCoord).xyz * 2.0 - 1.0;
+    vec3 normal = normalize(bump.x * normalize(vTangent) + bump.y * normalize(vBinormal) + bump.z * normalize(vNormal));
+    vec3 toLight = LightPosition - vPosition;
+    float attenuation = pow(clamp(1.0 - length(toLight) / LightAttenuation, 0.0, 1.0), LightFalloff);
+    toLight = normalize(toLight);
+    vec3 toEye = normalize(EyePosition - vPosition);
+    vec3 diffuse = AmbientColor + max(dot(normal, toLight), 0.0) * attenuation * LightColor;
+    float specular = pow(max(dot(normal, normalize(toLight + toEye)), 0.0), SpecularPower) * attenuation;
+    color.rgb = color.rgb * diffuse + specular * LightColor;
+    gl_FragColor = color;
+}

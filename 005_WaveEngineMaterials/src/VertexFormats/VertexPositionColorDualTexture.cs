@@ -1,0 +1,64 @@
+using WaveEngine.Common.Graphics;
+using WaveEngine.Common.Math;
+
+namespace WaveEngine.Materials.VertexFormats
+{
+    /// <summary>
+    /// VertexFormat with position, color and two texture coordinates.
+    /// </summary>
+    public struct VertexPositionColorDualTexture : IBasicVertex
+    {
+        /// <summary>
+        /// The position
+        /// </summary>
+        public Vector3 Position;
+
+        /// <summary>
+        /// The color.
+        /// </summary>
+        public Color Color;
+
+        /// <summary>
+        /// The texture coordinate
+        /// </summary>
+        public Vector2 TexCoord;
+
+        /// <summary>
+        /// The second texture coordinate
+        /// </summary>
+        public Vector2 TexCoord2;
+
+        /// <summary>
+        /// The default vertex format
+        /// </summary>
+        public static readonly VertexBufferFormat VertexFormat;
+
+        /// <summary>
+        /// Gets the vertex format.
+        /// </summary>
+        /// <value>
+        /// The vertex format.
+        /// </value>
+        VertexBufferFormat IBasicVertex.VertexFormat
+        {
+            get { return VertexFormat; }
+        }
+
+        /// <summary>
+        /// Initializes the <see cref="VertexPositionColorDualTexture" /> struct.
+        /// </summary>
+        static VertexPositionColorDualTexture()
+        {
+            // Offsets 0, 12, 16 and 24 give a 32-byte vertex.
+            VertexElementProperties[] elements = new VertexElementProperties[]
+            {
+                new VertexElementProperties(0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0),
+                new VertexElementProperties(12, VertexElementFormat.Color, VertexElementUsage.Color, 0),
+                new VertexElementProperties(16, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 0),
+                new VertexElementProperties(24, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 1)
+            };
+
+            VertexFormat = new VertexBufferFormat(elements);
+        }
+    }
+}
