@@ -38,18 +38,18 @@ namespace Tests.Adapter
             File.WriteAllBytes(Path.Combine(this.application.AssetsFolder, "beep.wpk"), Enumerable.Repeat((byte)7, 53).Concat(wave).ToArray());
             var sounds = (SoundManager)this.application.Adapter.SoundManager;
             var sound = new SoundBase { Path = "beep.wpk" };
-            int plays = SoundPool.Plays;
+            int plays = SoundPool.Plays, playing = SoundPool.Playing;
 
             sounds.UploadSound(sound);
             SoundInstance instance = sounds.CreateInstance(sound);
             sounds.PlayInstance(instance);
-            Assert.Equal(1, SoundPool.Playing);
+            Assert.Equal(playing + 1, SoundPool.Playing);
             sounds.PauseInstance(instance);
-            Assert.Equal(0, SoundPool.Playing);
+            Assert.Equal(playing, SoundPool.Playing);
             sounds.PlayInstance(instance);
             sounds.StopInstance(instance);
 
-            Assert.Equal(0, SoundPool.Playing);
+            Assert.Equal(playing, SoundPool.Playing);
             Assert.Equal(2, SoundPool.Plays - plays);
         }
 
