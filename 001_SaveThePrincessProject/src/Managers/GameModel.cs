@@ -186,7 +186,7 @@ namespace SaveThePrincessProject.Managers
                 try
                 {
                     Stream stream = WaveServices.Storage.OpenStorageFile(GameModel.filename, WaveEngine.Common.IO.FileMode.Open);
-                    BinaryReader reader = new BinaryReader(stream);
+                    using BinaryReader reader = new BinaryReader(stream);
                     int count = reader.ReadInt32();
                     // A negative count throws here and a duplicate key throws at Add; both end in
                     // the catch.

@@ -113,8 +113,4 @@ namespace SaveThePrincessProject.Managers {
 		}
 
      }
-
-	public enum ParticleType {
-		FeatherBlack, FeatherWhite, FeatherGreen, FeatherRed
-    }
 }

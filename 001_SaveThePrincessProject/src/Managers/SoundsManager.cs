@@ -12,7 +12,22 @@ namespace SaveThePrincessProject.Managers {
     /// moment.
     /// </summary>
     public class SoundsManager {
-        public static readonly SoundsManager Instance = new SoundsManager();
+        private static SoundsManager instance;
+
+        /// <summary>
+        /// The sounds registered with the running game's sound player. A relaunched activity has a
+        /// new player, so they are loaded and registered again.
+        /// </summary>
+        public static SoundsManager Instance {
+            get {
+                if (instance == null || instance.player != WaveServices.SoundPlayer) {
+                    instance = new SoundsManager();
+                }
+                return instance;
+            }
+        }
+
+        private SoundPlayer player = WaveServices.SoundPlayer;
 
         private const string path = "Content/Sounds/";
 
@@ -29,8 +44,7 @@ namespace SaveThePrincessProject.Managers {
 
             //load sounds
             this.sounds = new SoundInfo[39];
-            // Three slots while MUSICS has two values, so one slot stays null and PlayMusic skips
-            // it.
+            // The MUSICS.None slot stays null, so PlayMusic skips it.
             this.musics = new MusicInfo[3];
 
 			string extension = ".wpk";
@@ -46,8 +60,7 @@ namespace SaveThePrincessProject.Managers {
 			//Coins
 			for (int i = 0; i < 5; i++) {
 				string file = path + "coin" + (i + 1) + extension;
-				// Counts on Coin1 having value 17, but the enum gives Coin1 the value 16; the
-				// files are placed at the numbers this line computes.
+				// Coin1 is slot 17, so the five coin files fill slots 17 to 21.
 				LoadSound((SOUNDS)(17 + i), file);
 			}
             LoadSound(SOUNDS.Coin_Combo, path + "coin_combo" + extension);
@@ -67,7 +80,6 @@ namespace SaveThePrincessProject.Managers {
             LoadSound(SOUNDS.Warning, path + "warning" + extension);
             LoadSound(SOUNDS.Bells, path + "bells" + extension);
 
-            // Warning2 gets no file here, so its slot stays null and playing it returns null.
             LoadSound(SOUNDS.Blablabla, path + "blablabla" + extension);
 			LoadSound(SOUNDS.Grinch_Jump, path + "grinch_jump" + extension);
 
@@ -168,20 +180,4 @@ namespace SaveThePrincessProject.Managers {
             this.musics[soundPos] = new MusicInfo(file);
 		}
     }
-
-	public enum SOUNDS {
-		/// <summary>
-		/// These numeric values are array indexes in SoundsManager; the sounds array holds 39
-		/// slots, matching the count here.
-		/// </summary>
-		Jump_Foot1, Jump_Foot2, Jump_Foot3, Jump_Foot4, Jump_Foot5, Jump_Foot6, Jump_Foot7, Jump_Foot8, Jump_Foot9, Jump_Foot10, Jump_Foot11, Jump_Foot12, Jump_Foot13, //0-12
-        Jump_Wood, Jump_Dirt, Jump_Shoe, //13-15
-        Coin1, Coin2, Coin3, Coin4, Coin5, Coin_Combo, //16-21
-        Falling, EvilGuy, Broken, Power, Punch, IceImpact, Splash, Congratulation, Positive_Sound_1, ReadyGo, Teleport, Yahoo, Warning, Bells, //22-35
-        Warning2, Blablabla, Grinch_Jump //36-38
-    }
-
-    public enum MUSICS {
-		MainLoop, MenuLoop
-	}
 }

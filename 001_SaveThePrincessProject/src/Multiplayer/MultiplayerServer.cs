@@ -48,6 +48,12 @@ namespace SaveThePrincessProject.Multiplayer {
         private PhantomManager(){}
         
         private static PhantomManager instance;
+
+        /// <summary>
+        /// Address of the phantom service, without a trailing slash.
+        /// </summary>
+        public static string BaseAddress = "http://game-backend.example";
+
         public static PhantomManager Instance {
             get {
                 if (instance == null) 
@@ -71,12 +77,12 @@ namespace SaveThePrincessProject.Multiplayer {
             };
             
             // phantomID goes into the path without escaping.
-            string url = string.Format("http://game-backend.example/phantom/{0}", phantomID);
+            string url = string.Format("{0}/phantom/{1}", BaseAddress, phantomID);
             client.DownloadStringAsync(new Uri(url));
         }
         
         public void SendRecord(string phantomID, int amount, List<RemotePlayerState> states) {
-            string url = "http://game-backend.example/phantom/create";
+            string url = BaseAddress + "/phantom/create";
             PhantomData pd = new PhantomData();
             pd.key = phantomID;
             pd.amount = amount;

@@ -7,12 +7,10 @@ namespace SaveThePrincessProject.Players
     using WaveEngine.Framework;
     using WaveEngine.Framework.Graphics;
     using WaveEngine.Framework.Managers;
-    using SaveThePrincessProject.Drivers;
     using WaveEngine.Components.Graphics2D;
     using SaveThePrincessProject.Players.Concrete;
     using SaveThePrincessProject.Players.Decorator;
-    using SaveThePrincessProject.Soccer.Scenes;
-    using SaveThePrincessProject.Soccer.Drivers;
+    using SaveThePrincessProject.Multiplayer;
 
     public class PlayerFactory
     {
@@ -70,6 +68,7 @@ namespace SaveThePrincessProject.Players
 
             //Player Behavior
             player.Entity.AddComponent(new RemotePlayerBehavior(player, pos.Y, -40));
+            MultiplayerServer.Instance.RemotePlayer = player.Entity.FindComponent<RemotePlayerBehavior>();
 
             return player;
         }

@@ -27,9 +27,7 @@ using SaveThePrincessProject.Towers.Boosts;
 using SaveThePrincessProject.Towers.Coins;
 using SaveThePrincessProject.Lights;
 using SaveThePrincessProject.Scenes.Behaviors;
-using SaveThePrincessProject.Towers.CoinExplosion;
 using SaveThePrincessProject.Towers.Ledges;
-using SaveThePrincessProject.Towers.Ledges.NonDeclination;
 using SaveThePrincessProject.Players.Concrete;
 using SaveThePrincessProject.Players.Decorator;
 
@@ -103,6 +101,7 @@ namespace SaveThePrincessProject.Scenes
             this.CreatePlayers();
             this.CreateLights();
             this.CreateTerrain();
+            this.CreateMeteoSystem();
 
             this.CreateTower();
 
@@ -533,13 +532,13 @@ namespace SaveThePrincessProject.Scenes
                     {
                         this.countdown.FindComponent<SpriteAtlas>().TextureName = "Two";
                         SoundsManager.Instance.PlaySound(SOUNDS.Coin_3);
-                    });
+                    }, false);
 
                     WaveServices.TimerFactory.CreateTimer("steady", TimeSpan.FromSeconds(0.8), () =>
                     {
                         this.countdown.FindComponent<SpriteAtlas>().TextureName = "One";
                         SoundsManager.Instance.PlaySound(SOUNDS.Coin_4);
-                    });
+                    }, false);
 
                     WaveServices.TimerFactory.CreateTimer("go", TimeSpan.FromSeconds(1.2), () =>
                     {
@@ -548,7 +547,7 @@ namespace SaveThePrincessProject.Scenes
                         // Players stay locked until Go, so neither can climb during the countdown.
                         this.hero.locked = false;
                         this.villain.locked = false;
-                    });
+                    }, false);
 
                     WaveServices.TimerFactory.CreateTimer("go2", TimeSpan.FromSeconds(1.6), () =>
                     {
@@ -563,7 +562,7 @@ namespace SaveThePrincessProject.Scenes
                             this.helpPhone.IsVisible = true;
                             this.helpPhone.Show();
                         }
-                    });
+                    }, false);
 
                     SoundsManager.Instance.PlayMusic(MUSICS.MainLoop);
                     // NumberOfTries counts each entry into game, restarts from the end dialog

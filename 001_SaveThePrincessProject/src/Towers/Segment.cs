@@ -101,8 +101,10 @@ namespace SaveThePrincessProject.Towers
             switch (type)
             {
                 case SegmentType.Door:
+                case SegmentType.Base:
                     this.entity.AddComponent(new Model(Directories.ModelsPath + "Tower/DoorSegment.wpk"));
                     break;
+                case SegmentType.End:
                 case SegmentType.Normal:
 
                     this.entity.AddComponent(new Model(Directories.ModelsPath + "Tower/NormalSegment.wpk"));
@@ -240,10 +242,10 @@ namespace SaveThePrincessProject.Towers
         /// Height is relative to the segment, so a ledge at height 5 on a segment at y 40 sits at
         /// world y 45. Returns null and adds nothing for LedgeType.LAST.
         /// </summary>
-        public BaseLedge CreateLedge(float angle, float height, String id, bool hasCoin, LedgeType typeLedge, Dictionary<String, Object> extra)
+        public BaseLedge CreateLedge(float angle, float height, String id = null, bool hasCoin = false, LedgeType ledgeType = LedgeType.Fixed, Dictionary<String, Object> extra = null)
         {
             BaseLedge newLedge = null;
-            switch (typeLedge)
+            switch (ledgeType)
             {
                 case LedgeType.Fixed:
                     newLedge = new FixedLedge(angle, this.transform.Position.Y + height, hasCoin: hasCoin);
@@ -256,7 +258,7 @@ namespace SaveThePrincessProject.Towers
                 case LedgeType.Colored:
                     // extra must hold the key for this ledge type, or the lookup throws.
                     Color c = (Color)extra["color"];
-                    newLedge = new ColoredLedge(angle, this.transform.Position.Y + height, hasCoin: hasCoin, lineColor: c);
+                    newLedge = new ColoredLedge(angle, this.transform.Position.Y + height, hasCoin: hasCoin, color: c);
 
                     break;
                 case LedgeType.WindowIn:

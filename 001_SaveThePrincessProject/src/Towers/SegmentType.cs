@@ -9,6 +9,8 @@ namespace SaveThePrincessProject.Towers
         Normal,
         Hole,
         Top,
+        Base,
+        End,
         LAST
     }    
 }

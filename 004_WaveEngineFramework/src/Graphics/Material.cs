@@ -49,6 +49,11 @@ namespace WaveEngine.Framework.Graphics
         private static string pixelShaderExtension;
 
         /// <summary>
+        /// The techniques of the material, created on the device it is applied on.
+        /// </summary>
+        private ShaderTechnique[] techniques;
+
+        /// <summary>
         /// Perform user initialization.
         /// </summary>
         /// <param name="assets">Assets container</param>
@@ -144,6 +149,13 @@ namespace WaveEngine.Framework.Graphics
             this.renderManager = renderManager;
             this.graphicsDevice = WaveServices.GraphicsDevice;
 
+            // A material made while an earlier device was current (a relaunched activity keeps
+            // static materials) creates its techniques on this one first.
+            if (this.techniques != null && !this.graphicsDevice.TechniqueExists(this, this.CurrentTechnique))
+            {
+                this.InitializeTechniques(this.techniques);
+            }
+
             // Take the effect technique and apply it against the device
             this.graphicsDevice.ApplyEffect(this);
         }
@@ -227,6 +239,8 @@ namespace WaveEngine.Framework.Graphics
         /// <param name="techniques">The techniques.</param>
         protected void InitializeTechniques(ShaderTechnique[] techniques)
         {
+            this.techniques = techniques;
+
             // A last technique named "...Video" is only created when the device has video support.
             int lastCommonTechnique = techniques.Length;
             // Callers must put the video-only technique last in the array, because it is skipped

@@ -96,6 +96,22 @@ namespace SaveThePrincessProject.Players.Concrete
             this.verticalSpeed = verticalSpeed;
         }
 
+        /// <summary>
+        /// The chaser moves itself along its waypoints, so its height is where it already is.
+        /// </summary>
+        public override float GetPlayerHeight(TimeSpan gameTime)
+        {
+            return this.Transform3D.Position.Y;
+        }
+
+        /// <summary>
+        /// The chaser turns around the tower along its waypoints, never by input.
+        /// </summary>
+        public override float GetDeltaMovement(TimeSpan gameTime)
+        {
+            return 0;
+        }
+
         protected override void Update(TimeSpan gameTime)
         {
             this.UpdateKeyboard();

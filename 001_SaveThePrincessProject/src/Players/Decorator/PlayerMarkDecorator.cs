@@ -10,8 +10,6 @@ using SaveThePrincessProject.Commons;
 using SaveThePrincessProject.Scenes;
 using SaveThePrincessProject.Towers;
 using WaveEngine.Framework.Sound;
-using WaveEngine.Components.Sound;
-using WaveEngine.Framework.Graphics.Effects;
 
 namespace SaveThePrincessProject.Players.Decorator
 {

@@ -4,8 +4,6 @@ using SaveThePrincessProject.Towers;
 using WaveEngine.Common.Math;
 using SaveThePrincessProject.Towers.Ledges;
 using WaveEngine.Framework.Services;
-using WaveEngine.Framework.Behaviors;
-using SaveThePrincessProject.Towers.Triggers;
 using Color = WaveEngine.Common.Graphics.Color;
 using SaveThePrincessProject.Towers.Coins;
 using SaveThePrincessProject.Managers;
@@ -82,10 +80,9 @@ namespace SaveThePrincessProject.Towers.Builders
         public void GenerateDynamicLedgesForSegment(Segment segment)
         {
             float angle = 0;
-            // Only a Base segment gets the fixed starting angle; the door segment takes the else
-            // branch too, so CreateBaseSegment relies on the collection holding segments already,
-            // otherwise Last() throws on an empty list.
-            if (segment.type == SegmentType.Base)
+            // Only the door segment at the base gets the fixed starting angle; every other segment
+            // continues from the last ledge of the segment below.
+            if (segment.type == SegmentType.Door)
             {
                 angle = 180;
             }
@@ -147,8 +144,8 @@ namespace SaveThePrincessProject.Towers.Builders
             // Every normal segment gets one boost at the same spot; the modulo picks one of four
             // boost types, and a negative NextInt would give a negative type.
             segment.CreateBoost(angle: 50,
-                                posY: 5,
-                                boostType: (BoostType)(WaveServices.Random.NextInt() % 4));
+                                height: 5,
+                                type: (BoostType)(WaveServices.Random.NextInt() % 4));
         }
 
         private void CreateBaseSegment()

@@ -1,5 +1,4 @@
 using SaveThePrincessProject.Managers;
-using SaveThePrincessProject.Towers.Triggers;
 using WaveEngine.Common.Graphics;
 using WaveEngine.Common.Math;
 using WaveEngine.Components.Graphics3D;

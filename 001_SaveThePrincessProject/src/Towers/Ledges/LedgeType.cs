@@ -14,6 +14,8 @@ namespace SaveThePrincessProject.Towers.Ledges
         Platform,
         Drain,
         Flag,
+        OrangeSpring,
+        BlueSpring,
         LAST
     }
 
