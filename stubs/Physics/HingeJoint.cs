@@ -6,8 +6,6 @@ namespace WaveEngine.Physics
     /// <summary>A hinge between two bodies, with a motor about its axis.</summary>
     public class HingeJoint : PhysicsJoint3D
     {
-        private float motorDamping;
-
         /// <summary>Initializes a new instance of the <see cref="HingeJoint"/> class.</summary>
         internal HingeJoint(params Constraint[] constraints)
             : base(constraints)
@@ -32,10 +30,10 @@ namespace WaveEngine.Physics
             set { this.Motor.MaximumTorque = value < 0 ? float.PositiveInfinity : value; }
         }
 
-        /// <summary>Sets the motor's softness; Jitter2's angular motor has none, so the value is only kept.</summary>
+        /// <summary>Sets the motor's softness; Jitter2's angular motor has none, so the value is not used.</summary>
         public float MotorDamping
         {
-            set { this.motorDamping = value; }
+            set { }
         }
 
         private AngularMotor Motor

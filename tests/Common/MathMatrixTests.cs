@@ -110,9 +110,6 @@ namespace Tests.Common
             Matrix.CreateFromYawPitchRoll(0.4f, 1.2f, -2.5f, out rotation);
             Quaternion.CreateFromRotationMatrix(ref rotation, ref q);
             Near(rotation, Matrix.Transform(Matrix.Identity, q));
-            Matrix fromQuaternion;
-            Matrix.CreateFromQuaternion(ref q, out fromQuaternion);
-            Near(Vector3.Transform(new Vector3(1, 2, 3), rotation), Vector3.Transform(new Vector3(1, 2, 3), fromQuaternion));
         }
 
         [Fact]

@@ -101,7 +101,6 @@ namespace SaveThePrincessProject.Towers
             switch (type)
             {
                 case SegmentType.Door:
-                case SegmentType.Base:
                     this.entity.AddComponent(new Model(Directories.ModelsPath + "Tower/DoorSegment.wpk"));
                     break;
                 case SegmentType.End:

@@ -9,7 +9,6 @@ namespace SaveThePrincessProject.Towers
         Normal,
         Hole,
         Top,
-        Base,
         End,
         LAST
     }    
