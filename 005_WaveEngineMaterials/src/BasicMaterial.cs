@@ -466,11 +466,12 @@ namespace WaveEngine.Materials
         /// <param name="assets">Dependant assets contaniner.</param>
         public override void Initialize(AssetsContainer assets)
         {
-            // Load diffuse map if exists and texture is null
-            if (this.Texture == null && !string.IsNullOrEmpty(this.diffuseMap))
+            // Load diffuse map if exists
+            if (!string.IsNullOrEmpty(this.diffuseMap))
             {
-                // A texture passed in a constructor takes precedence over the path; the path is
-                // loaded only when no texture is set.
+                // The path is loaded from the container at hand every time, so a material kept
+                // from an earlier device takes this one's texture; a texture passed in a
+                // constructor has no path.
                 this.Texture = assets.LoadAsset<Texture2D>(this.diffuseMap);
                 this.TextureEnabled = true;
             }
