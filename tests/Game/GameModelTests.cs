@@ -12,6 +12,7 @@ namespace Tests.GameRules
         public void ProgressIsSavedAndRestoredByItsRules()
         {
             GameModel model = GameModel.Instance;
+            model.Restore();
             Assert.Equal((0f, 0f, 0, 0), (model.HighestHeight, model.TotalCoins, model.NumberOfTries, model.NumberOfMatchPlayed));
 
             // A try counts a match; a record resets the tries, which counts another.
