@@ -66,15 +66,8 @@ namespace PhantomServer
             if (request.HttpMethod == "POST" && path == "/phantom/create")
             {
                 string json = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
-                response.StatusCode = 400;
-                try
-                {
-                    this.records[JsonDocument.Parse(json).RootElement.GetProperty("key").GetString()] = json;
-                    response.StatusCode = 200;
-                }
-                catch (Exception)
-                {
-                }
+                this.records[JsonDocument.Parse(json).RootElement.GetProperty("key").GetString()] = json;
+                response.StatusCode = 200;
             }
             else if (request.HttpMethod == "GET" && path.StartsWith("/phantom/") && this.records.TryGetValue(path.Substring("/phantom/".Length), out body))
             {

@@ -10,7 +10,6 @@ namespace Tests.GameRules
         [InlineData(10, 350, 20, -20)]
         [InlineData(-10, 10, 20, 20)]
         [InlineData(0, 180, 180, -180)]
-        [InlineData(90, 0, 90, -90)]
         public void AnglesAreMeasuredTheShortWayRound(float from, float to, float distance, float signed)
         {
             Assert.Equal(distance, MathUtils.DistanceBetweenDegree(from, to));

@@ -139,7 +139,6 @@ namespace Tests.Parts
                 new[] { ("a", LedgeType.Fixed, 4.5f, true), ("b", LedgeType.Colored, 8f, false), ("c", LedgeType.WindowIn, 12f, false), ("d", LedgeType.WindowOut, 22f, false), ("e", LedgeType.Breakable, 26f, false) },
                 Tower.Segments.SelectMany(s => s.ledges).Select(l => (l.id, l.type, l.posY, l.coin != null)));
             Assert.Equal(Color.Red, ((BasicMaterial)Tower.Segments[0].ledges[1].entity.FindComponent<MaterialsMap>().DefaultMaterial).DiffuseColor);
-            Assert.Equal((1, 0), (((WindowsIn)Tower.Segments[0].ledges[2]).goTo, ((WindowsOut)Tower.Segments[1].ledges[0]).target));
             Boost boost = Tower.Segments[0].boosts.Single();
             Assert.Equal((BoostType.SHORT, 5f), (boost.type, boost.entity.FindComponent<Transform3D>().Position.Y));
         }

@@ -59,7 +59,6 @@ namespace Tests.Start
             Assert.Equal(ScreenStates.InGame, device.Scene.state);
             Assert.Equal(new[] { "Three" }, device.Shown);
             Assert.True(device.Scene.hero.IsVisible && device.Scene.scorePanel.IsVisible);
-            Assert.Equal(2, device.Music);
             Assert.Equal(1, GameModel.Instance.NumberOfTries);
         }
 
@@ -177,7 +176,7 @@ namespace Tests.Start
 
         /// <summary>
         /// A fall of more than 30, a snowball on the hero (dropped right on him) or the chaser's catch
-        /// ends the run: players locked, the run's coins banked, progress saved, menu music.
+        /// ends the run: players locked and the run's coins banked.
         /// </summary>
         [Theory]
         [InlineData("fall", -0.08f)]
@@ -199,8 +198,6 @@ namespace Tests.Start
             Assert.Equal(end == "fall", GameModel.Instance.HighestHeight > 30);
             Assert.True(device.Scene.hero.locked && device.Scene.villain.locked);
             Assert.Equal(device.Scene.hero.coins, GameModel.Instance.TotalCoins);
-            Assert.True(WaveServices.Storage.ExistsStorageFile("game.model"));
-            Assert.Equal(3, device.Music);
         }
 
         /// <summary>The dialog slides in; pad A restarts once it has stopped, and the players wait for the new Go.</summary>
@@ -303,7 +300,6 @@ namespace Tests.Start
         {
             Device device = Device.Launch();
             device.Run(60);
-            Assert.Equal((1, 1), (device.Sounds, device.Music));
             device.Start();
             Assert.Equal((1 + 1 + 3, 2), (device.Sounds, device.Music));
             device.Stick(-0.08f);

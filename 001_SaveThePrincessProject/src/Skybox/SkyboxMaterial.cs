@@ -25,6 +25,11 @@ namespace SaveThePrincessProject.Skybox
         private string cubeMapPath;
 
         /// <summary>
+        /// The cube texture, loaded in Initialize.
+        /// </summary>
+        private TextureCube cubeMap;
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="SkyboxMaterial"/> class.
         /// </summary>
         /// <param name="cubeMapPath">The cube texture path.</param>
@@ -35,11 +40,6 @@ namespace SaveThePrincessProject.Skybox
             this.cubeMapPath = cubeMapPath;
             this.InitializeTechniques(techniques);
         }
-
-        /// <summary>
-        /// Gets the cube texture, loaded in Initialize.
-        /// </summary>
-        public TextureCube CubeMap { get; private set; }
 
         /// <summary>
         /// Gets the technique name.
@@ -55,7 +55,7 @@ namespace SaveThePrincessProject.Skybox
         /// <param name="assets">The assets.</param>
         public override void Initialize(AssetsContainer assets)
         {
-            this.CubeMap = assets.LoadAsset<TextureCube>(this.cubeMapPath);
+            this.cubeMap = assets.LoadAsset<TextureCube>(this.cubeMapPath);
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace SaveThePrincessProject.Skybox
 
             if (!cached)
             {
-                this.graphicsDevice.SetTexture(this.CubeMap, 0);
+                this.graphicsDevice.SetTexture(this.cubeMap, 0);
             }
         }
     }

@@ -8,11 +8,6 @@ namespace SaveThePrincessProject.Towers.Legdes
     /// </summary>
     public class WindowsIn : BaseLedge
     {
-        /// <summary>
-        /// Index of the window this one leads to.
-        /// </summary>
-        public int goTo;
-
         public WindowsIn(float angle, float posY, bool hasCoin, int goTo)
             : base(angle, posY, hasCoin)
         {
@@ -22,7 +17,6 @@ namespace SaveThePrincessProject.Towers.Legdes
                 .AddComponent(new ModelRenderer());
 
             this.type = LedgeType.WindowIn;
-            this.goTo = goTo;
         }
     }
 }

@@ -8,11 +8,6 @@ namespace SaveThePrincessProject.Towers.Legdes
     /// </summary>
     public class WindowsOut : BaseLedge
     {
-        /// <summary>
-        /// Index of this window as a destination.
-        /// </summary>
-        public int target;
-
         public WindowsOut(float angle, float posY, bool hasCoin, int target)
             : base(angle, posY, hasCoin)
         {
@@ -22,7 +17,6 @@ namespace SaveThePrincessProject.Towers.Legdes
                 .AddComponent(new ModelRenderer());
 
             this.type = LedgeType.WindowOut;
-            this.target = target;
         }
     }
 }
