@@ -13,7 +13,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.IO.IsolatedStorage;
 using System.Linq;
 using Android.Content;
 using Android.Media;
@@ -64,9 +63,7 @@ namespace AndroidLauncher
                 }
             }
 
-            // The app's storage: its files folder, and the isolated store of this process, where .NET keeps
-            // the files the adapter writes to isolated storage.
-            IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForApplication();
+            // The app's storage is its files folder, which holds the isolated store the adapter writes to.
             DateTime launched = DateTime.UtcNow;
             var activity = new MainActivity();
             activity.Launch(new Context("com.savetheprincess.ouya", Path.GetDirectoryName(typeof(MainActivity).Assembly.Location)));
@@ -82,8 +79,7 @@ namespace AndroidLauncher
                 view.Frame(1 / 60.0);
                 if ((frame + 1) % 60 == 0 || frame + 1 == frames || activity.IsFinishing)
                 {
-                    int written = storage.GetFileNames("*").Count(f => storage.GetLastWriteTime(f).UtcDateTime >= launched)
-                        + Directory.EnumerateFiles(activity.FilesDir.Path, "*", SearchOption.AllDirectories).Count(f => File.GetLastWriteTimeUtc(f) >= launched);
+                    int written = Directory.EnumerateFiles(activity.FilesDir.Path, "*", SearchOption.AllDirectories).Count(f => File.GetLastWriteTimeUtc(f) >= launched);
                     Console.WriteLine(
                         "{0,6:0.00} s: frames {1}, draw calls {2}, sounds started {3}, music started {4}, files written {5}",
                         (frame + 1) / 60.0,

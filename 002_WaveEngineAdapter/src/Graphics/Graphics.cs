@@ -474,9 +474,8 @@ namespace WaveEngine.Adapter.Graphics
         {
             this.shaderManager.ActiveShader.SetVertexArrayObject((uint)this.VertexBufferHandles[vertexBuffer.VertexBufferHandle], vertexBuffer.VertexBufferFormat);
             this.CacheBindIndexBuffer((uint)this.IndexBufferHandles[indexBuffer.IndexBufferHandle]);
-            // The element count assumes triangle lists, giving three indices per primitive, and
-            // indices are always 16-bit.
-            GL20.DrawElements(GLHelpers.PrimitiveDrawMode(primitiveType), primitiveCount * 3, OpenTK.Graphics.ES20.All.UnsignedShort, IntPtr.Zero);
+            // Lines take two indices per primitive and triangles three; indices are always 16-bit.
+            GL20.DrawElements(GLHelpers.PrimitiveDrawMode(primitiveType), primitiveCount * (primitiveType == PrimitiveType.LineList ? 2 : 3), OpenTK.Graphics.ES20.All.UnsignedShort, IntPtr.Zero);
             GLHelpers.BindVertexArray(0);
         }
 
@@ -494,7 +493,7 @@ namespace WaveEngine.Adapter.Graphics
         {
             this.shaderManager.ActiveShader.SetVertexArrayObject((uint)this.VertexBufferHandles[vertexBuffer.VertexBufferHandle], vertexBuffer.VertexBufferFormat);
             this.CacheBindIndexBuffer((uint)this.IndexBufferHandles[indexBuffer.IndexBufferHandle]);
-            GL20.DrawElements(GLHelpers.PrimitiveDrawMode(primitiveType), primitiveCount * 3, OpenTK.Graphics.ES20.All.UnsignedShort, IntPtr.Zero);
+            GL20.DrawElements(GLHelpers.PrimitiveDrawMode(primitiveType), primitiveCount * (primitiveType == PrimitiveType.LineList ? 2 : 3), OpenTK.Graphics.ES20.All.UnsignedShort, IntPtr.Zero);
             GLHelpers.BindVertexArray(0);
         }
         #endregion

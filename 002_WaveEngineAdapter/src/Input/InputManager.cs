@@ -1,6 +1,7 @@
 namespace WaveEngine.Adapter.Input
 {
     using global::System;
+    using global::System.Collections.Generic;
     using Android.OS;
     using Android.Views;
     using WaveEngine.Common.Input;
@@ -36,6 +37,11 @@ namespace WaveEngine.Adapter.Input
         /// The display state.
         /// </summary>
         private DisplayOrientationState displayState = new DisplayOrientationState();
+
+        /// <summary>
+        /// The touches down on the touch screen.
+        /// </summary>
+        private List<TouchLocation> touches = new List<TouchLocation>();
 
         /// <summary>
         /// The adapter.
@@ -125,7 +131,7 @@ namespace WaveEngine.Adapter.Input
         /// </returns>
         public TouchPanelState TouchPanelGetState()
         {
-            return new TouchPanelState() { IsConnected = false };
+            return new TouchPanelState(this.touches) { IsConnected = true };
         }
 
         /// <summary>
@@ -388,7 +394,7 @@ namespace WaveEngine.Adapter.Input
 
         /// <summary>
         /// Mouse clicks arrive as touch events; Down and Up drive the left button and other actions
-        /// only move the pointer.
+        /// only move the pointer. A finger on the touch screen is one touch, from Down until Up.
         /// </summary>
         public bool OnOUYATouchEvent(MotionEvent e)
         {
@@ -405,6 +411,14 @@ namespace WaveEngine.Adapter.Input
 
                 this.mouseState.X = (int)e.GetX();
                 this.mouseState.Y = (int)e.GetY();
+            }
+            else if (e.Source == Android.Views.InputSourceType.Touchscreen)
+            {
+                this.touches.Clear();
+                if (e.Action != MotionEventActions.Up)
+                {
+                    this.touches.Add(new TouchLocation { Position = new Vector2(e.GetX(), e.GetY()) });
+                }
             }
 
             return true;

@@ -66,7 +66,10 @@ namespace WaveEngine.Adapter.Media
         /// <value>
         /// The state of the capture.
         /// </value>
-		public CameraCaptureState State { get; private set; }
+		public CameraCaptureState State
+		{
+			get { return this.CameraCapture.State; }
+		}
 
         /// <summary>
         /// Gets the preview texture.

@@ -129,7 +129,10 @@ namespace WaveEngine.Adapter.Media
         /// <summary>
         /// Gets the State of the VideoPlayer.
         /// </summary>
-        public VideoState State { get; private set; }
+        public VideoState State
+        {
+            get { return this.videoPlayerIfz == null ? VideoState.Stopped : this.videoPlayerIfz.State; }
+        }
 
 
         /// <summary>

@@ -241,7 +241,7 @@ namespace WaveEngine.Adapter.Media
         /// </summary>
         public void Pause()
         {
-            // Pause, Resume and Stop leave State unchanged, so it keeps reading Playing.
+            // Pause and Resume leave State unchanged, so it keeps reading Playing.
             if (this.mediaPlayer != null)
             {
                 this.mediaPlayer.Pause();
@@ -267,6 +267,7 @@ namespace WaveEngine.Adapter.Media
             if (this.mediaPlayer != null)
             {
                 this.mediaPlayer.Stop();
+                this.State = VideoState.Stopped;
             }
         }
 

@@ -118,9 +118,9 @@ namespace WaveEngine.Framework.Graphics
         /// </summary>
         internal void Draw()
         {
-            // SkipLayer is virtual. The explicit count check still keeps an empty layer from
-            // calling SetDevice if a subclass overrides SkipLayer.
-            if (this.SkipLayer || this.drawableIndex == 0)
+            // SkipLayer is virtual, so a subclass (the debug layer) can draw while it holds no
+            // drawables.
+            if (this.SkipLayer)
             {
                 return;
             }

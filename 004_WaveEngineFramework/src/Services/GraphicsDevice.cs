@@ -156,8 +156,9 @@ namespace WaveEngine.Framework.Services
         public void BindVertexBuffer(VertexBuffer vertexBuffer)
         {
             // Rebinding the buffer already bound skips the provider call. The cache is only valid
-            // if every bind goes through this class.
-            if (vertexBuffer == this.cachedVertexBuffer)
+            // if every bind goes through this class; a dynamic buffer is bound each time, as its
+            // data changes between binds.
+            if (vertexBuffer == this.cachedVertexBuffer && !(vertexBuffer is DynamicVertexBuffer))
             {
                 return;
             }

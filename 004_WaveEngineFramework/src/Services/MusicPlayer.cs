@@ -29,6 +29,17 @@ namespace WaveEngine.Framework.Services
         /// </summary>
         private MusicState lastState;
 
+        /// <summary>
+        /// The length of a fade, set by SetTransitionTime; while it is zero songs start and stop at
+        /// once.
+        /// </summary>
+        private TimeSpan transitionTime;
+
+        /// <summary>
+        /// The fade in progress, stepped by Update; null when none is.
+        /// </summary>
+        private MusicTransition transition;
+
         private bool disposed;
 
         /// <summary>
@@ -209,6 +220,20 @@ namespace WaveEngine.Framework.Services
 
             this.currentSong = music;
 
+            // With a transition time, a playing song fades out before this one fades in, and a
+            // song started from silence fades in.
+            if (this.transitionTime > TimeSpan.Zero)
+            {
+                Action play = () =>
+                {
+                    this.internalMediaPlayer.Play(music);
+                    this.internalMediaPlayer.Volume = 0;
+                    this.currentState = this.internalMediaPlayer.State;
+                };
+                this.transition = this.internalMediaPlayer.State == MusicState.Playing ? (MusicTransition)new MusicTransitionFadeOutIn(this, this.transitionTime, play) : new MusicTransitionFadeIn(this, this.transitionTime, play);
+                return;
+            }
+
             this.internalMediaPlayer.Play(this.currentSong);
             // State is read back from the platform player instead of being set to Playing, so
             // State reports what the platform player actually did.
@@ -253,6 +278,19 @@ namespace WaveEngine.Framework.Services
                 throw new ObjectDisposedException("MusicPlayer");
             }
 
+            // With a transition time the song fades out first; the volume is set back once it has
+            // stopped, for the next song.
+            if (this.transitionTime > TimeSpan.Zero && this.internalMediaPlayer.State == MusicState.Playing)
+            {
+                float volume = this.Volume;
+                this.transition = new MusicTransitionFadeOut(this, this.transitionTime, () =>
+                {
+                    this.internalMediaPlayer.Stop();
+                    this.Volume = volume;
+                });
+                return;
+            }
+
             this.internalMediaPlayer.Stop();
             this.currentState = this.internalMediaPlayer.State;
         }
@@ -274,6 +312,8 @@ namespace WaveEngine.Framework.Services
             {
                 throw new ArgumentException(string.Format("transitionLength needs to have a positive duration (\"{0}\")", transitionLength.Milliseconds));
             }
+
+            this.transitionTime = transitionLength;
         }
 
         /// <summary>
@@ -282,6 +322,15 @@ namespace WaveEngine.Framework.Services
         /// <param name="gameTime">Time since last frame.</param>
         public override void Update(TimeSpan gameTime)
         {
+            if (this.transition != null)
+            {
+                this.transition.BaseUpdate(gameTime);
+                if (this.transition.IsCompleted())
+                {
+                    this.transition = null;
+                }
+            }
+
             // Update polls the platform player once per frame. OnSongCompleted fires only on the
             // first Update that sees Stopped after an Update that saw Playing. Stop() writes
             // Stopped into currentState but leaves lastState alone, so an explicit stop between

@@ -10,6 +10,14 @@ namespace Android.Content
         /// <summary>Initializes a new instance of the <see cref="Intent"/> class for an action on a URI.</summary>
         public Intent(string action, Android.Net.Uri uri)
         {
+            this.Action = action;
+            this.Data = uri;
         }
+
+        /// <summary>Gets the action.</summary>
+        public string Action { get; private set; }
+
+        /// <summary>Gets the URI the action applies to.</summary>
+        public Android.Net.Uri Data { get; private set; }
     }
 }

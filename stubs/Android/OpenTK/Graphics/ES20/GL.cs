@@ -1,7 +1,8 @@
 // Stands in for OpenTK's OpenTK.Graphics.ES20.GL, the OpenGL ES 2.0 driver of the device. It hands out
 // object names, keeps what is bound, the bytes uploaded to buffers, textures and renderbuffers, the
-// framebuffer attachments, the shader programs and their uniform values, and counts draw calls. It draws
-// no pixels, so the calls that only shape pixels (clears, blending, depth, attribute pointers) change nothing.
+// framebuffer attachments, the shader programs and their uniform values, and counts draw calls and the
+// indices they draw. It draws no pixels, so the calls that only shape pixels (clears, blending, depth,
+// attribute pointers) change nothing.
 // Its state belongs to the calling thread, as a GL context is current on one thread.
 using System;
 using System.Collections.Generic;
@@ -25,6 +26,12 @@ namespace OpenTK.Graphics.ES20
         public static int DrawCalls
         {
             get { return S.DrawCalls; }
+        }
+
+        /// <summary>Gets the number of indices those draw calls drew.</summary>
+        public static int Elements
+        {
+            get { return S.Elements; }
         }
 
         /// <summary>Gets the program in use on this thread's context.</summary>
@@ -470,6 +477,7 @@ namespace OpenTK.Graphics.ES20
             }
 
             S.DrawCalls++;
+            S.Elements += count;
         }
         #endregion
 
@@ -506,6 +514,7 @@ namespace OpenTK.Graphics.ES20
             public int Unit;
             public int Program;
             public int DrawCalls;
+            public int Elements;
             public Dictionary<int, uint> Bindings = new Dictionary<int, uint>();
             public Dictionary<uint, byte[]> Contents = new Dictionary<uint, byte[]>();
             public Dictionary<Tuple<uint, All>, uint> Attachments = new Dictionary<Tuple<uint, All>, uint>();

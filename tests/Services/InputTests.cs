@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using Android.Views;
+using Tests.Framework;
+using WaveEngine.Common.Input;
+using WaveEngine.Common.Math;
+using WaveEngine.Framework.Services;
+using Xunit;
+
+namespace Tests.Services
+{
+    public class InputTests
+    {
+        private EngineApplication application = EngineApplication.Launch();
+
+        [Fact]
+        public void EachDeviceReachesTheInputServiceAsTheAdapterReportsIt()
+        {
+            var stick = new MotionEvent(0, InputSourceType.Joystick, MotionEventActions.Move);
+            stick.SetAxisValue(Axis.X, -0.5f);
+            var click = new MotionEvent(0, InputSourceType.Mouse, MotionEventActions.Down);
+            click.SetAxisValue(Axis.X, 30);
+            click.SetAxisValue(Axis.Y, 40);
+
+            this.application.OnKeyDown(Keycode.ButtonA, new KeyEvent(0));
+            this.application.OnGenericMotionEvent(stick);
+            this.application.OnTouchEvent(click);
+            this.application.Frames(1);
+            Input input = WaveServices.Input;
+
+            Assert.Equal((ButtonState.Pressed, -0.5f), (input.GamePadState.Buttons.A, input.GamePadState.ThumbStricks.Left.X));
+            Assert.Equal((30, 40, ButtonState.Pressed), (input.MouseState.X, input.MouseState.Y, input.MouseState.LeftButton));
+            Assert.Equal((true, DisplayOrientation.Portrait), (input.DisplayOrientationState.IsConnected, input.DisplayOrientationState.Orientation));
+            Assert.Equal((false, false, false), (input.KeyboardState.IsConnected, input.AccelerometerState.IsConnected, input.CompassState.IsConnected));
+        }
+
+        [Fact]
+        public void ATouchGoesToTheHighestOrderedTouchableUnderItAndStaysWithIt()
+        {
+            var low = new Touchable(0, Vector2.Zero);
+            var high = new Touchable(1, new Vector2(50, 50));
+            TouchPanel panel = WaveServices.GetService<TouchPanel>();
+            panel.Subscribe(low);
+            panel.Subscribe(high);
+
+            this.Touch(MotionEventActions.Down, 60, 60);
+            this.Touch(MotionEventActions.Move, 10, 10);
+            this.Touch(MotionEventActions.Up, 10, 10);
+            this.Touch(MotionEventActions.Down, 10, 10);
+
+            Assert.Equal(new[] { "new 60,60", "10,10" }, high.Log);
+            Assert.Equal(new[] { "new 10,10" }, low.Log);
+            Assert.Throws<ArgumentNullException>(() => panel.Subscribe(null));
+        }
+
+        /// <summary>Puts a finger down, moves or lifts it on the touch screen, then runs a frame.</summary>
+        private void Touch(MotionEventActions action, float x, float y)
+        {
+            var touch = new MotionEvent(0, InputSourceType.Touchscreen, action);
+            touch.SetAxisValue(Axis.X, x);
+            touch.SetAxisValue(Axis.Y, y);
+            this.application.OnTouchEvent(touch);
+            this.application.Frames(1);
+        }
+
+        /// <summary>A 100x100 square that logs the touches it is handed.</summary>
+        private class Touchable : ITouchable
+        {
+            private Vector2 corner;
+
+            public Touchable(int order, Vector2 corner)
+            {
+                this.TouchOrder = order;
+                this.corner = corner;
+            }
+
+            public event EventHandler TouchOrdenChanged;
+
+            public int TouchOrder { get; private set; }
+
+            public bool IsActive
+            {
+                get { return true; }
+            }
+
+            public List<string> Log { get; } = new List<string>();
+
+            public bool Contains(Vector2 point)
+            {
+                Vector2 offset = point - this.corner;
+                return offset.X >= 0 && offset.X < 100 && offset.Y >= 0 && offset.Y < 100;
+            }
+
+            public void AddTouch(TouchLocation touch, bool isNew)
+            {
+                this.Log.Add((isNew ? "new " : string.Empty) + touch.Position.X + "," + touch.Position.Y);
+            }
+        }
+    }
+}
