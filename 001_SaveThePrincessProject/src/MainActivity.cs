@@ -1,8 +1,8 @@
+using System;
+using WaveEngine.Adapter;
+
 namespace WaveEngineOUYA
 {
-    using System;
-    using WaveEngine.Adapter;
-
     /// <summary>
     /// The game's activity, which Android starts: it runs <see cref="SaveThePrincessProject.Game"/>.
     /// </summary>

@@ -119,11 +119,6 @@ namespace WaveEngine.Framework
         /// <returns>This entity.</returns>
         public Entity AddComponent(Component component)
         {
-            if (component == null)
-            {
-                throw new ArgumentNullException("component");
-            }
-
             component.Owner = this;
             this.components.Add(component);
             if (this.isInitialized)
@@ -183,11 +178,6 @@ namespace WaveEngine.Framework
         /// <returns>This entity.</returns>
         public Entity AddChild(Entity child)
         {
-            if (child == null)
-            {
-                throw new ArgumentNullException("child");
-            }
-
             child.Parent = this;
             this.children.Add(child);
             child.SetScene(this.Scene);

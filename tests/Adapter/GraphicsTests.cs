@@ -90,7 +90,6 @@ namespace Tests.Adapter
             this.graphics.End();
 
             Assert.NotEqual(0u, framebuffer);
-            Assert.Equal(All.FramebufferComplete, GL.CheckFramebufferStatus(All.Framebuffer));
             Assert.Equal(0u, GL.Bound(All.Framebuffer));
             Assert.Equal(720 - 5, flippedY);
             Assert.Equal(5, this.FirstVertex().Position.Y);

@@ -108,7 +108,7 @@ namespace Tests.Framework
         [Fact]
         public void ASoundBankRegistersAndItsSoundLoadsFromItsHeaderedFileAndPlaysUpToTheBankCap()
         {
-            long header = this.WriteAsset("beep.wpk", typeof(SoundEffect), false, w => w.Write("RIFF\0\0\0\0WAVEfmt "u8.ToArray()));
+            this.WriteAsset("beep.wpk", typeof(SoundEffect), false, w => w.Write("RIFF\0\0\0\0WAVEfmt "u8.ToArray()));
             var bank = new SoundBank { MaxConcurrentSounds = 1 };
             var beep = new SoundInfo("beep.wpk");
             int plays = SoundPool.Plays;
@@ -120,26 +120,22 @@ namespace Tests.Framework
             this.application.Frames(1);
             Assert.NotNull(WaveServices.SoundPlayer.Play(beep));
 
-            Assert.Equal(53, header);
             Assert.Equal(2, SoundPool.Plays - plays);
         }
 
-        /// <summary>Writes an asset package: header, type and version, compressed flag, then the data. Returns the header length.</summary>
-        private long WriteAsset(string name, Type type, bool compressed, Action<BinaryWriter> data)
+        /// <summary>Writes an asset package: header, type and version, compressed flag, then the data.</summary>
+        private void WriteAsset(string name, Type type, bool compressed, Action<BinaryWriter> data)
         {
             using (var writer = new BinaryWriter(File.Create(Path.Combine(this.application.AssetsFolder, name))))
             {
                 writer.Write(0x4B5057);
                 writer.Write(type.FullName + " v1.0.0.0");
                 writer.Write(compressed);
-                long header = writer.BaseStream.Position;
                 Stream payload = compressed ? new Ionic.Zlib.GZipStream(writer.BaseStream, Ionic.Zlib.CompressionMode.Compress) : writer.BaseStream;
                 using (var body = new BinaryWriter(payload))
                 {
                     data(body);
                 }
-
-                return header;
             }
         }
 

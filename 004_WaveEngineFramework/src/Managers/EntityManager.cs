@@ -55,11 +55,6 @@ namespace WaveEngine.Framework.Managers
         /// <exception cref="System.InvalidOperationException">When the name is taken.</exception>
         public void Add(Entity entity)
         {
-            if (entity == null)
-            {
-                throw new ArgumentNullException("entity");
-            }
-
             if (this.Find(entity.Name) != null)
             {
                 throw new InvalidOperationException("There is already an entity named \"" + entity.Name + "\".");

@@ -121,11 +121,6 @@ namespace WaveEngine.Framework.Services
         /// <param name="service">The service.</param>
         public static void RegisterService<T>(T service) where T : Service
         {
-            if (service == null)
-            {
-                throw new ArgumentNullException("service");
-            }
-
             Service old;
             if (registry.TryGetValue(typeof(T), out old))
             {

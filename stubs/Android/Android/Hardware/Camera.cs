@@ -19,9 +19,6 @@ namespace Android.Hardware
             get { return 1; }
         }
 
-        /// <summary>Gets a value indicating whether the preview runs.</summary>
-        public bool Previewing { get; private set; }
-
         /// <summary>Opens a camera.</summary>
         public static Camera Open(int cameraId)
         {
@@ -49,20 +46,17 @@ namespace Android.Hardware
         /// <summary>Starts the preview.</summary>
         public void StartPreview()
         {
-            this.Previewing = true;
             this.previewTexture?.QueueFrame();
         }
 
         /// <summary>Stops the preview.</summary>
         public void StopPreview()
         {
-            this.Previewing = false;
         }
 
         /// <summary>Releases the camera.</summary>
         public void Release()
         {
-            this.Previewing = false;
         }
 
         /// <summary>Facts about a camera.</summary>
