@@ -258,11 +258,7 @@ namespace Tests.Components
         /// <summary>Sets the touches the touch panel reads in the next frame, then runs it.</summary>
         private void Touch(int id, params Vector2[] positions)
         {
-            object state = new TouchPanelState();
-            var touches = new List<TouchLocation>();
-            Array.ForEach(positions, p => touches.Add(new TouchLocation { Id = id, Position = p }));
-            typeof(TouchPanelState).GetField("touches", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(state, touches);
-            WaveServices.Input.TouchPanelState = (TouchPanelState)state;
+            EngineApplication.SetTouches(Array.ConvertAll(positions, p => new TouchLocation { Id = id, Position = p }));
             this.application.Frames(1);
         }
 

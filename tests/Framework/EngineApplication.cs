@@ -1,13 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Android.Content;
 using OpenTK.Platform.Android;
 using WaveEngine.Adapter;
 using WaveEngine.Common.Graphics;
+using WaveEngine.Common.Input;
 using WaveEngine.Common.Math;
 using WaveEngine.Framework;
 using WaveEngine.Framework.Graphics;
+using WaveEngine.Framework.Services;
 
 // The engine's services are static (WaveServices), so tests that start a game must not run at once.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -29,6 +32,17 @@ namespace Tests.Framework
             var application = new EngineApplication { AssetsFolder = Directory.CreateTempSubdirectory("assets").FullName };
             application.Launch(new Context("com.tests.framework", application.AssetsFolder));
             return application;
+        }
+
+        /// <summary>
+        /// Sets the touches the input service hands the touch panel in the next frame: this adapter
+        /// reports no touch panel, so a test plays a touch device's part.
+        /// </summary>
+        public static void SetTouches(params TouchLocation[] touches)
+        {
+            object state = new TouchPanelState();
+            typeof(TouchPanelState).GetField("touches", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(state, new List<TouchLocation>(touches));
+            WaveServices.Input.TouchPanelState = (TouchPanelState)state;
         }
 
         /// <summary>Runs frames of 1/60 s, as the view does.</summary>

@@ -43,23 +43,20 @@ namespace Tests.Services
             panel.Subscribe(low);
             panel.Subscribe(high);
 
-            this.Touch(MotionEventActions.Down, 60, 60);
-            this.Touch(MotionEventActions.Move, 10, 10);
-            this.Touch(MotionEventActions.Up, 10, 10);
-            this.Touch(MotionEventActions.Down, 10, 10);
+            this.Touch(new Vector2(60, 60));
+            this.Touch(new Vector2(10, 10));
+            this.Touch();
+            this.Touch(new Vector2(10, 10));
 
             Assert.Equal(new[] { "new 60,60", "10,10" }, high.Log);
             Assert.Equal(new[] { "new 10,10" }, low.Log);
             Assert.Throws<ArgumentNullException>(() => panel.Subscribe(null));
         }
 
-        /// <summary>Puts a finger down, moves or lifts it on the touch screen, then runs a frame.</summary>
-        private void Touch(MotionEventActions action, float x, float y)
+        /// <summary>Puts a finger down or moves it (lifted: no position), then runs a frame.</summary>
+        private void Touch(params Vector2[] finger)
         {
-            var touch = new MotionEvent(0, InputSourceType.Touchscreen, action);
-            touch.SetAxisValue(Axis.X, x);
-            touch.SetAxisValue(Axis.Y, y);
-            this.application.OnTouchEvent(touch);
+            EngineApplication.SetTouches(Array.ConvertAll(finger, p => new TouchLocation { Position = p }));
             this.application.Frames(1);
         }
 

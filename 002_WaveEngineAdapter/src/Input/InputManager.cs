@@ -1,7 +1,6 @@
 namespace WaveEngine.Adapter.Input
 {
     using global::System;
-    using global::System.Collections.Generic;
     using Android.OS;
     using Android.Views;
     using WaveEngine.Common.Input;
@@ -37,11 +36,6 @@ namespace WaveEngine.Adapter.Input
         /// The display state.
         /// </summary>
         private DisplayOrientationState displayState = new DisplayOrientationState();
-
-        /// <summary>
-        /// The touches down on the touch screen.
-        /// </summary>
-        private List<TouchLocation> touches = new List<TouchLocation>();
 
         /// <summary>
         /// The adapter.
@@ -131,7 +125,7 @@ namespace WaveEngine.Adapter.Input
         /// </returns>
         public TouchPanelState TouchPanelGetState()
         {
-            return new TouchPanelState(this.touches) { IsConnected = true };
+            return new TouchPanelState() { IsConnected = false };
         }
 
         /// <summary>
@@ -394,7 +388,7 @@ namespace WaveEngine.Adapter.Input
 
         /// <summary>
         /// Mouse clicks arrive as touch events; Down and Up drive the left button and other actions
-        /// only move the pointer. A finger on the touch screen is one touch, from Down until Up.
+        /// only move the pointer.
         /// </summary>
         public bool OnOUYATouchEvent(MotionEvent e)
         {
@@ -411,14 +405,6 @@ namespace WaveEngine.Adapter.Input
 
                 this.mouseState.X = (int)e.GetX();
                 this.mouseState.Y = (int)e.GetY();
-            }
-            else if (e.Source == Android.Views.InputSourceType.Touchscreen)
-            {
-                this.touches.Clear();
-                if (e.Action != MotionEventActions.Up)
-                {
-                    this.touches.Add(new TouchLocation { Position = new Vector2(e.GetX(), e.GetY()) });
-                }
             }
 
             return true;

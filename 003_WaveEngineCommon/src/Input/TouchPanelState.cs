@@ -10,14 +10,6 @@ namespace WaveEngine.Common.Input
 		private List<TouchLocation> touches;
 
 		/// <summary>
-		/// Initializes a new instance of the <see cref="TouchPanelState"/> struct with a copy of the touches.
-		/// </summary>
-		public TouchPanelState(IEnumerable<TouchLocation> touches)
-		{
-			this.touches = new List<TouchLocation>(touches);
-		}
-
-		/// <summary>
 		/// Gets or sets a value indicating if the state is connected.
 		/// </summary>
 		public bool IsConnected { get; set; }

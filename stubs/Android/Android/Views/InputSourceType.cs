@@ -4,7 +4,6 @@ namespace Android.Views
     /// <summary>Kinds of input device.</summary>
     public enum InputSourceType
     {
-        Touchscreen = 0x00001002,
         Mouse = 0x00002002,
         Joystick = 0x01000010
     }
