@@ -62,18 +62,32 @@ namespace WaveEngine.Physics
             get { return JitterConvert.ToQuaternion(this.Body.Orientation); }
         }
 
-        /// <summary>Gets or sets the linear velocity.</summary>
+        /// <summary>Gets or sets the linear velocity; a static mesh keeps none.</summary>
         public Vector3 LinearVelocity
         {
             get { return JitterConvert.ToVector3(this.Body.Velocity); }
-            set { this.Body.Velocity = JitterConvert.ToJitter(value); }
+
+            set
+            {
+                if (this.Body.MotionType != MotionType.Static)
+                {
+                    this.Body.Velocity = JitterConvert.ToJitter(value);
+                }
+            }
         }
 
-        /// <summary>Gets or sets the angular velocity.</summary>
+        /// <summary>Gets or sets the angular velocity; a static mesh keeps none.</summary>
         public Vector3 AngularVelocity
         {
             get { return JitterConvert.ToVector3(this.Body.AngularVelocity); }
-            set { this.Body.AngularVelocity = JitterConvert.ToJitter(value); }
+
+            set
+            {
+                if (this.Body.MotionType != MotionType.Static)
+                {
+                    this.Body.AngularVelocity = JitterConvert.ToJitter(value);
+                }
+            }
         }
 
         /// <summary>Gets or sets the owner's object.</summary>

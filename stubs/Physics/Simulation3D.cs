@@ -85,13 +85,27 @@ namespace WaveEngine.Physics
             return this.CreateBody(new SphereShape(radius), center, Quaternion.Identity);
         }
 
-        /// <summary>Creates a static body of triangles given in world space; degenerate triangles are skipped.</summary>
+        /// <summary>
+        /// Creates a static body of triangles given in world space, standing at the centre of their bounds,
+        /// where the framework's mesh collider places its body; degenerate triangles are skipped.
+        /// </summary>
         public PhysicsBody3D CreateTriangleMesh(Vector3[] vertices, int[] indices)
         {
-            var mesh = new TriangleMesh(vertices.Select(JitterConvert.ToJitter).ToArray(), indices, true);
+            JVector[] points = vertices.Select(JitterConvert.ToJitter).ToArray();
+            JVector min = points[0];
+            JVector max = points[0];
+            foreach (JVector point in points)
+            {
+                min = JVector.Min(min, point);
+                max = JVector.Max(max, point);
+            }
+
+            JVector center = (min + max) * 0.5f;
+            var mesh = new TriangleMesh(points.Select(point => point - center).ToArray(), indices, true);
             RigidBody body = this.world.CreateRigidBody();
             body.AddShapes(TriangleShape.CreateAllShapes(mesh), MassInertiaUpdateMode.Preserve);
             body.MotionType = MotionType.Static;
+            body.Position = center;
             return this.Track(body);
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Android.Views;
 using OpenTK.Graphics.ES20;
 using Tests.Framework;
@@ -33,30 +34,9 @@ namespace Tests.Components
         [Fact]
         public void AModelLoadsAndDrawsItsNamedMeshWithItsMaterialOnlyInsideTheFrustum()
         {
-            this.WriteAsset("model.wpk", typeof(InternalModel), w =>
-            {
-                w.Write(2);
-                foreach (string name in new[] { "brick", "unmapped" })
-                {
-                    w.Write(name);
-                    w.Write(3);
-                    foreach (float[] p in new[] { new[] { -1f, -1f, 0f }, new[] { 1f, -1f, 0f }, new[] { 0f, 1f, 0f } })
-                    {
-                        Array.ForEach(new[] { p[0], p[1], p[2], 0, 0, 1, 0, 0 }, w.Write);
-                    }
-
-                    w.Write(3);
-                    Array.ForEach(new ushort[] { 0, 1, 2 }, w.Write);
-                }
-            });
             var model = new Model("model.wpk");
             var transform = new Transform3D();
-            var materials = new Dictionary<string, Material> { { "brick", new BasicMaterial(Color.Red, DefaultLayers.Opaque) } };
-            this.Start(s =>
-            {
-                s.EntityManager.Add(new FixedCamera("camera", new Vector3(0, 0, 10), Vector3.Zero));
-                s.EntityManager.Add(new Entity("model").AddComponent(transform).AddComponent(model).AddComponent(new MaterialsMap(materials)).AddComponent(new BoxCollider()).AddComponent(new ModelRenderer()));
-            });
+            this.StartModel(model, transform, "brick", "unmapped");
 
             int inside = this.DrawCalls(1);
             transform.Position = new Vector3(0, 0, 50);
@@ -65,6 +45,22 @@ namespace Tests.Components
             Assert.Equal(new Vector3(1, 1, 0), model.BoundingBox.Max);
             Assert.Equal(1, inside);
             Assert.Equal(0, behind);
+        }
+
+        [Fact]
+        public void AModelFreesItsUploadedBuffersWhenItsSceneEnds()
+        {
+            var graphics = (WaveEngine.Adapter.Graphics.Graphics)this.application.Adapter.Graphics;
+            Func<IEnumerable<uint>> buffers = () => graphics.VertexBufferHandles.Values.Concat(graphics.IndexBufferHandles.Values).Cast<uint>().ToList();
+            IEnumerable<uint> before = buffers();
+            this.StartModel(new Model("model.wpk"), new Transform3D(), "brick");
+            this.application.Frames(1);
+            List<uint> uploaded = buffers().Except(before).ToList();
+
+            WaveServices.ScreenLayers.Apply();
+
+            Assert.Equal(2, uploaded.Count);
+            Assert.All(uploaded, name => Assert.Null(GL.Contents(name)));
         }
 
         [Fact]
@@ -260,6 +256,33 @@ namespace Tests.Components
         {
             EngineApplication.SetTouches(Array.ConvertAll(positions, p => new TouchLocation { Id = id, Position = p }));
             this.application.Frames(1);
+        }
+
+        /// <summary>Writes model.wpk with a triangle mesh of each name and starts a scene that draws it in red where the material name is "brick".</summary>
+        private void StartModel(Model model, Transform3D transform, params string[] meshNames)
+        {
+            this.WriteAsset("model.wpk", typeof(InternalModel), w =>
+            {
+                w.Write(meshNames.Length);
+                foreach (string name in meshNames)
+                {
+                    w.Write(name);
+                    w.Write(3);
+                    foreach (float[] p in new[] { new[] { -1f, -1f, 0f }, new[] { 1f, -1f, 0f }, new[] { 0f, 1f, 0f } })
+                    {
+                        Array.ForEach(new[] { p[0], p[1], p[2], 0, 0, 1, 0, 0 }, w.Write);
+                    }
+
+                    w.Write(3);
+                    Array.ForEach(new ushort[] { 0, 1, 2 }, w.Write);
+                }
+            });
+            var materials = new Dictionary<string, Material> { { "brick", new BasicMaterial(Color.Red, DefaultLayers.Opaque) } };
+            this.Start(s =>
+            {
+                s.EntityManager.Add(new FixedCamera("camera", new Vector3(0, 0, 10), Vector3.Zero));
+                s.EntityManager.Add(new Entity("model").AddComponent(transform).AddComponent(model).AddComponent(new MaterialsMap(materials)).AddComponent(new BoxCollider()).AddComponent(new ModelRenderer()));
+            });
         }
 
         private void Start(Action<TestScene> build)

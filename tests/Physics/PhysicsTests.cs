@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Tests.Framework;
 using WaveEngine.Common.Math;
+using WaveEngine.Components.Graphics3D;
 using WaveEngine.Framework;
 using WaveEngine.Framework.Graphics;
 using WaveEngine.Framework.Physics2D;
@@ -56,6 +57,24 @@ namespace Tests.Physics
                 Assert.Empty(hits);
                 Assert.True(y < -10);
             }
+        }
+
+        [Fact]
+        public void SphereComesToRestOnAStaticMeshThatStaysWhereItsEntityWasPlaced()
+        {
+            Entity ground = new Entity("ground")
+                .AddComponent(new Transform3D { Position = new Vector3(2, 0, 1), Scale = new Vector3(4, 1, 4) })
+                .AddComponent(Model.CreateCube(1))
+                .AddComponent(new MeshCollider())
+                .AddComponent(new RigidBody3D());
+            Entity ball = Body3D("ball", new Vector3(2, 3, 1), 1, new SphereCollider(), false);
+            EngineApplication game = Run(ground, ball);
+
+            game.Frames(120);
+
+            Vector3 place = ground.FindComponent<Transform3D>().Position;
+            Assert.Equal(new[] { 2f, 0f, 1f }, new[] { place.X, place.Y, place.Z });
+            Assert.Equal(1, ball.FindComponent<Transform3D>().Position.Y, 1);
         }
 
         [Theory]

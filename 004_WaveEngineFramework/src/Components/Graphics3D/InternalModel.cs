@@ -29,6 +29,11 @@ namespace WaveEngine.Components.Graphics3D
         internal BoundingBox BoundingBox;
 
         /// <summary>
+        /// The graphics device the meshes were loaded on.
+        /// </summary>
+        private GraphicsDevice graphicsDevice;
+
+        /// <summary>
         /// Gets or sets the asset path.
         /// </summary>
         public string AssetPath { get; set; }
@@ -48,6 +53,7 @@ namespace WaveEngine.Components.Graphics3D
         /// <param name="stream">The stream.</param>
         public void Load(GraphicsDevice graphicsDevice, Stream stream)
         {
+            this.graphicsDevice = graphicsDevice;
             using (BinaryReader reader = new BinaryReader(stream))
             {
                 int meshCount = reader.ReadInt32();
@@ -97,10 +103,23 @@ namespace WaveEngine.Components.Graphics3D
         }
 
         /// <summary>
-        /// Unloads the meshes.
+        /// Frees the buffers of the meshes that were uploaded, then drops the meshes.
         /// </summary>
         public void Unload()
         {
+            foreach (StaticMesh mesh in this.Meshes)
+            {
+                if (mesh.VertexBuffer.Bound)
+                {
+                    this.graphicsDevice.DestroyVertexBuffer(mesh.VertexBuffer);
+                }
+
+                if (mesh.IndexBuffer.Bound)
+                {
+                    this.graphicsDevice.DestroyIndexBuffer(mesh.IndexBuffer);
+                }
+            }
+
             this.Meshes.Clear();
         }
     }
