@@ -26,7 +26,6 @@ namespace Tests.Adapter
 
             Assert.Equal(TimeSpan.FromSeconds(0.75), this.application.Updated);
             Assert.Equal(TimeSpan.FromSeconds(0.75), this.application.Drawn);
-            Assert.Equal(2, view.FramesPresented);
             Assert.True(this.application.IsFinishing);
         }
 

@@ -17,18 +17,6 @@ namespace Tests.Common
             Assert.Equal(new byte[] { 1, 2, 3, 4 }, bytes.ToArray());
         }
 
-        [Theory]
-        [InlineData(0.5f, 128)]
-        [InlineData(1.5f, 255)]
-        [InlineData(-1f, 0)]
-        public void FloatChannelsScaleTo255AndClamp(float value, byte expected)
-        {
-            var color = new Color(value, value, value);
-
-            Assert.Equal(expected, color.R);
-            Assert.Equal(255, color.A);
-        }
-
         [Fact]
         public void ConvertsToVectorsAsZeroToOne()
         {

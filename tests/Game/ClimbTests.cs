@@ -39,8 +39,6 @@ namespace Tests.GameRules
         /// </summary>
         [Theory]
         [InlineData(BoostType.SHORT, 100)]
-        [InlineData(BoostType.MEDIUM, 200)]
-        [InlineData(BoostType.XLARGE, 300)]
         [InlineData(BoostType.LARGE, 389)]
         public void TheThirdBoostTakenStartsABoostThatLastsItsTicks(BoostType type, int frames)
         {

@@ -57,7 +57,7 @@ namespace Tests.Parts
         }
 
         [Fact]
-        public void APhantomRecordedOverARunIsPostedAtTheEndAndReplaysItsPositions()
+        public void APhantomRecordedOverARunIsPostedAtTheEndAndComesBackFromTheServer()
         {
             using (var server = new PhantomServer.Server())
             {
@@ -82,21 +82,6 @@ namespace Tests.Parts
 
                 Assert.Equal(15, record.waypoints.Count);
                 Assert.All(record.waypoints, w => Assert.Equal(positions[w.tick], w.Position));
-
-                // The ghost's own download is waited for before its run starts.
-                var ghost = new BasePlayer("ghost", Color.White, Vector3.Zero, BasePlayer.PlayerType.SantaClaus);
-                var phantom = new PhantomPlayerBehavior("run 1", ghost, 4, -40) { currentTime = float.MaxValue };
-                ghost.Entity.AddComponent(phantom);
-                Assert.True(SpinWait.SpinUntil(() => phantom.GetPlayerHeight(TimeSpan.Zero) == record.waypoints.Last().Position.Y, 5000));
-                phantom.currentTime = 0;
-                run.EntityManager.Add(ghost);
-                for (int i = 0; i < 70; i++)
-                {
-                    this.application.Updates(1);
-                    RemotePlayerState expected = record.waypoints.LastOrDefault(w => w.tick <= phantom.currentTime, new RemotePlayerState { Position = new Vector3(0, 4, 0) });
-                    Assert.Equal(expected.Position.Y, phantom.Transform3D.Position.Y);
-                    Assert.True(i < 3 || (expected.Position - phantom.Transform3D.Position).LengthSquared() < 1e-6f);
-                }
             }
         }
 

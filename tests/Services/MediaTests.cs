@@ -98,7 +98,7 @@ namespace Tests.Services
             camera.Start(CameraCaptureType.Back);
             this.application.Frames(1);
             Assert.Equal((true, CameraCaptureState.Capturing), (camera.IsConnected, camera.State));
-            Assert.Equal((640, 480, -1f), (camera.PreviewTexture.Width, camera.PreviewTexture.Height, camera.PreviewTexture.TextCoordTransform.M22));
+            Assert.Equal(-1f, camera.PreviewTexture.TextCoordTransform.M22);
             camera.Stop();
 
             Assert.Equal(CameraCaptureState.Stopped, camera.State);

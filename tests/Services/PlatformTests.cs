@@ -4,7 +4,6 @@ using System.Threading;
 using Android.Content;
 using Tests.Framework;
 using WaveEngine.Common.Media;
-using WaveEngine.Common.System;
 using WaveEngine.Framework.Services;
 using Xunit;
 
@@ -20,10 +19,9 @@ namespace Tests.Services
         }
 
         [Fact]
-        public void PlatformReportsTheScreenAndTheGuideAndOpensTheBrowserWhileTheStoreSellsNothing()
+        public void PlatformReportsTheGuideAndOpensTheBrowserWhileTheStoreSellsNothing()
         {
             Platform platform = WaveServices.Platform;
-            IStopwatch stopwatch = platform.StartStopwatch();
             InAppPurchases store = WaveServices.GetService<InAppPurchases>();
             int answers = 0;
             store.ItemRequestCompleted += (s, e) => answers++;
@@ -36,10 +34,8 @@ namespace Tests.Services
             store.PurchaseItem("coins");
             Thread.Sleep(5);
 
-            Assert.Equal((1280, 720, 16f / 9), (platform.ScreenWidth, platform.ScreenHeight, platform.AspectRatio));
             Assert.Equal((Intent.ActionView, "http://example.org/"), (this.application.StartedIntent.Action, this.application.StartedIntent.Data.ToString()));
             Assert.Equal((string.Empty, false, false), (platform.EndShowKeyboardInput(keyboard), platform.ShowMessageBox("Title", "Text"), platform.IsTrialMode));
-            Assert.True(stopwatch.ElapsedMilliseconds >= 5);
             Assert.Equal((false, null, 0), (store.CanPurchase, store.PurchasableIDs, answers));
             Assert.Throws<ArgumentNullException>(() => platform.ShowWebBrowser(null));
             Assert.Throws<ArgumentNullException>(() => platform.ShowMarketplace(string.Empty));

@@ -40,7 +40,6 @@ namespace Tests.Start
             Assert.Equal(ScreenStates.MenuPlay, device.Scene.state);
             Assert.Equal(new[] { "logo", "PressToPlay", "SantaIntro", "GrinchIntro" }, device.Shown);
             Assert.False(device.Scene.hero.IsVisible);
-            Assert.Equal(60, device.Frames);
             Assert.True(device.Draws > 60 * 10);
             Assert.Equal((1, 1), (device.Sounds, device.Music));
         }

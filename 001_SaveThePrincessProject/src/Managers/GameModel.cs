@@ -186,18 +186,20 @@ namespace SaveThePrincessProject.Managers
                 try
                 {
                     Stream stream = WaveServices.Storage.OpenStorageFile(GameModel.filename, WaveEngine.Common.IO.FileMode.Open);
-                    using BinaryReader reader = new BinaryReader(stream);
-                    int count = reader.ReadInt32();
-                    // A negative count throws here and a duplicate key throws at Add; both end in
-                    // the catch.
-                    this.values = new Dictionary<string, float>(count);
-                    for (int i = 0; i < count; i++)
+                    using (BinaryReader reader = new BinaryReader(stream))
                     {
-                        string key = reader.ReadString();
-                        float value = (float)reader.ReadDouble();
-                        this.values.Add(key, value);
+                        int count = reader.ReadInt32();
+                        // A negative count throws here and a duplicate key throws at Add; both end in
+                        // the catch.
+                        this.values = new Dictionary<string, float>(count);
+                        for (int i = 0; i < count; i++)
+                        {
+                            string key = reader.ReadString();
+                            float value = (float)reader.ReadDouble();
+                            this.values.Add(key, value);
+                        }
+                        stream.Close();
                     }
-                    stream.Close();
                 }
                 catch (Exception)
                 {

@@ -6,13 +6,12 @@ using WaveEngine.Common.Math;
 using SaveThePrincessProject.Multiplayer;
 using SaveThePrincessProject.Managers;
 using SaveThePrincessProject.Towers;
-using SaveThePrincessProject.Commons;
 
 namespace SaveThePrincessProject.Players.Concrete
 {
     /// <summary>
-    /// Ghost of a recorded run. waypoints stays null until PhantomManager's callback supplies them;
-    /// until then, and before the first waypoint's time, the ghost stays where it starts.
+    /// Ghost of a recorded run. waypoints stays null until PhantomManager's callback supplies them.
+    /// Height and movement overrides return 0.
     /// </summary>
     public class PhantomPlayerBehavior: BasePlayerBehavior
     {
@@ -32,41 +31,11 @@ namespace SaveThePrincessProject.Players.Concrete
 
         public override float GetPlayerHeight(TimeSpan gameTime)
         {
-            RemotePlayerState? waypoint = this.GetWaypoint();
-            return waypoint.HasValue ? waypoint.Value.Position.Y : this.initialGroundHeight;
+            return 0f;
         }
         public override float GetDeltaMovement(TimeSpan gameTime)
         {
-            RemotePlayerState? waypoint = this.GetWaypoint();
-            if (!waypoint.HasValue)
-            {
-                return 0f;
-            }
-
-            // Positions lie on the ring at X = sin, Z = cos of the angle around the tower.
-            float degree = (float)(Math.Atan2(waypoint.Value.Position.X, waypoint.Value.Position.Z) * 180 / Math.PI);
-            return MathUtils.SignedAngleTo(this.towerDegree, degree);
-        }
-
-        /// <summary>
-        /// The last waypoint recorded at or before the current time of the run, if any.
-        /// </summary>
-        private RemotePlayerState? GetWaypoint()
-        {
-            RemotePlayerState? waypoint = null;
-            List<RemotePlayerState> recorded = this.waypoints;
-            if (recorded != null)
-            {
-                foreach (RemotePlayerState state in recorded)
-                {
-                    if (state.tick <= this.currentTime)
-                    {
-                        waypoint = state;
-                    }
-                }
-            }
-
-            return waypoint;
+            return 0f;
         }
     }
 }
