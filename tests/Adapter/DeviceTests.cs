@@ -65,6 +65,8 @@ namespace Tests.Adapter
             this.application.OnKeyDown(Keycode.DpadUp, new KeyEvent(1));
             this.application.OnKeyUp(Keycode.DpadUp, new KeyEvent(1));
             this.application.OnGenericMotionEvent(stick);
+            var noPad = new MotionEvent(7, InputSourceType.Joystick, MotionEventActions.Move);
+            Assert.Equal((false, false, false), (this.application.OnKeyDown(Keycode.ButtonB, new KeyEvent(7)), this.application.OnKeyUp(Keycode.ButtonB, new KeyEvent(7)), this.application.OnGenericMotionEvent(noPad)));
             GamePadState pad = input.GamePadGetState(PlayerIndex.Two);
 
             Assert.Equal(ButtonState.Pressed, pad.Buttons.A);
@@ -93,6 +95,8 @@ namespace Tests.Adapter
 
             io.DeleteStorageFile(path);
             Assert.False(io.ExistsStorageFile(path));
+            File.WriteAllText(Path.Combine(this.application.AssetsFolder, "bundled.txt"), "packed");
+            Assert.Equal((true, false), (io.ExistsContentFile("bundled.txt"), io.ExistsContentFile(path)));
         }
     }
 }

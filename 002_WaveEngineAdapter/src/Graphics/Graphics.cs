@@ -493,7 +493,9 @@ namespace WaveEngine.Adapter.Graphics
         {
             this.shaderManager.ActiveShader.SetVertexArrayObject((uint)this.VertexBufferHandles[vertexBuffer.VertexBufferHandle], vertexBuffer.VertexBufferFormat);
             this.CacheBindIndexBuffer((uint)this.IndexBufferHandles[indexBuffer.IndexBufferHandle]);
-            GL20.DrawElements(GLHelpers.PrimitiveDrawMode(primitiveType), primitiveCount * (primitiveType == PrimitiveType.LineList ? 2 : 3), OpenTK.Graphics.ES20.All.UnsignedShort, IntPtr.Zero);
+            // The index offset counts 16-bit indices. ES 2.0 has no base vertex: callers upload only
+            // the vertices they draw, so vertexOffset is already applied to the buffer.
+            GL20.DrawElements(GLHelpers.PrimitiveDrawMode(primitiveType), primitiveCount * (primitiveType == PrimitiveType.LineList ? 2 : 3), OpenTK.Graphics.ES20.All.UnsignedShort, new IntPtr(indexOffset * sizeof(ushort)));
             GLHelpers.BindVertexArray(0);
         }
         #endregion

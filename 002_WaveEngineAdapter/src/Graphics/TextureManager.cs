@@ -63,9 +63,10 @@ namespace WaveEngine.Adapter.Graphics
 
                     GL.TexParameter(GLEnum.Texture2D, GLEnum.TextureWrapS, (int)GLEnum.ClampToEdge);
                     GL.TexParameter(GLEnum.Texture2D, GLEnum.TextureWrapT, (int)GLEnum.ClampToEdge);
-                    // Mipmap filtering only when more than one level is supplied. With a mipmap
-                    // filter and missing levels the texture would be incomplete under ES 2.0.
-                    if (texture.Levels > 1)
+                    // Mipmap filtering only when more than one level is uploaded (ETC1 uploads level 0
+                    // only). With a mipmap filter and missing levels the texture would be incomplete
+                    // under ES 2.0.
+                    if (texture.Levels > 1 && texture.Format != PixelFormat.ETC1_RGB8)
                     {
                         GL.TexParameter(GLEnum.Texture2D, GLEnum.TextureMinFilter, (int)GLEnum.LinearMipmapLinear);
                     }
@@ -313,10 +314,13 @@ namespace WaveEngine.Adapter.Graphics
 
             //we need to check that the gl status == gl_framebuffer_complete
             GLEnum status = GL.CheckFramebufferStatus(GLEnum.Framebuffer);
-            // Returns null on an incomplete framebuffer. The temporary framebuffer and
-            // renderbuffer are then not deleted and stay bound.
+            // Returns null on an incomplete framebuffer, after deleting the temporary framebuffer
+            // and renderbuffer and returning rendering to the default framebuffer.
             if (status != GLEnum.FramebufferComplete)
             {
+                GL.DeleteRenderbuffers(1, ref colorRenderBuffer);
+                GL.DeleteFramebuffers(1, ref framebuffer);
+                GL.BindFramebuffer(GLEnum.Framebuffer, 0);
                 return null;
             }
 

@@ -51,9 +51,17 @@ namespace WaveEngine.Adapter.IO
         /// </returns>
         public bool ExistsContentFile(string path)
         {
-            // This checks the regular file system, not the bundled assets that OpenContentFile
-            // reads.
-            return File.Exists(path);
+            // The bundled assets have no existence query, so the asset is opened as
+            // OpenContentFile does.
+            try
+            {
+                this.adapter.Context.Assets.Open(path).Dispose();
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         /// <summary>

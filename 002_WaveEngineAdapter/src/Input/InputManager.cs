@@ -164,21 +164,22 @@ namespace WaveEngine.Adapter.Input
         /// </returns>
         public DisplayOrientationState DisplayOrientationGetState()
         {
-            // Display.Orientation holds a rotation value: only 3 maps to landscape, and every
-            // other value, including 1, maps to portrait.
+            // Display.Orientation holds the rotation from the OUYA's natural landscape (TV)
+            // orientation: 0 and 2 map to landscape, and a quarter turn (1 or 3) to portrait.
             var display = this.adapter.Window.WindowManager.DefaultDisplay;
             var nativeOrientation = display.Orientation;
             DisplayOrientation orientation = DisplayOrientation.Portrait;
 
             switch (nativeOrientation)
             {
-                case 3:
+                case 0:
+                case 2:
                     orientation = DisplayOrientation.Landscape;
                     break;
                 case 1:
                     orientation = DisplayOrientation.Portrait;
                     break;
-                case 2:
+                case 3:
                 default:
                     orientation = DisplayOrientation.Portrait;
                     break;
@@ -207,8 +208,13 @@ namespace WaveEngine.Adapter.Input
         /// </summary>
         public bool OnOUYAKeyDown(Keycode keyCode, KeyEvent e)
         {
-            // The player number indexes a four-slot array; a value outside 0 to 3 would throw.
+            // The player number indexes a four-slot array; a device that is no pad (-1) has no
+            // slot, so its keys are left unhandled.
             int player = OuyaController.GetPlayerNumByDeviceId(e.DeviceId);
+            if (player < 0)
+            {
+                return false;
+            }
 
             switch (keyCode)
             {
@@ -279,13 +285,17 @@ namespace WaveEngine.Adapter.Input
                     break;
             }
 
-            // The event is always reported as handled, including for keys that no case matches.
+            // A pad's event is always reported as handled, including for keys that no case matches.
             return true;
         }
 
         public bool OnOUYAKeyUp(Keycode keyCode, KeyEvent e)
         {
             int player = OuyaController.GetPlayerNumByDeviceId(e.DeviceId);
+            if (player < 0)
+            {
+                return false;
+            }
 
             switch (keyCode)
             {
@@ -365,6 +375,10 @@ namespace WaveEngine.Adapter.Input
             if (e.Source == Android.Views.InputSourceType.Joystick)
             {
                 int player = OuyaController.GetPlayerNumByDeviceId(e.DeviceId);
+                if (player < 0)
+                {
+                    return false;
+                }
 
                 this.gamePadState[player].ThumbStricks.Left.X = e.GetAxisValue(Axis.X);
                 // The Y axes are negated so that pushing a stick up gives a positive value.
