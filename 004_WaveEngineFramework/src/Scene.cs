@@ -555,11 +555,11 @@ namespace WaveEngine.Framework
                     this.preSceneBehaviors.Clear();
                     this.postSceneBehaviors.Clear();
 
-                    // Disposes the managers
-                    this.entityManager.Dispose();
-                    this.behaviorManager.Dispose();
-                    this.renderManager.Dispose();
-                    this.physicsManager.Dispose();
+                    // Disposes the managers, which a scene never initialized does not have
+                    this.entityManager?.Dispose();
+                    this.behaviorManager?.Dispose();
+                    this.renderManager?.Dispose();
+                    this.physicsManager?.Dispose();
                 }
 
                 // This runs on the finalizer path too, and calls the global service from the

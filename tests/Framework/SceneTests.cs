@@ -84,6 +84,15 @@ namespace Tests.Framework
             Assert.Equal(AnimationState.Stopped, animation.State);
         }
 
+        [Fact]
+        public void ASceneNeverStartedDisposes()
+        {
+            var scene = new TestScene(s => { });
+            scene.Dispose();
+
+            Assert.True(scene.IsDisposed);
+        }
+
         private TestScene Start(Action<TestScene> build)
         {
             var scene = new TestScene(build);

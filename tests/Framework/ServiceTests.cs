@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using WaveEngine.Common;
+using WaveEngine.Common.Media;
 using SoundPool = Android.Media.SoundPool;
 using WaveEngine.Common.Math;
 using WaveEngine.Framework.Graphics;
@@ -23,13 +24,17 @@ namespace Tests.Framework
         {
             int once = 0;
             int repeated = 0;
+            int renamed = 0;
 
             WaveServices.TimerFactory.CreateTimer("once", TimeSpan.FromSeconds(0.09), () => once++, false);
             WaveServices.TimerFactory.CreateTimer("repeated", TimeSpan.FromSeconds(0.09), () => repeated++);
+            WaveServices.TimerFactory.CreateTimer("twice", TimeSpan.FromSeconds(0.09), () => renamed--, false);
+            WaveServices.TimerFactory.CreateTimer("twice", TimeSpan.FromSeconds(0.09), () => renamed++, false);
             this.application.Frames(33);
 
             Assert.Equal(1, once);
             Assert.Equal(5, repeated);
+            Assert.Equal(1, renamed);
         }
 
         [Fact]
@@ -58,6 +63,9 @@ namespace Tests.Framework
 
             Assert.True(WaveServices.Storage.ExistsStorageFile("framework-test.xml"));
             Assert.Equal(new[] { 3, 1, 4 }, WaveServices.Storage.Read<List<int>>("framework-test.xml"));
+            WaveServices.Storage.SetKnownTypes(new[] { typeof(BestScore) });
+            WaveServices.Storage.Write<Score>(new BestScore { Value = 7 });
+            Assert.Equal(7, WaveServices.Storage.Read<Score>().Value);
         }
 
         [Theory]
@@ -118,9 +126,31 @@ namespace Tests.Framework
             Assert.NotNull(WaveServices.SoundPlayer.Play(beep));
             Assert.Null(WaveServices.SoundPlayer.Play(beep));
             this.application.Frames(1);
-            Assert.NotNull(WaveServices.SoundPlayer.Play(beep));
+            SoundInstance instance = WaveServices.SoundPlayer.Play(beep);
+            Assert.NotNull(instance);
+            int playing = SoundPool.Playing;
+            WaveServices.SoundPlayer.StopAllSounds();
 
             Assert.Equal(2, SoundPool.Plays - plays);
+            Assert.Equal((playing - 1, false), (SoundPool.Playing, instance.IsValidInstance));
+        }
+
+        [Fact]
+        public void MusicFadesOutLinearlyOverItsTransition()
+        {
+            File.WriteAllBytes(Path.Combine(this.application.AssetsFolder, "song.mp3"), new byte[64]);
+            var music = WaveServices.MusicPlayer;
+            music.Play(new MusicInfo("song.mp3"));
+            music.SetTransitionTime(TimeSpan.FromSeconds(0.5));
+
+            music.Play(new MusicInfo("song.mp3"));
+            this.application.Frames(15);
+            Assert.Equal(0.5f, music.Volume, 2);
+            this.application.Frames(46);
+            music.Stop();
+            this.application.Frames(15);
+
+            Assert.Equal(0.5f, music.Volume, 2);
         }
 
         /// <summary>Writes an asset package: header, type and version, compressed flag, then the data.</summary>
@@ -137,6 +167,15 @@ namespace Tests.Framework
                     data(body);
                 }
             }
+        }
+
+        public class Score
+        {
+            public int Value { get; set; }
+        }
+
+        public class BestScore : Score
+        {
         }
 
         private class Near : IEqualityComparer<float>

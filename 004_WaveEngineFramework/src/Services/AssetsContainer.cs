@@ -234,8 +234,9 @@ namespace WaveEngine.Framework.Services
             }
 
             // The asset is cached only after a successful load, so a header or type mismatch
-            // leaves no entry. This path does not change numTotalLoadedAssets.
+            // leaves no entry or count.
             this.loadedAssets.Add(name, new WritableTuple<int, ILoadable>(1, asset));
+            numTotalLoadedAssets++;
 
             return asset;
         }

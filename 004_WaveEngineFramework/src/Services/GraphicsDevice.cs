@@ -188,9 +188,11 @@ namespace WaveEngine.Framework.Services
         /// </summary>
         public void UnsetBuffers()
         {
-            // The cached buffers are not cleared here. A later bind of the same buffer is
-            // therefore skipped even though the provider has unset it.
+            // The cached buffers are cleared too, so a later bind of the same buffer reaches the
+            // provider.
             this.graphics.UnsetBuffers();
+            this.cachedVertexBuffer = null;
+            this.cachedIndexBuffer = null;
         }
 
         /// <summary>

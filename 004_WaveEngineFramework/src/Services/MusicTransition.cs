@@ -108,9 +108,8 @@ namespace WaveEngine.Framework.Services
         protected override void Update(TimeSpan elapsedTime)
         {
             float progressAsFloat = 1f - (float)(this.remainingTime.TotalMilliseconds / this.totalTime.TotalMilliseconds);
-            // This interpolates from the volume as it stands this frame. At progress 1 the result
-            // is 0 whatever that volume was.
-            this.musicPlayer.Volume = MathHelper.Lerp(this.musicPlayer.Volume, 0.0f, MathHelper.Clamp(progressAsFloat, 0.0f, 1.0f));
+            // This interpolates from the captured volume, so the fade is linear over its length.
+            this.musicPlayer.Volume = MathHelper.Lerp(this.volume, 0.0f, MathHelper.Clamp(progressAsFloat, 0.0f, 1.0f));
         }
     }
 
@@ -152,7 +151,7 @@ namespace WaveEngine.Framework.Services
                 // First half: remainingTime runs from totalTime down to halfTime. Example: total
                 // 2000 ms, half 1000 ms and remaining 1500 ms give progress 0.5.
                 float progressAsFloat = 1f - (float)((this.remainingTime.TotalMilliseconds - this.halfTime.TotalMilliseconds) / (this.totalTime.TotalMilliseconds - this.halfTime.TotalMilliseconds));
-                this.musicPlayer.Volume = MathHelper.Lerp(this.musicPlayer.Volume, 0.0f, MathHelper.Clamp(progressAsFloat, 0.0f, 1.0f));
+                this.musicPlayer.Volume = MathHelper.Lerp(this.volume, 0.0f, MathHelper.Clamp(progressAsFloat, 0.0f, 1.0f));
             }
             else
             {

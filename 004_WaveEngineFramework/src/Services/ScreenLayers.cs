@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using WaveEngine.Common;
 using WaveEngine.Framework.Graphics;
 
@@ -297,8 +298,8 @@ namespace WaveEngine.Framework.Services
         {
             if (!this.disposed)
             {
-                // Both the active and the queued scenes are ended and disposed. The finalizer path
-                // touches none of them.
+                // Both the active and the queued scenes are ended and disposed, each once. The
+                // finalizer path touches none of them.
                 if (disposing)
                 {
                     if (this.diagnosticsManager != null)
@@ -312,7 +313,7 @@ namespace WaveEngine.Framework.Services
                         scene.Dispose();
                     }
 
-                    foreach (var scene in this.nextScreens)
+                    foreach (var scene in this.nextScreens.Except(this.activeScreens))
                     {
                         scene.BaseEnd();
                         scene.Dispose();

@@ -255,13 +255,15 @@ namespace WaveEngine.Framework.Services
                 throw new ObjectDisposedException("SoundPlayer");
             }
 
-            // Valid instances are taken out of tracking and their bank's SoundCount goes down.
-            // Invalid ones stay in the list for Update to prune.
+            // Valid instances are silenced, disposed and taken out of tracking, and their bank's
+            // SoundCount goes down. Invalid ones stay in the list for Update to prune.
             for (int index = soundsPlaying.Count - 1; index >= 0; index--)
             {
                 var sound = soundsPlaying[index];
                 if (sound.IsValidInstance)
                 {
+                    sound.Pause();
+                    sound.Dispose();
                     soundsPlaying.RemoveAt(index);
 
                     SoundBank bank;
@@ -299,8 +301,13 @@ namespace WaveEngine.Framework.Services
             {
                 if (disposing)
                 {
-                    // Only the references are dropped. The banks and instances themselves are not
-                    // disposed here.
+                    // Only the references and the banks' destroy handlers are dropped. The banks
+                    // and instances themselves are not disposed here.
+                    foreach (SoundBank bank in this.banks.Values)
+                    {
+                        bank.OnDestroy -= this.UnregisterSoundBank;
+                    }
+
                     this.banks.Clear();
                     this.soundsPlaying.Clear();
                 }

@@ -85,7 +85,7 @@ namespace WaveEngine.Framework.Services
         /// <param name="fileName">The name of the file.</param>
         public void Delete(string fileName)
         {
-            if (string.IsNullOrEmpty("fileName"))
+            if (string.IsNullOrEmpty(fileName))
             {
                 throw new ArgumentNullException("fileName");
             }
@@ -109,7 +109,7 @@ namespace WaveEngine.Framework.Services
         /// <returns>True if the file exists, false otherwise.</returns>
         public bool Exists(string path)
         {
-            if (string.IsNullOrEmpty("path"))
+            if (string.IsNullOrEmpty(path))
             {
                 throw new ArgumentNullException("path");
             }
@@ -314,8 +314,8 @@ namespace WaveEngine.Framework.Services
         /// <param name="value">The object to save.</param>
         public void Write<T>(T value)
         {
-            // The file is named after T, but the data contract root is the runtime type below.
-            // Saving a derived instance this way stores the derived contract under the base name.
+            // The file is named after T, and T is the data contract root, so Read<T>() reads it
+            // back.
             this.Write<T>(typeof(T).Name, value);
         }
 
@@ -336,9 +336,9 @@ namespace WaveEngine.Framework.Services
             // Write returns.
             using (Stream stream = this.io.CreateStorageFile(fileName))
             {
-                // The runtime type, not T, sets the root contract. Reading it back as T therefore
-                // needs that runtime type in the known types.
-                this.writer(value.GetType(), stream, value);
+                // T, not the runtime type, sets the root contract, so Read<T> reads it back. A
+                // derived instance needs its runtime type in the known types.
+                this.writer(typeof(T), stream, value);
             }
         }
 

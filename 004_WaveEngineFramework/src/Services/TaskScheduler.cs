@@ -83,7 +83,7 @@ namespace WaveEngine.Framework.Services
                 // the end of the action. With minInterval 2s and an action that ends after 0.5s,
                 // Completed fires at about 2s.
                 task.Time -= gameTime;
-                if (task.Time < TimeSpan.Zero && (task.TaskState == TaskState.None || task.TaskState == TaskState.Waiting))
+                if (task.Time < TimeSpan.Zero && task.TaskState == TaskState.Waiting)
                 {
                     // The task is marked Finished and removed before OnCompleted, so a handler
                     // that creates tasks appends them to the list, and the loop reaches them later

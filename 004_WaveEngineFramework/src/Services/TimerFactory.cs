@@ -337,7 +337,8 @@ namespace WaveEngine.Framework.Services
                     for (int i = 0; i < this.addTimers.Count; i++)
                     {
                         Timer timer = this.addTimers[i];
-                        this.activeTimers.Add(timer.Name, timer);
+                        // A name created twice before this Update keeps the timer created last.
+                        this.activeTimers[timer.Name] = timer;
                     }
 
                     this.addTimers.Clear();
