@@ -479,9 +479,6 @@ namespace WaveEngine.Materials
             if (this.CubeMapLighting == null && !string.IsNullOrEmpty(this.cubeMap))
             {
                 this.CubeMapLighting = assets.LoadAsset<TextureCube>(this.cubeMap);
-                // Loading the cube map leaves image based lighting disabled, so callers must
-                // enable it explicitly after initialization.
-                this.ImageBasedLightingEnabled = false;
             }
         }
 

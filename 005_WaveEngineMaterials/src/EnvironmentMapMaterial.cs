@@ -317,6 +317,7 @@ namespace WaveEngine.Materials
                 this.AmbientLightColor.ToVector3(ref this.shaderParameters.AmbientLightColor);
 
                 this.DiffuseColor.ToVector3(ref this.shaderParameters.DiffuseColor);
+                this.shaderParameters.SpecularPower = this.SpecularPower;
 
                 this.shaderParameters.EyePosition = this.renderManager.Camera.Position;
 

@@ -330,7 +330,6 @@ namespace WaveEngine.Materials
 
                 this.shaderParameters.SpecularPower = this.SpecularPower;
                 this.shaderParameters.ReferenceAlpha = this.ReferenceAlpha;
-                this.Parameters = this.shaderParameters;
 
                 // The slot layout is 0 diffuse, 1 normal map, 2 light map. The normal map is bound
                 // for every technique, DiffuseMap included.
@@ -351,6 +350,8 @@ namespace WaveEngine.Materials
 
                     this.shaderParameters.Light = this.light;
                 }
+
+                this.Parameters = this.shaderParameters;
 
                 // Slot 0 is also bound whenever normal mapping is off, because that selects the
                 // DiffuseMap technique whatever TextureEnabled says.

@@ -45,5 +45,17 @@ namespace Tests.Common
             Assert.Equal(2, buffer.VertexCount);
             Assert.Equal((3f, 7, 9f), (second.Position.Z, (int)second.Color.A, second.TexCoord.Y));
         }
+
+        [Fact]
+        public void SkinningGivesAWeightBelowTheThresholdToTheOtherBone()
+        {
+            var vertex = new SkinnedVertex(new Vector3(1, 2, 3), Vector3.Up, Vector2.Zero, new Byte4 { Y = 1 }, new Vector2(0.96875f, 0.03125f));
+            var buffer = new SkinnedVertexBuffer(SkinnedVertex.VertexFormat);
+            buffer.SetData(new[] { vertex });
+
+            new SkinnedMesh(0, 1, 0, 0, buffer, null).SetBones(new[] { Matrix.Identity, Matrix.Identity }, false);
+
+            Assert.Equal(new Vector3(1, 2, 3), Marshal.PtrToStructure<SkinnedVertex>(buffer.Data).Position);
+        }
     }
 }

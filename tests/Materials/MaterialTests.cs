@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using OpenTK.Graphics.ES20;
 using Tests.Adapter;
+using Tests.Framework;
 using WaveEngine.Common.Graphics;
 using WaveEngine.Common.Math;
 using WaveEngine.Framework;
@@ -50,6 +51,9 @@ namespace Tests.Materials
             Assert.Equal("BasicEffectDiffuseColorLighting", plain.CurrentTechnique);
             plain.ImageBasedLightingEnabled = true;
             Assert.Equal("BasicEffectDiffuseColorIBL", plain.CurrentTechnique);
+            var lit = new BasicMaterial(Color.Red, "Content/Cube.wpk", DefaultLayers.Opaque) { LightingEnabled = true, ImageBasedLightingEnabled = true };
+            lit.Initialize(WaveServices.Assets.Global);
+            Assert.Equal("BasicEffectDiffuseColorIBL", lit.CurrentTechnique);
 
             var textured = this.Again(() => new BasicMaterial("Content/A.wpk"));
             Assert.Equal("BasicEffectDiffuseColor", textured.CurrentTechnique);
@@ -91,7 +95,7 @@ namespace Tests.Materials
             var material = new EnvironmentMapMaterial("Content/A.wpk", "Content/Cube.wpk");
             this.Again(() => new EnvironmentMapMaterial((Texture)null, null));
             material.Initialize(WaveServices.Assets.Global);
-            this.Apply(material, "EnvironmentMapFresnel", 7, new[] { 0.5f, 1, 1, 1 }, material.Texture, material.EnvironmentMap);
+            this.Apply(material, "EnvironmentMapFresnel", 7, new[] { 0.5f, 1, 1, 1, 64 }, material.Texture, material.EnvironmentMap);
             material.LightingEnabled = true;
             Assert.Equal("EnvironmentMapFresnelLighting", material.CurrentTechnique);
             material.FresnelFactorEnabled = false;
@@ -104,6 +108,13 @@ namespace Tests.Materials
             var plain = new NormalMappingMaterial(string.Empty, "Content/B.wpk");
             plain.Initialize(WaveServices.Assets.Global);
             this.Apply(plain, "NormalMapping", 8, new[] { 1f, 1, 1, 64 }, null, plain.NormalMap);
+            var scene = new TestScene(s => s.EntityManager.Add(new PointLight("point", new Vector3(1, 2, 3))));
+            scene.Initialize(WaveServices.GraphicsDevice);
+            scene.RenderManager.SetActiveCamera(this.renderManager.Camera.Owner);
+            var lit = new NormalMappingMaterial(string.Empty, "Content/B.wpk");
+            lit.Initialize(WaveServices.Assets.Global);
+            lit.Apply(scene.RenderManager);
+            Assert.Equal(new[] { 1f, 2, 3 }, GL.Uniform(GL.GetUniformLocation(GL.Program, "Parameters")).Skip(12).Take(3));
             plain.NormalMappingEnabled = false;
             Assert.Equal("DiffuseMap", plain.CurrentTechnique);
 

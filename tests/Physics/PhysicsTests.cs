@@ -114,6 +114,48 @@ namespace Tests.Physics
         }
 
         [Theory]
+        [InlineData(false, false)]
+        [InlineData(false, true)]
+        [InlineData(true, false)]
+        [InlineData(true, true)]
+        public void ColliderBoundsFollowAnOffCentreModelTurnedInPlaceAndAfterItsBoundsAreRefreshed(bool mesh, bool refreshed)
+        {
+            var transform = new Transform3D();
+            var model = new CubeModel { BoundingBox = new BoundingBox { Min = new Vector3(1, -0.1f, -0.1f), Max = new Vector3(3, 0.1f, 0.1f) } };
+            Collider3D collider = mesh ? new MeshCollider() : new BoxCollider();
+            EngineApplication game = Run(new Entity("bar").AddComponent(transform).AddComponent(model).AddComponent(collider));
+            game.Frames(1);
+            transform.Rotation = new Vector3(0, 0, MathHelper.PiOver2);
+            game.Frames(2);
+            if (refreshed)
+            {
+                model.BoundingBoxRefreshed = true;
+                game.Frames(1);
+                model.BoundingBoxRefreshed = false;
+                game.Frames(1);
+            }
+
+            // A point near the far end of the turned bar.
+            var end = new BoundingSphere(Vector3.Transform(new Vector3(2.9f, 0, 0), transform.LocalWorld), 0.05f);
+            var camera = new Camera { BoundingFrustum = new BoundingOrientedBox(end.Center, new Vector3(0.05f), Quaternion.Identity).ConvertToFrustum() };
+            Assert.True(collider is BoxCollider box ? box.Intersects(ref end) : collider.ContainIn(camera));
+        }
+
+        [Fact]
+        public void AFixedJointTakesTheBreakPointSetBeforeItStartsAndAnUnstartedBodyDisposes()
+        {
+            Entity ball = Body2D("ball", 100, 0, 20, new RigidBody2D());
+            Entity ground = Body2D("ground", 100, 100, 200, new RigidBody2D { IsKinematic = true });
+            var joint = new WaveEngine.Framework.Physics2D.FixedJoint(ground) { BreakPoint = 5 };
+            ball.AddComponent(joint);
+            EngineApplication game = Run(ball, ground);
+            game.Frames(1);
+
+            Assert.Equal(5, joint.BreakPoint);
+            new RigidBody2D().Dispose();
+        }
+
+        [Theory]
         [InlineData(Physic2DCategory.Cat1)]
         [InlineData((Physic2DCategory)2)]
         public void BodyFallsOntoTheGroundAndRaisesACollisionWhenItCollidesWithTheGroundsCategory(Physic2DCategory groundCategory)

@@ -12,7 +12,7 @@ namespace WaveEngine.Common.Graphics
 	{
 		/// <summary>
 		/// Bone weights below this are ignored; with weights 0.97 and 0.03 only the first bone
-		/// contributes.
+		/// contributes, with a weight of 1.
 		/// </summary>
 		private const float Threshold = 0.05f;
 
@@ -100,6 +100,17 @@ namespace WaveEngine.Common.Graphics
                     Vector2 blendWeights = vToSkin.BlendWeights;
 					float w0 = blendWeights.X;
 					float w1 = blendWeights.Y;
+
+					// A weight below the threshold goes to the other bone, so the weights used still
+					// sum to one.
+					if (w0 >= Threshold && w1 < Threshold)
+					{
+						w0 += w1;
+					}
+					else if (w1 >= Threshold && w0 < Threshold)
+					{
+						w1 += w0;
+					}
 
 					// If neither weight reaches the threshold, the vertex is copied unchanged from
 					// its bind pose.

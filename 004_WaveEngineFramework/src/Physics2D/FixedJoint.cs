@@ -35,6 +35,7 @@ namespace WaveEngine.Framework.Physics2D
         {
             // Needs RigidBodyB, which ResolveDependencies sets before Initialize runs.
             this.physicsJoint2D = this.Owner.Scene.PhysicsManager.Simulation2D.CreateFixedJoint(this.RigidBodyA.PhysicsBody, this.RigidBodyB.PhysicsBody);
+            this.physicsJoint2D.BreakPoint = this.breakpoint;
             base.Initialize();
         }
 

@@ -524,11 +524,11 @@ namespace WaveEngine.Framework.Physics2D
         /// <param name="disposing">If set to <c>true</c> it release all resources.</param>
         private void Dispose(bool disposing)
         {
-            // Repeat calls do nothing. The body is removed from the simulation only if an owner
-            // exists.
+            // Repeat calls do nothing. The body is removed from the simulation only if it was
+            // created and an owner exists.
             if (!this.disposed)
             {
-                if (disposing)
+                if (disposing && this.PhysicsBody != null)
                 {
                     // Free managed resources
                     this.PhysicsBody.OnCollision -= this.OnCollision;

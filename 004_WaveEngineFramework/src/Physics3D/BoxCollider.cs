@@ -136,7 +136,7 @@ namespace WaveEngine.Framework.Physics3D
             // Bounds are rebuilt first, because a model refresh sets the dirty flags used below.
             this.BoundingBoxInitialize();
 
-            if (this.positionDirty || this.internalPosition != this.Transform3D.Position)
+            if (this.positionDirty || this.internalPosition != this.Transform3D.Position || this.internalScale != this.Transform3D.Scale || this.internalQuaternion != this.Transform3D.Orientation)
             {
                 this.positionDirty = false;
                 this.internalPosition = this.Transform3D.Position;
@@ -206,6 +206,7 @@ namespace WaveEngine.Framework.Physics3D
                 this.boundingInitialized = true;
                 this.positionDirty = true;
                 this.scaleDirty = true;
+                this.internalQuaternion = this.BoundingBox.Orientation;
             }
         }
 

@@ -158,6 +158,9 @@ namespace WaveEngine.Framework.Physics3D
                 this.InitialBoundingBox = BoundingOrientedBox.CreateFromBoundingBox(this.Model.BoundingBox);
                 this.boundingBox = this.InitialBoundingBox;
                 this.boundingInitialized = true;
+                this.positionDirty = true;
+                this.scaleDirty = true;
+                this.internalQuaternion = this.boundingBox.Orientation;
             }
         }
 
@@ -169,7 +172,7 @@ namespace WaveEngine.Framework.Physics3D
         {
             this.BoundingBoxInitialize();
 
-            if (this.positionDirty || (this.internalPosition != this.Transform3D.Position))
+            if (this.positionDirty || (this.internalPosition != this.Transform3D.Position) || (this.internalScale != this.Transform3D.Scale) || (this.internalQuaternion != this.Transform3D.Orientation))
             {
                 this.positionDirty = false;
                 this.internalPosition = this.Transform3D.Position;
