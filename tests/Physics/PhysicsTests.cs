@@ -142,16 +142,20 @@ namespace Tests.Physics
         }
 
         [Fact]
-        public void AFixedJointTakesTheBreakPointSetBeforeItStartsAndAnUnstartedBodyDisposes()
+        public void AFixedOrPrismaticJointTakesTheBreakPointSetBeforeItStartsAndAnUnstartedBodyDisposes()
         {
             Entity ball = Body2D("ball", 100, 0, 20, new RigidBody2D());
             Entity ground = Body2D("ground", 100, 100, 200, new RigidBody2D { IsKinematic = true });
+            Entity box = Body2D("box", 300, 0, 20, new RigidBody2D());
             var joint = new WaveEngine.Framework.Physics2D.FixedJoint(ground) { BreakPoint = 5 };
+            var slide = new PrismaticJoint2D(ground, Vector2.Zero, Vector2.Zero, new Vector2(1, 0)) { BreakPoint = 6 };
             ball.AddComponent(joint);
-            EngineApplication game = Run(ball, ground);
+            box.AddComponent(slide);
+            EngineApplication game = Run(ball, ground, box);
             game.Frames(1);
 
             Assert.Equal(5, joint.BreakPoint);
+            Assert.Equal(6, slide.BreakPoint);
             new RigidBody2D().Dispose();
         }
 

@@ -269,6 +269,7 @@ namespace WaveEngine.Framework.Physics2D
             this.physicsJoint2D.LimitEnabled = this.limitEnabled;
             this.physicsJoint2D.LowerLimit = this.lowerLimit;
             this.physicsJoint2D.UpperLimit = this.upperLimit;
+            this.physicsJoint2D.BreakPoint = this.breakpoint;
 
             base.Initialize();
         }
