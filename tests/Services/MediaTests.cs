@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Tests.Framework;
@@ -8,6 +10,7 @@ using WaveEngine.Framework.Services;
 using WaveEngine.Framework.Sound;
 using Xunit;
 using MediaPlayer = Android.Media.MediaPlayer;
+using SoundPool = Android.Media.SoundPool;
 using MusicPlayer = WaveEngine.Framework.Services.MusicPlayer;
 
 namespace Tests.Services
@@ -132,6 +135,43 @@ namespace Tests.Services
 
             Assert.Equal(("take.wav", false), (sound.Path, microphone.IsRecording));
             Assert.NotEqual(0u, sound.SoundEffect.SoundHandle);
+        }
+
+        [Fact]
+        public void TwoPlaysOfOneSoundPauseApartAndTheSoundIsDestroyedAfterOneOfThem()
+        {
+            File.WriteAllBytes(Path.Combine(this.application.AssetsFolder, "beep.wpk"), new byte[53].Concat("RIFF\0\0\0\0WAVEfmt "u8.ToArray()).ToArray());
+            ISoundManager sounds = this.application.Adapter.SoundManager;
+            var sound = new SoundBase { Path = "beep.wpk" };
+            int playing = SoundPool.Playing;
+
+            sounds.UploadSound(sound);
+            SoundInstance first = sounds.CreateInstance(sound), second = sounds.CreateInstance(sound);
+            first.Play();
+            second.Play();
+            first.Pause();
+            second.Pause();
+            Assert.Equal(playing, SoundPool.Playing);
+            second.Dispose();
+            sounds.DestroySound(sound);
+        }
+
+        [Fact]
+        public void TheMicrophoneRestartedAtOnceReadsOnOneThreadAndStopsWithoutAFile()
+        {
+            Microphone microphone = WaveServices.GetService<Microphone>();
+            var threads = new ConcurrentDictionary<int, bool>();
+            microphone.DataAvailable += (s, e) => threads[Environment.CurrentManagedThreadId] = true;
+
+            microphone.Start("first.wav");
+            Assert.True(SpinWait.SpinUntil(() => threads.Count > 0, 5000));
+            microphone.Stop();
+            threads.Clear();
+            microphone.Start();
+            Thread.Sleep(300);
+            microphone.Stop();
+
+            Assert.Single(threads);
         }
 
         private void Asset(string name)

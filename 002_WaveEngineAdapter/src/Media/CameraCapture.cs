@@ -251,8 +251,10 @@ namespace WaveEngine.Adapter.Media
             {
                 try
                 {
-                    // UpdateTexImage must run on the GL thread; failures are swallowed and the
-                    // flag stays set, so the next Update tries again.
+                    // UpdateTexImage must run on the GL thread. The flag is cleared first, so a
+                    // frame that arrives meanwhile sets it again; a failure sets it back, so the
+                    // next Update tries again.
+                    this.updateSurface = false;
                     this.surfaceTexture.UpdateTexImage();
 
                     this.surfaceTexture.GetTransformMatrix(stMatrix);
@@ -262,10 +264,10 @@ namespace WaveEngine.Adapter.Media
                     Matrix.ToEngineFlippedYMatrix(ref textCoordTransform, stMatrix);
 
                     PreviewTexture.TextCoordTransform = textCoordTransform;
-                    this.updateSurface = false;
                 }
                 catch (Exception)
                 {
+                    this.updateSurface = true;
                 }
             }
         }
@@ -275,6 +277,11 @@ namespace WaveEngine.Adapter.Media
         /// </summary>
 		void IDisposable.Dispose()
 		{
+			this.Stop();
+			if (this.isInitialized)
+			{
+				this.surfaceTexture.Release();
+			}
 		}
 
         /// <summary>

@@ -247,6 +247,10 @@ namespace WaveEngine.Adapter.Media
         /// </summary>
 		void IDisposable.Dispose()
 		{
+			if (this.videoPlayerIfz != null)
+			{
+				this.videoPlayerIfz.Dispose();
+			}
 		}
 	}
 }

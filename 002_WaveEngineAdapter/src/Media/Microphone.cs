@@ -34,6 +34,7 @@ namespace WaveEngine.Adapter.Media
         private string recordSoundPath;
         private uint currentSoundHandle;
         private SoundBase recordedSound;
+        private Thread readThread;
         /// <summary>
         /// This size is used only for the probe recorder in the constructor; Start replaces it with
         /// the platform minimum.
@@ -180,8 +181,8 @@ namespace WaveEngine.Adapter.Media
             
             // Each Start launches a new read thread, which ends when the recorder leaves the
             // recording state.
-            new Thread(new ParameterizedThreadStart(this.ReadLoop))
-                .Start();
+            this.readThread = new Thread(new ParameterizedThreadStart(this.ReadLoop));
+            this.readThread.Start();
         }
 
         /// <summary>
@@ -200,11 +201,21 @@ namespace WaveEngine.Adapter.Media
             {
                 recorder.Stop();
 
+                // The read thread is waited for, unless Stop runs on it from a DataAvailable
+                // handler, so it neither writes to a finished file nor reads the next recorder.
+                if (Thread.CurrentThread != this.readThread)
+                {
+                    this.readThread.Join();
+                }
+
+                recorder.Release();
+
                 if (writer != null)
                 {
                     // Disposing the writer finishes the WAV file before it is uploaded as a sound
                     // with the same format.
                     writer.Dispose();
+                    writer = null;
 
                     this.recordedSound = new SoundBase();
                     this.recordedSound.Path = this.RecordSoundPath;

@@ -42,7 +42,7 @@ namespace WaveEngine.Adapter.Media
                     }
                     else
                     {
-                        // Restores the last Volume set, which is 0 if Volume was never assigned.
+                        // Restores the last Volume set, 1 if Volume was never assigned.
                         this.currentVolume = this.unmutedVolume;
                         this.player.SetVolume(this.currentVolume, this.currentVolume);
                     }
@@ -143,6 +143,7 @@ namespace WaveEngine.Adapter.Media
         {
             this.adapter = adapter;
             this.playerState = MusicState.Stopped;
+            this.unmutedVolume = this.currentVolume = 1.0f;
             // The player is created here and never set to null afterwards, so the null checks in
             // this class never fail after construction.
             this.player = new MediaPlayer();
@@ -232,6 +233,7 @@ namespace WaveEngine.Adapter.Media
         /// </summary>
         public void Dispose()
         {
+            this.player.Release();
             GC.SuppressFinalize(this);
         }
     }

@@ -167,17 +167,18 @@ namespace WaveEngine.Adapter.Media
             var soundId = (int)this.SoundHandles[sound.SoundHandle];
             this.soundPool.Unload(soundId);
 
-            // Stop and destroy all the instances.
-            for (int index = 0; index < this.references[soundId].Count; index++)
+            // Stop and destroy all the instances; the loop runs backwards because DestroyInstance
+            // takes each one out of the list.
+            for (int index = this.references[(int)sound.SoundHandle].Count - 1; index >= 0; index--)
             {
                 // Each instance is stopped before it is destroyed, because StopInstance needs the
                 // instance handle that DestroyInstance removes.
-                this.StopInstance(this.references[soundId][index]);
-                this.DestroyInstance(this.references[soundId][index]);
+                this.StopInstance(this.references[(int)sound.SoundHandle][index]);
+                this.DestroyInstance(this.references[(int)sound.SoundHandle][index]);
             }
 
             // Remove references and handles for destroyed sound instances.
-            this.references.Remove(soundId);
+            this.references.Remove((int)sound.SoundHandle);
             this.SoundHandles.Remove(sound.SoundHandle);
         }
 
@@ -193,8 +194,8 @@ namespace WaveEngine.Adapter.Media
             SoundInstance instanceCreated = new SoundInstance();
             instanceCreated.Parent = this;
             instanceCreated.InstanceHandle = this.instanceCount;
-            // An instance maps to its sound's engine handle, and Play, Pause and Stop later pass
-            // that value to the pool as its sound id.
+            // An instance maps to its sound's engine handle, which Play turns into the pool's
+            // sound id.
             this.InstanceHandles[this.instanceCount] = sound.SoundHandle;
 
             // Add instance reference to dictionary of references
@@ -209,15 +210,14 @@ namespace WaveEngine.Adapter.Media
         /// <param name="instance">The instance.</param>
         public void PlayInstance(SoundInstance instance)
         {
-            var soundId = (int)(uint)this.InstanceHandles[instance.InstanceHandle];
+            var soundId = (int)this.SoundHandles[(uint)this.InstanceHandles[instance.InstanceHandle]];
             
             // A loop count of -1 repeats forever and 0 plays once; 10 is the stream priority and
             // 1.0 the playback rate.
             int sampleID = this.soundPool.Play(soundId, instance.Volume, instance.Volume, 10, instance.Loop == true ? -1 : 0, 1.0f);
 
-            // Streams are keyed by sound, not by instance, so a second play of the same sound
-            // replaces the stream id that the first one stored.
-            this.StreamIDHandles[soundId] = sampleID;
+            // Streams are keyed by instance, so plays of the same sound keep their own stream ids.
+            this.StreamIDHandles[(int)instance.InstanceHandle] = sampleID;
         }
 
         /// <summary>
@@ -226,11 +226,11 @@ namespace WaveEngine.Adapter.Media
         /// <param name="instance">The instance.</param>
         public void PauseInstance(SoundInstance instance)
         {
-            var soundId = (int)(uint)this.InstanceHandles[instance.InstanceHandle];
+            var instanceId = (int)instance.InstanceHandle;
 
-            if (this.StreamIDHandles.ContainsKey(soundId))
+            if (this.StreamIDHandles.ContainsKey(instanceId))
             {
-                this.soundPool.Pause(this.StreamIDHandles[soundId]);
+                this.soundPool.Pause(this.StreamIDHandles[instanceId]);
             }
         }
 
@@ -240,14 +240,14 @@ namespace WaveEngine.Adapter.Media
         /// <param name="instance">The instance.</param>
         public void StopInstance(SoundInstance instance)
         {
-            var soundId = (int)(uint)this.InstanceHandles[instance.InstanceHandle];
+            var instanceId = (int)instance.InstanceHandle;
 
-            if (this.StreamIDHandles.ContainsKey(soundId))
+            if (this.StreamIDHandles.ContainsKey(instanceId))
             {
-                this.soundPool.Stop(this.StreamIDHandles[soundId]);
+                this.soundPool.Stop(this.StreamIDHandles[instanceId]);
                 // Removing the stream id means a later Pause or Stop does nothing until the sound
                 // is played again.
-                this.StreamIDHandles.Remove(soundId);
+                this.StreamIDHandles.Remove(instanceId);
             }
         }
 
@@ -271,6 +271,8 @@ namespace WaveEngine.Adapter.Media
             // nothing.
             if (instance.IsValidInstance)
             {
+                this.references[(int)(uint)this.InstanceHandles[instance.InstanceHandle]].Remove(instance);
+                this.StreamIDHandles.Remove((int)instance.InstanceHandle);
                 this.InstanceHandles.Remove(instance.InstanceHandle);
                 instance.Parent = null;
                 instance.InstanceHandle = 0;

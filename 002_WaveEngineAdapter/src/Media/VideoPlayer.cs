@@ -301,16 +301,18 @@ namespace WaveEngine.Adapter.Media
             {
                 try
                 {
+                    // The flag is cleared first, so a frame that arrives meanwhile sets it again.
+                    this.updateSurface = false;
                     this.surfaceTexture.UpdateTexImage();
                     this.surfaceTexture.GetTransformMatrix(this.stMatrix);
                     // The surface matrix is converted with Y flipped to match the engine's texture
                     // coordinates.
                     Matrix.ToEngineFlippedYMatrix(ref this.textCoordTransform, this.stMatrix);
                     this.VideoTexture.TextCoordTransform = this.textCoordTransform;
-                    this.updateSurface = false;
                 }
                 catch (Exception)
                 {
+                    this.updateSurface = true;
                 }
             }
         }
@@ -320,6 +322,14 @@ namespace WaveEngine.Adapter.Media
         /// </summary>
         public void Dispose()
         {
+            if (this.isInitialized)
+            {
+                this.mediaPlayer.Release();
+                this.surfaceTexture.Release();
+                uint handle = this.VideoTexture.TextureHandle;
+                OpenTK.Graphics.ES20.GL.DeleteTextures(1, ref handle);
+                this.isInitialized = false;
+            }
         }
 
         private void Initialize()

@@ -29,6 +29,12 @@ namespace Android.Graphics
             Android.Opengl.Matrix.SetIdentityM(mtx, 0);
         }
 
+        /// <summary>Releases the surface texture; no more frames are latched.</summary>
+        public void Release()
+        {
+            this.framePending = false;
+        }
+
         /// <summary>A producer queues a frame.</summary>
         internal void QueueFrame()
         {

@@ -51,6 +51,12 @@ namespace Android.Media
             return sizeInBytes;
         }
 
+        /// <summary>Releases the recorder's resources.</summary>
+        public void Release()
+        {
+            this.RecordingState = RecordState.Stopped;
+        }
+
         /// <summary>Releases the recorder.</summary>
         public void Dispose()
         {

@@ -101,6 +101,13 @@ namespace Android.Media
             this.CurrentPosition = 0;
         }
 
+        /// <summary>Releases the player, ending playback.</summary>
+        public void Release()
+        {
+            this.Reset();
+            this.surface = null;
+        }
+
         /// <summary>Moves to a position in milliseconds.</summary>
         public void SeekTo(int msec)
         {
