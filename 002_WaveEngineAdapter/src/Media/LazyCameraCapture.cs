@@ -163,6 +163,10 @@ namespace WaveEngine.Adapter.Media
         /// </summary>
 		void IDisposable.Dispose()
 		{
+			if (this.cameraCapture != null)
+			{
+				((IDisposable)this.cameraCapture).Dispose();
+			}
 		}
 	}
 }
