@@ -41,6 +41,23 @@ namespace Tests.GameRules
             Assert.Null(segment.CreateLedge(0, 10, ledgeType: LedgeType.OrangeSpring));
         }
 
+        /// <summary>A breakable ledge that broke and fell is put back whole by Reset, and falls again.</summary>
+        [Fact]
+        public void ABrokenLedgeIsPutBackWholeAndFallsAgain()
+        {
+            BaseLedge breakable = null;
+            this.application.Start(new OneSegmentBuilder(s => breakable = s.CreateLedge(140, 10, ledgeType: LedgeType.Breakable)));
+            Lands(breakable, this.santa);
+            this.application.Updates(70);
+            Assert.False(breakable.entity.IsVisible);
+
+            breakable.Reset();
+            Assert.Equal((10f, true), (breakable.Position.Y, breakable.entity.IsVisible));
+            Lands(breakable, this.santa);
+            this.application.Updates(2);
+            Assert.True(breakable.entity.IsVisible && breakable.Position.Y < 10);
+        }
+
         private static bool Lands(BaseLedge ledge, BasePlayer player)
         {
             return ledge.CollisionCondition(ref player);

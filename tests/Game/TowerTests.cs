@@ -43,5 +43,23 @@ namespace Tests.GameRules
             Assert.Equal(boosts, added.boosts.Count);
             Assert.True(!shortOnly || added.boosts.TrueForAll(b => b.type == BoostType.SHORT));
         }
+
+        /// <summary>With the hero on segment 10, segments 0 to 6 go and the three below it stay.</summary>
+        [Fact]
+        public void OldSegmentsGoButTheThreeBelowTheHero()
+        {
+            ClimbScene scene = this.application.Start(new OneSegmentBuilder(s => { }));
+            var builder = new ReinforcementTowerBuilder(7);
+            var tower = new Tower(builder) { heroBehavior = scene.HeroBehavior };
+            for (int i = 1; i < 10; i++)
+            {
+                builder.UpdateTower(this, new SegmentChangedEventArgs(i));
+            }
+
+            scene.HeroBehavior.Transform3D.Position.Y = 10 * Segment.height + 1;
+            tower.UpdateTower(this, new SegmentChangedEventArgs(10));
+
+            Assert.Equal(7, Tower.Segments[0].index);
+        }
     }
 }

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Android.Views;
 using SaveThePrincessProject.Commons;
+using SaveThePrincessProject.Managers;
 using SaveThePrincessProject.Multiplayer;
 using SaveThePrincessProject.Players;
 using SaveThePrincessProject.Players.Concrete;
@@ -117,15 +119,61 @@ namespace Tests.Parts
                 "<Segment index='1' posY='20' type='Normal'><Ledge angle='90' height='2' type='WindowOut' id='d' target='0'/>" +
                 "<Ledge angle='120' height='6' type='Breakable' id='e'/></Segment></Level>");
 
-            new Tower(Directories.LevelsPath + "parts.xml");
+            // After a builder tower, a file tower resets its ledges in place.
+            new Tower(new OneSegmentBuilder(s => { }));
+            new Tower(Directories.LevelsPath + "parts.xml").Reset();
 
             Assert.Equal(new[] { (0, 0f, SegmentType.Door), (1, 20f, SegmentType.Normal) }, Tower.Segments.Select(s => (s.index, s.posY, s.type)));
             Assert.Equal(
                 new[] { ("a", LedgeType.Fixed, 4.5f, true), ("b", LedgeType.Colored, 8f, false), ("c", LedgeType.WindowIn, 12f, false), ("d", LedgeType.WindowOut, 22f, false), ("e", LedgeType.Breakable, 26f, false) },
                 Tower.Segments.SelectMany(s => s.ledges).Select(l => (l.id, l.type, l.posY, l.coin != null)));
-            Assert.Equal(Color.Red, ((BasicMaterial)Tower.Segments[0].ledges[1].entity.FindComponent<MaterialsMap>().DefaultMaterial).DiffuseColor);
+            Assert.Equal(new[] { Color.White, Color.Red }, Tower.Segments[0].ledges.Take(2).Select(l => ((BasicMaterial)l.entity.FindComponent<MaterialsMap>().DefaultMaterial).DiffuseColor));
             Boost boost = Tower.Segments[0].boosts.Single();
             Assert.Equal((BoostType.SHORT, 5f), (boost.type, boost.entity.FindComponent<Transform3D>().Position.Y));
+        }
+
+        /// <summary>A chase leg of 0.75 s far below the hero climbs the chaser's vertical speed and ends there.</summary>
+        [Fact]
+        public void AChaseLegEndsAtItsTargetHeight()
+        {
+            BasePlayer grinch = null;
+            PartsScene.Start(s =>
+            {
+                grinch = PlayerFactory.CreateAIPlayer(BasePlayer.PlayerType.Grinch);
+                s.EntityManager.Add(grinch);
+            });
+            var chaser = grinch.Entity.FindComponent<ChaserAIPlayerBehavior>();
+            chaser.UpdateDifficultyParameters(0.2f, 10f);
+            chaser.Transform3D.Position.Y = -30;
+            chaser.mode = ChaserAIPlayerBehavior.MODE.WAIT;
+            for (int i = 0; i < 100 && chaser.mode != ChaserAIPlayerBehavior.MODE.CHASE; i++)
+            {
+                this.application.Updates(1);
+            }
+
+            for (int i = 0; i < 100 && chaser.mode == ChaserAIPlayerBehavior.MODE.CHASE; i++)
+            {
+                this.application.Updates(1);
+            }
+
+            Assert.Equal(-20f, chaser.Transform3D.Position.Y, 0.3f);
+        }
+
+        /// <summary>An extra boost bought with the pad's X leaves the button steady while another is affordable.</summary>
+        [Fact]
+        public void TheBoostButtonStaysWhileAnotherBoostIsAffordable()
+        {
+            WaveServices.ViewportManager.Activate(480, 800, ViewportManager.StretchMode.Uniform);
+            var scene = new SantaClausJumpScene();
+            WaveServices.ScreenLayers.AddScene(scene).Apply();
+            GameModel.Instance.TotalCoins = 6000;
+            scene.UpdateState(ScreenStates.InGame);
+            this.application.Updates(100);
+            this.application.OnKeyDown(Keycode.ButtonX, new KeyEvent(0));
+            this.application.Updates(30);
+            this.application.OnKeyUp(Keycode.ButtonX, new KeyEvent(0));
+
+            Assert.Equal((3500f, 1f), (GameModel.Instance.TotalCoins, scene.extraBoostButton.Entity.FindComponent<Transform2D>().Opacity));
         }
 
         [Fact]

@@ -42,7 +42,7 @@ namespace SaveThePrincessProject.Effects
                 })
                 .AddComponent(new AnimationUI())
                 .AddComponent(new Sprite(Directories.TexturePath + "stainTexture.wpk"))
-                .AddComponent(new SpriteRenderer(DefaultLayers.Opaque));
+                .AddComponent(new SpriteRenderer(DefaultLayers.GUI));
 
             this.animation = this.entity.FindComponent<AnimationUI>();
 

@@ -170,14 +170,14 @@ namespace SaveThePrincessProject.Players
 
             if (!this.player.locked)
             {
-                // Sources are read in order and each overwrites delta: keyboard overrides gamepad,
-                // and accelerometer overrides both. A locked player gets 0.
+                // Sources are read in order and each overwrites delta: a pressed arrow key overrides
+                // the gamepad, and accelerometer overrides both. A locked player gets 0.
                 if (this.inputService.GamePadState.IsConnected)
                 {
                     delta = this.HandlerJoystick(gameTime);
                 }
 
-                if (this.inputService.KeyboardState.IsConnected)
+                if (this.inputService.KeyboardState.IsConnected && this.HandleKeyboard(gameTime) != 0)
                 {
                     delta = this.HandleKeyboard(gameTime);
                 }

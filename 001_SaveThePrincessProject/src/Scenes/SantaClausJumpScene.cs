@@ -294,7 +294,7 @@ namespace SaveThePrincessProject.Scenes
                         this.hero.BoostCount = 3;
                         this.hero.Entity.FindComponentOfType<BasePlayerBehavior>().DoBoost(BoostType.XLARGE);
 
-                        if(GameModel.Instance.TotalCoins > extraBoostPrice)
+                        if(GameModel.Instance.TotalCoins <= extraBoostPrice)
                             this.extraBoostButton.Hide();
                     }
                 };

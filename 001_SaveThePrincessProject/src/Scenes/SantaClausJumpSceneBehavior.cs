@@ -69,9 +69,9 @@ namespace SaveThePrincessProject.Scenes
           this.scene.hero.BoostCount = 3;
           this.scene.hero.Entity.FindComponentOfType<BasePlayerBehavior>().DoBoost(BoostType.XLARGE);
 
-          // The button is hidden only while more than 2500 coins remain; UpdateLabels also resets
-          // its entity visibility on every frame from the capped total.
-          if (GameModel.Instance.TotalCoins > 2500)
+          // The button is hidden once 2500 coins or fewer remain; UpdateLabels also resets its
+          // entity visibility on every frame from the capped total.
+          if (GameModel.Instance.TotalCoins <= 2500)
           {
             this.scene.extraBoostButton.Hide();
           }

@@ -36,8 +36,7 @@ namespace SaveThePrincessProject.Towers
         public static Color ambientColor = Color.White * 0.5f;
         protected ITowerBuilder builder;
         /// <summary>
-        /// Static and only ever set to true, so after one builder tower every later tower resets as
-        /// dynamic.
+        /// Static: set by the last tower built, true for a builder tower and false for a file one.
         /// </summary>
         public static bool isDynamic = false;
 
@@ -49,6 +48,7 @@ namespace SaveThePrincessProject.Towers
         
         public Tower(string filename) : this()
         {            
+            isDynamic = false;
             LoadSegments(filename);
         }
 
@@ -170,8 +170,8 @@ namespace SaveThePrincessProject.Towers
             Segment s = Segments[0];
             while (s.index < inxLastSegment)
             {
-                s = Segments[0];
                 RemoveSegment(s);
+                s = Segments[0];
             }        
         }
 

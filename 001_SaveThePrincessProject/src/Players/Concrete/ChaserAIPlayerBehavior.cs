@@ -248,7 +248,7 @@ namespace SaveThePrincessProject.Players.Concrete
             float horizontalDelta = this.DistanceToHero();
 
             // Height is computed from the time elapsed in the leg rather than added up per frame.
-            float yDelta = (this.targetWaypoint.height - this.initialWaypoint.height) / this.targetWaypoint.travelTime;
+            float yDelta = this.targetWaypoint.height - this.initialWaypoint.height;
             this.Transform3D.Position.Y = Linear(this.currentTravelTime, this.initialWaypoint.height, yDelta, this.targetWaypoint.travelTime);
 
             // Within 2 degrees of the hero, angular movement stops. Otherwise the whole leg's

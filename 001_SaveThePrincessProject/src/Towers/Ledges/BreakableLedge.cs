@@ -77,9 +77,14 @@ namespace SaveThePrincessProject.Towers.Ledges
 
         public override void Reset()
         {
-            // Changes only the cached position field, not the entity transform.
+            // Puts the fallen ledge back at its height, shown, with a FallBehavior that has not
+            // fallen yet.
             this.position.Y = this.posY;
+            this.Position = this.position;
+            this.entity.IsVisible = true;
             this.entity.IsActive = false;
+            this.entity.RemoveComponent<Legdes.FallBehavior>();
+            this.entity.AddComponent(new Legdes.FallBehavior());
             this.broken = false;
         }
     }

@@ -22,7 +22,9 @@ namespace SaveThePrincessProject.Towers.Legdes
             : base(angle, posY, hasCoin)
         {
             this.color = color;
-            // Each coloured ledge gets its own material so its tint does not change other ledges.
+            // Each coloured ledge gets its own material so its tint does not change other ledges;
+            // the base class's model with the shared material is taken off first.
+            this.entity.RemoveComponent<MaterialsMap>().RemoveComponent<Model>().RemoveComponent<ModelRenderer>();
             this.entity.AddComponent(new MaterialsMap(new BasicMaterial(Commons.Directories.TexturePath + "to_atrezzo_navidad.wpk") 
             {
                 LightingEnabled = true,
@@ -30,9 +32,6 @@ namespace SaveThePrincessProject.Towers.Legdes
             }))
                 .AddComponent(new Model(Commons.Directories.ModelsPath + "Atrezzo/Brick.wpk"))
                 .AddComponent(new ModelRenderer());
-            // DefaultMaterial is read from the first MaterialsMap; the base class already added
-            // one with the shared material, and if it is returned the tint would change every
-            // fixed ledge.
             this.colorMaterial = this.entity.FindComponent<MaterialsMap>().DefaultMaterial as BasicMaterial;
 
             this.Initialization();
