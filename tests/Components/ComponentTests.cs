@@ -162,7 +162,7 @@ namespace Tests.Components
 
                 w.Write(2);
                 w.Write('A');
-                w.Write('B');
+                w.Write('*');
                 w.Write(10);
                 w.Write(0f);
                 w.Write(2);
@@ -174,7 +174,7 @@ namespace Tests.Components
             grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(30, GridUnitType.Fixed) });
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
-            var text = new TextBlock { Text = "AB", FontPath = "font.wpk", Margin = new Thickness(2, 3, 0, 0) };
+            var text = new TextBlock { Text = "A?", FontPath = "font.wpk", Margin = new Thickness(2, 3, 0, 0) };
             text.SetValue(GridControl.RowProperty, 1);
             text.SetValue(GridControl.ColumnProperty, 1);
             grid.Add(text);

@@ -117,6 +117,84 @@ namespace Tests.Services
             this.application.Frames(1);
 
             Assert.Equal((102, new Vector3(5, 6, 0)), (GL.Elements - elements, this.FirstLineVertex()));
+            scene.RenderManager.LineBatch2D.DrawLine(new Vector2(5, 6), new Vector2(7, 8), Color.Green);
+            this.application.Frames(1);
+            Assert.Equal(Color.Green, MemoryMarshal.Cast<byte, VertexPositionColor>(GL.Contents(GL.Bound(All.ArrayBuffer)))[0].Color);
+        }
+
+        [Fact]
+        public void ATriangleOnTheActivatedVirtualScreenJoinsItsEdgesAtItsCorners()
+        {
+            WaveServices.ViewportManager.Activate(480, 800, ViewportManager.StretchMode.Uniform);
+            TestScene scene = this.Start(s => { });
+
+            scene.RenderManager.LineBatch2D.DrawTriangleVM(new Vector2(0, 0), new Vector2(100, 0), new Vector2(0, 100), Color.Red);
+            this.application.Frames(1);
+
+            Vector3[] ends = MemoryMarshal.Cast<byte, VertexPositionColor>(GL.Contents(GL.Bound(All.ArrayBuffer))).ToArray().Select(v => v.Position).ToArray();
+            Assert.Equal(new[] { ends[1], ends[3], ends[5] }, new[] { ends[2], ends[4], ends[0] });
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void LinesPastWhatSixteenBitIndicesReachDrawFromIndicesThatDoNotWrap(bool threeDimensional)
+        {
+            TestScene scene = this.Start(s => s.EntityManager.Add(new Entity("camera").AddComponent(new Camera())));
+            for (int i = 0; i < 40000; i++)
+            {
+                if (threeDimensional)
+                {
+                    scene.RenderManager.LineBatch3D.DrawLine(Vector3.Zero, Vector3.One, Color.Red);
+                }
+                else
+                {
+                    scene.RenderManager.LineBatch2D.DrawLine(Vector2.Zero, Vector2.One, Color.Red);
+                }
+            }
+
+            int elements = GL.Elements;
+            this.application.Frames(1);
+
+            ushort[] indices = MemoryMarshal.Cast<byte, ushort>(GL.Contents(GL.Bound(All.ElementArrayBuffer))).ToArray();
+            Assert.Equal((80000, indices.Length), (GL.Elements - elements, indices.Distinct().Count()));
+        }
+
+        [Fact]
+        public void ThreeDimensionalLinesQueuedWithoutACameraAreDroppedAndEachParaboleTakesItsLength()
+        {
+            TestScene scene = this.Start(s => { });
+            LineBatch3D lines = scene.RenderManager.LineBatch3D;
+            lines.DrawLine(Vector3.Zero, Vector3.One, Color.Red);
+            this.application.Frames(1);
+            scene.EntityManager.Add(new Entity("camera").AddComponent(new Camera()));
+            Vector3 at = Vector3.Zero;
+            Matrix transform = Matrix.Identity;
+            Color color = Color.Red;
+            float radius = 0.5f, length = 1;
+            lines.DrawParabole(ref at, 0, 0, ref transform, ref color, ref radius, ref radius);
+            lines.DrawParabole(ref at, 0, 0, ref transform, ref color, ref radius, ref length);
+            int elements = GL.Elements;
+            this.application.Frames(1);
+
+            float[] heights = MemoryMarshal.Cast<byte, VertexPositionColor>(GL.Contents(GL.Bound(All.ArrayBuffer))).ToArray().Select(v => v.Position.Y).ToArray();
+            Assert.Equal((52, 2 * heights[..26].Max()), (GL.Elements - elements, heights[26..].Max()));
+        }
+
+        [Fact]
+        public void RemovingACameraThatIsNotTheActiveOneKeepsTheActiveCamera()
+        {
+            var active = new Camera();
+            Entity other = new Entity("other").AddComponent(new Camera());
+            TestScene scene = this.Start(s =>
+            {
+                s.EntityManager.Add(new Entity("active").AddComponent(active));
+                s.EntityManager.Add(other);
+            });
+
+            scene.EntityManager.Remove(other);
+
+            Assert.Same(active, scene.RenderManager.Camera);
         }
 
         [Fact]

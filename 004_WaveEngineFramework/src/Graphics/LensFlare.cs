@@ -268,8 +268,8 @@ namespace WaveEngine.Framework.Graphics
         /// <returns>True if both objects are the same.</returns>
         public static bool operator ==(Line a, Line b)
         {
-            // Equality compares only the endpoints and ignores Color.
-            return a.StartPoint == b.StartPoint && a.EndPoint == b.EndPoint;
+            // Equality compares the endpoints and the color.
+            return a.StartPoint == b.StartPoint && a.EndPoint == b.EndPoint && a.Color == b.Color;
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace WaveEngine.Framework.Graphics
         /// <summary>
         /// The maximum primitives per draw call
         /// </summary>
-        private const int MaxPrimitivePerDraw = 65535;
+        private const int MaxPrimitivePerDraw = 32768;
         #endregion
 
         #region Attributes
@@ -302,9 +302,15 @@ namespace WaveEngine.Framework.Graphics
         /// <param name="color">The triangle color 0-255</param>
         public void DrawTriangleVM(ref Vector2 a, ref Vector2 b, ref Vector2 c, ref Color color)
         {
-            this.DrawLineVM(ref a, ref b, ref color);
-            this.DrawLineVM(ref b, ref c, ref color);
-            this.DrawLineVM(ref c, ref a, ref color);
+            // Each corner is translated once, as two edges share it.
+            if (this.viewportManager.IsActivated)
+            {
+                this.viewportManager.TranslatePosition(ref a);
+                this.viewportManager.TranslatePosition(ref b);
+                this.viewportManager.TranslatePosition(ref c);
+            }
+
+            this.DrawTriangle(ref a, ref b, ref c, ref color);
         }
 
         /// <summary>
@@ -626,9 +632,10 @@ namespace WaveEngine.Framework.Graphics
 
                 int vertexOffsetStart = 0;
 
-                // Each pass draws at most MaxPrimitivePerDraw lines. For example, 70000 lines are
-                // drawn as 65535 and then 4465, the second pass starting at vertex 131070. This
-                // loop also brings numOfLines back to zero for the next frame.
+                // Each pass draws at most MaxPrimitivePerDraw lines, as many as 16-bit indices
+                // reach. For example, 40000 lines are drawn as 32768 and then 7232, the second pass
+                // starting at vertex 65536. This loop also brings numOfLines back to zero for the
+                // next frame.
                 while (this.numOfLines > 0)
                 {
                     int primitiveToDraw = Math.Min(this.numOfLines, MaxPrimitivePerDraw);
@@ -668,6 +675,12 @@ namespace WaveEngine.Framework.Graphics
         /// </summary>
         public void Dispose()
         {
+            // Nothing was created before the first DrawLine, so there is nothing to release.
+            if (!this.isInitialize)
+            {
+                return;
+            }
+
             this.graphicsDevice.DestroyIndexBuffer(this.indexBuffer);
             this.graphicsDevice.DestroyVertexBuffer(this.vertexBuffer);
 
@@ -774,7 +787,7 @@ namespace WaveEngine.Framework.Graphics
                 this.vertexBuffer.SetData<VertexPositionColor>(this.vertexBufferData, newBufferSize);
                 this.graphicsDevice.BindVertexBuffer(this.vertexBuffer);
 
-                // The indices are capped at one draw call's worth (65535 lines, 131070 indices),
+                // The indices are capped at one draw call's worth (32768 lines, 65536 indices),
                 // because the chunked draws in Render reuse the same index range.
                 int numIndices = Math.Min(newBufferSize, MaxPrimitivePerDraw * 2);
                 this.UpdateIndexBufferSize(numIndices);

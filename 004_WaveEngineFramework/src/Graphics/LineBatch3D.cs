@@ -37,7 +37,7 @@ namespace WaveEngine.Framework.Graphics
         /// Maximo numero de primitivas que puede dibujar el linebatch en cada
         /// llamada a Draw
         /// </summary>
-        private const int MaxPrimitivePerDraw = ushort.MaxValue;
+        private const int MaxPrimitivePerDraw = (ushort.MaxValue + 1) / 2;
 
         /// <summary>
         /// Lineas que componen una esfera
@@ -53,6 +53,11 @@ namespace WaveEngine.Framework.Graphics
         /// Numero de puntos del semicirculo
         /// </summary>
         private static int semiCirclePoints = 0;
+
+        /// <summary>
+        /// Radio y largo con los que se calculo el semicirculo
+        /// </summary>
+        private static Vector2 semicircleSize;
 
         /// <summary>
         /// The graphics device
@@ -441,9 +446,9 @@ namespace WaveEngine.Framework.Graphics
         /// <param name="lenght">Largo</param>
         public void DrawParabole(ref Vector3 translateVector, float xAngle, float yAngle, ref Matrix transform, ref Color color, ref float radius, ref float lenght)
         {
-            // The semicircle points are built only once; later radius and length arguments do not
-            // rebuild them.
-            if (unitSemicircle == null)
+            // The semicircle points are rebuilt whenever the radius or length differs from the
+            // last build.
+            if (unitSemicircle == null || semicircleSize != new Vector2(radius, lenght))
             {                
                 InitializeSemicircle(ref radius, ref lenght);
             }
@@ -793,10 +798,11 @@ namespace WaveEngine.Framework.Graphics
                 this.UpdateVertexBuffer();
             }
 
-            // The vertex data is still brought up to date when no camera is given; only the
-            // drawing is skipped.
+            // The vertex data is still brought up to date when no camera is given; the drawing is
+            // skipped and this frame's lines are dropped.
             if (camera == null)
             {
+                this.numOfLines = 0;
                 return;
             }
 
@@ -810,13 +816,11 @@ namespace WaveEngine.Framework.Graphics
                 uint startIndex = 0;
 
                 // The loop reduces numOfLines to zero, which is what resets the per-frame counter.
-                // When the camera is null or nothing was built, it returns before this loop and
-                // the counter is not reset.
                 while (numOfLines > 0)
                 {
-                    // Each draw holds at most ushort.MaxValue lines. With 70000 lines, the first
-                    // draw covers 65535 lines and the second covers 4465 lines, starting at vertex
-                    // 131070.
+                    // Each draw holds at most 32768 lines, 65536 16-bit indices. With 40000 lines,
+                    // the first draw covers 32768 lines and the second covers 7232 lines, starting
+                    // at vertex 65536.
                     int numLinesToDraw = Math.Min(numOfLines, MaxPrimitivePerDraw);
                     int numVertexToDraw = numLinesToDraw * 2;
                     this.vertexBuffer.SetData(this.vertexBufferData, numVertexToDraw, (int)startIndex);
@@ -945,8 +949,8 @@ namespace WaveEngine.Framework.Graphics
             // step is 0.25, and (int)(π/0.25) * 2 + 2 = 26 points are allocated.
             double resolution = radius / 2;
             Vector3 vector = Vector3.Zero, point = Vector3.Zero, initpoint = Vector3.Zero, endPoint = Vector3.Zero;
-            // The shape is stored in a static array on first use. The radius and length of the
-            // first call decide the shape for every later DrawParabole and DrawSemicircle call.
+            // The shape is stored in a static array with the radius and length it was built for.
+            semicircleSize = new Vector2(radius, lenght);
             semiCirclePoints = ((int)(Math.PI / resolution)) * 2 + 2;
             unitSemicircle = new Vector3[semiCirclePoints];
             float x, y;

@@ -183,9 +183,9 @@ namespace WaveEngine.Framework.Graphics
         /// </returns>
         public static bool operator ==(Material a, Material b)
         {
-            bool result = false;
-            // If either side is null the result is false, including null == null. A material with
-            // a null AssetPath throws when compared with another material.
+            bool result = object.ReferenceEquals(a, null) && object.ReferenceEquals(b, null);
+            // If only one side is null the result is false, and null == null is true. A material
+            // with a null AssetPath throws when compared with another material.
             if (!object.ReferenceEquals(a, null) &&
                 !object.ReferenceEquals(b, null))
             {

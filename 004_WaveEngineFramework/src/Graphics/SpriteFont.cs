@@ -288,8 +288,8 @@ namespace WaveEngine.Framework.Graphics
                 }
             }
 
-            // '*' character. Works well for most fonts. :)
-            return 42;
+            // The '*' glyph, or the first glyph of a font that has none.
+            return Math.Max(Array.IndexOf(this.characterMap, '*'), 0);
         }
 
         /// <summary>
@@ -363,9 +363,9 @@ namespace WaveEngine.Framework.Graphics
                 size_may_change = false;
             }
 
-            // Spacing is also added after the last glyph, so the width of "A" is its left bearing
-            // plus its width, plus the clamped right bearing plus spacing.
-            size.X += Math.Max(lastWidth, 0) + this.spacing;
+            // As at a line break, the last glyph adds its clamped right bearing and no spacing, so
+            // the width of "A" is its left bearing plus its width plus the clamped right bearing.
+            size.X += Math.Max(lastWidth, 0);
 
             size.Y += newLineCount * this.lineSpacing;
 

@@ -604,8 +604,11 @@ namespace WaveEngine.Framework.Managers
         {
             if (component is Camera)
             {
-                // Removing any camera clears the active camera, even if it is not the active one.
-                this.Camera = null;
+                // Only removing the active camera clears it.
+                if (this.Camera == component)
+                {
+                    this.Camera = null;
+                }
             }
             else if (component is DirectionalLightProperties)
             {
