@@ -145,11 +145,11 @@ namespace Tests.Services
             {
                 if (threeDimensional)
                 {
-                    scene.RenderManager.LineBatch3D.DrawLine(Vector3.Zero, Vector3.One, Color.Red);
+                    scene.RenderManager.LineBatch3D.DrawLine(Vector3.Zero, Vector3.One * (1 + (i / 32768)), Color.Red);
                 }
                 else
                 {
-                    scene.RenderManager.LineBatch2D.DrawLine(Vector2.Zero, Vector2.One, Color.Red);
+                    scene.RenderManager.LineBatch2D.DrawLine(Vector2.Zero, Vector2.One * (1 + (i / 32768)), Color.Red);
                 }
             }
 
@@ -158,6 +158,8 @@ namespace Tests.Services
 
             ushort[] indices = MemoryMarshal.Cast<byte, ushort>(GL.Contents(GL.Bound(All.ElementArrayBuffer))).ToArray();
             Assert.Equal((80000, indices.Length), (GL.Elements - elements, indices.Distinct().Count()));
+            // The second draw uploads the lines past the first 32768, which end at 2.
+            Assert.Equal(2, MemoryMarshal.Cast<byte, VertexPositionColor>(GL.Contents(GL.Bound(All.ArrayBuffer)))[1].Position.Y);
         }
 
         [Fact]

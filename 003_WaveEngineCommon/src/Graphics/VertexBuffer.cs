@@ -88,10 +88,10 @@ namespace WaveEngine.Common.Graphics
                 // Pinning stops the GC from moving the array while its address is being copied
                 // from.
                 GCHandle pinData = GCHandle.Alloc(data, GCHandleType.Pinned);
-                IntPtr pinPointer = pinData.AddrOfPinnedObject();
+                IntPtr pinPointer = pinData.AddrOfPinnedObject() + (offset * this.VertexBufferFormat.Stride);
 
-                // Size in bytes, e.g. stride 32 with 100 vertices gives 3200. The offset argument
-                // is not applied here.
+                // Size in bytes, e.g. stride 32 with 100 vertices gives 3200, copied from the
+                // vertex at offset on.
                 int size = this.VertexBufferFormat.Stride * count;
                 this.bufferData = Marshal.AllocHGlobal(size);
 
