@@ -313,14 +313,14 @@ namespace WaveEngine.Framework
             this.CreateScene();
 
             // ResolveDependencies
-            foreach (SceneBehavior scene in this.preSceneBehaviors)
+            foreach (SceneBehavior sceneBehavior in this.preSceneBehaviors)
             {
-                scene.ResolveDependencies();
+                sceneBehavior.ResolveDependencies();
             }
 
-            foreach (SceneBehavior scene in this.postSceneBehaviors)
+            foreach (SceneBehavior sceneBehavior in this.postSceneBehaviors)
             {
-                scene.ResolveDependencies();
+                sceneBehavior.ResolveDependencies();
             }
             
             // All entities are initialized
