@@ -299,8 +299,8 @@ namespace WaveEngine.Framework.Graphics
 
             // Reverse of the screen mapping in Project: pixel x = width/2 becomes NDC 0. The
             // source argument is passed by ref and is overwritten with these NDC values.
-            source.X = (((source.X) / ((float)this.width)) * 2f) - 1;
-            source.Y = -((((source.Y) / ((float)this.height)) * 2f) - 1);
+            source.X = ((source.X / this.width) * 2f) - 1;
+            source.Y = -(((source.Y / this.height) * 2f) - 1);
             source.Z = (source.Z - this.minZ) / (this.maxZ - this.minZ);
 
             Vector3 dest = Vector3.Transform(source, matrix);
@@ -358,13 +358,13 @@ namespace WaveEngine.Framework.Graphics
         /// </summary>
         /// <param name="a">A.</param>
         /// <param name="b">The b.</param>
-        /// <returns>True if the -1.401298E-45f &lt;= (a - b) and (float) ((a - b) &lt;= 1.401298E-45f) values are true; otherwise, false.</returns>
+        /// <returns>True if -float.Epsilon &lt;= (a - b) &lt;= float.Epsilon; otherwise, false.</returns>
         private bool WithinEpsilon(float a, float b)
         {
             // Both bounds equal the smallest positive float, so this holds only for a difference
             // of zero or a denormal one.
-            float num = a - b;
-            return ((-1.401298E-45f <= num) && (num <= float.Epsilon));
+            float difference = a - b;
+            return ((-float.Epsilon <= difference) && (difference <= float.Epsilon));
         }
     }
 }
