@@ -75,7 +75,7 @@ namespace WaveEngine.Framework.Diagnostic
                         double averageTime = 0;
                         foreach (double time in Timers.timerAverages[key])
                         {
-                            averageTime += (double)time;
+                            averageTime += time;
                         }
 
                         averageTime /= Timers.timerAverages[key].Count;

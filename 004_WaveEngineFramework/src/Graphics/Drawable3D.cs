@@ -110,8 +110,7 @@ namespace WaveEngine.Framework.Graphics
                 return true;
             }
 
-            bool result = collider3D.ContainIn(RenderManager.FrustumCullingCamera);
-            return result;
+            return collider3D.ContainIn(RenderManager.FrustumCullingCamera);
         }
         #endregion
 
