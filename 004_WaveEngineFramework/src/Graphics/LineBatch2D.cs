@@ -640,17 +640,17 @@ namespace WaveEngine.Framework.Graphics
                 {
                     int primitiveToDraw = Math.Min(this.numOfLines, MaxPrimitivePerDraw);
 
-                    int verteciesPerDraw = primitiveToDraw * 2;
+                    int verticesPerDraw = primitiveToDraw * 2;
 
                     // Only the vertices of this chunk are uploaded, from vertexOffsetStart onward.
-                    this.vertexBuffer.SetData<VertexPositionColor>(this.vertexBufferData, verteciesPerDraw, vertexOffsetStart);
+                    this.vertexBuffer.SetData<VertexPositionColor>(this.vertexBufferData, verticesPerDraw, vertexOffsetStart);
 
                     this.graphicsDevice.BindVertexBuffer(this.vertexBuffer);
 
                     // The index buffer always starts at 0. The vertex offset selects the chunk, so
                     // one index run of 0,1,2,... serves every chunk.
                     this.graphicsDevice.DrawVertexBuffer(
-                        verteciesPerDraw,
+                        verticesPerDraw,
                         primitiveToDraw,
                         PrimitiveType.LineList,
                         this.vertexBuffer,
@@ -662,7 +662,7 @@ namespace WaveEngine.Framework.Graphics
                     // a clean state.
                     this.graphicsDevice.UnsetBuffers();
 
-                    vertexOffsetStart += verteciesPerDraw;
+                    vertexOffsetStart += verticesPerDraw;
                     this.numOfLines -= primitiveToDraw;
                 }
             }
@@ -769,14 +769,14 @@ namespace WaveEngine.Framework.Graphics
                 this.numOfPrimitives = 0;
                 return;
             }
-            int verteciesFill = this.numOfLines * 2;
+            int verticesFill = this.numOfLines * 2;
 
             // The buffer grows once the used vertex count reaches its length, to twice the needed
             // size. For example, 64 lines need 128 vertices; against a 128-entry array this grows
             // the array to 256 entries, room for 128 lines.
-            if (this.vertexBufferData.Length <= verteciesFill)
+            if (this.vertexBufferData.Length <= verticesFill)
             {
-                int newBufferSize = verteciesFill * 2;
+                int newBufferSize = verticesFill * 2;
 
                 this.vertexBufferData = new VertexPositionColor[newBufferSize];
 

@@ -118,7 +118,7 @@ namespace WaveEngine.Framework.Graphics
         /// <summary>
         /// Radio de un semi-circulo, si no se introduce ninguno
         /// </summary>
-        private float defaultSemicircleRadious = 0.5f;
+        private float defaultSemicircleRadius = 0.5f;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="LineBatch3D"/> class.
@@ -431,7 +431,7 @@ namespace WaveEngine.Framework.Graphics
         /// <param name="color">Color</param>
         public void DrawSemicircle(ref Vector3 translateVector, float xAngle, float yAngle, ref Matrix transform, ref Color color)
         {
-            DrawParabole(ref translateVector, xAngle, yAngle, ref transform, ref color, ref defaultSemicircleRadious, ref defaultSemicircleRadious);
+            DrawParabole(ref translateVector, xAngle, yAngle, ref transform, ref color, ref defaultSemicircleRadius, ref defaultSemicircleRadius);
         }
 
         /// <summary>
@@ -443,14 +443,14 @@ namespace WaveEngine.Framework.Graphics
         /// <param name="transform">Transformación</param>
         /// <param name="color">Color</param>
         /// <param name="radius">Radio</param>
-        /// <param name="lenght">Largo</param>
-        public void DrawParabole(ref Vector3 translateVector, float xAngle, float yAngle, ref Matrix transform, ref Color color, ref float radius, ref float lenght)
+        /// <param name="length">Largo</param>
+        public void DrawParabole(ref Vector3 translateVector, float xAngle, float yAngle, ref Matrix transform, ref Color color, ref float radius, ref float length)
         {
             // The semicircle points are rebuilt whenever the radius or length differs from the
             // last build.
-            if (unitSemicircle == null || semicircleSize != new Vector2(radius, lenght))
+            if (unitSemicircle == null || semicircleSize != new Vector2(radius, length))
             {                
-                InitializeSemicircle(ref radius, ref lenght);
+                InitializeSemicircle(ref radius, ref length);
             }
 
             Matrix translatedMatrix = Matrix.Identity;
@@ -941,8 +941,8 @@ namespace WaveEngine.Framework.Graphics
         /// Inicializa un semicírculo
         /// </summary>
         /// <param name="radius">Radio</param>
-        /// <param name="lenght">Largo</param>
-        private static void InitializeSemicircle(ref float radius, ref float lenght)
+        /// <param name="length">Largo</param>
+        private static void InitializeSemicircle(ref float radius, ref float length)
         {
             bool first = true;
             // The angular step equals half the radius in radians. With the default radius 0.5, the
@@ -950,7 +950,7 @@ namespace WaveEngine.Framework.Graphics
             double resolution = radius / 2;
             Vector3 vector = Vector3.Zero, point = Vector3.Zero, initpoint = Vector3.Zero, endPoint = Vector3.Zero;
             // The shape is stored in a static array with the radius and length it was built for.
-            semicircleSize = new Vector2(radius, lenght);
+            semicircleSize = new Vector2(radius, length);
             semiCirclePoints = ((int)(Math.PI / resolution)) * 2 + 2;
             unitSemicircle = new Vector3[semiCirclePoints];
             float x, y;
@@ -963,7 +963,7 @@ namespace WaveEngine.Framework.Graphics
                 point.Z = 0;
 
                 x = radius * (float)Math.Cos(angle);
-                y = lenght * (float)Math.Sin(angle);
+                y = length * (float)Math.Sin(angle);
 
                 point.X += x;
                 point.Y += y;
@@ -977,7 +977,7 @@ namespace WaveEngine.Framework.Graphics
                 angle += resolution;
 
                 x = radius * (float)Math.Cos(angle);
-                y = lenght * (float)Math.Sin(angle);
+                y = length * (float)Math.Sin(angle);
 
                 endPoint.X = point.X;
                 endPoint.Y = point.Y;

@@ -31,12 +31,12 @@ namespace WaveEngine.Framework.Graphics
             var assembly = Assembly.GetAssembly(this.GetType());
             // The shader sources are embedded resources looked up by their full manifest name, so
             // renaming the files or the namespace breaks loading.
-            string vertexproCode = ResourceLoader.GetEmbeddedTextFile(assembly, "WaveEngineOUYA.Framework.Graphics.Shaders.LineBatchvsLineBatch.vert");
-            string pixelProCode = ResourceLoader.GetEmbeddedTextFile(assembly, "WaveEngineOUYA.Framework.Graphics.Shaders.LineBatchpsLineBatch.frag");
+            string vertexShaderCode = ResourceLoader.GetEmbeddedTextFile(assembly, "WaveEngineOUYA.Framework.Graphics.Shaders.LineBatchvsLineBatch.vert");
+            string pixelShaderCode = ResourceLoader.GetEmbeddedTextFile(assembly, "WaveEngineOUYA.Framework.Graphics.Shaders.LineBatchpsLineBatch.frag");
 
             // The vertex format here must match the VertexPositionColor data that LineBatch3D
             // uploads.
-            WaveServices.GraphicsDevice.CreateTechnique(this, "LineBatchEffect", vertexproCode, pixelProCode, VertexPositionColor.VertexFormat);
+            WaveServices.GraphicsDevice.CreateTechnique(this, "LineBatchEffect", vertexShaderCode, pixelShaderCode, VertexPositionColor.VertexFormat);
         }
 
         /// <summary>
