@@ -104,7 +104,7 @@ namespace WaveEngine.Framework.Graphics
                 this.viewportManager.Translate(ref destinationRectangle);
             }
 
-            Vector4 vector4 = new Vector4
+            Vector4 destination = new Vector4
             {
                 X = destinationRectangle.X,
                 Y = destinationRectangle.Y,
@@ -112,7 +112,7 @@ namespace WaveEngine.Framework.Graphics
                 W = destinationRectangle.Height,
             };
 
-            this.graphicsDevice.Draw(texture, ref vector4, ref sourceRectangle, ref color, rotation, ref origin, effects, layerDepth);
+            this.graphicsDevice.Draw(texture, ref destination, ref sourceRectangle, ref color, rotation, ref origin, effects, layerDepth);
         }
 
         /// <summary>
@@ -128,7 +128,7 @@ namespace WaveEngine.Framework.Graphics
         /// <param name="layerDepth">The layer depth.</param>
         public void Draw(Texture texture, Rectangle destinationRectangle, Rectangle? sourceRectangle, Color color, float rotation, Vector2 origin, SpriteEffects effects, float layerDepth)
         {
-            Vector4 vector4 = new Vector4
+            Vector4 destination = new Vector4
             {
                 X = destinationRectangle.X,
                 Y = destinationRectangle.Y,
@@ -136,7 +136,7 @@ namespace WaveEngine.Framework.Graphics
                 W = destinationRectangle.Height,
             };
 
-            this.graphicsDevice.Draw(texture, ref vector4, ref sourceRectangle, ref color, rotation, ref origin, effects, layerDepth);
+            this.graphicsDevice.Draw(texture, ref destination, ref sourceRectangle, ref color, rotation, ref origin, effects, layerDepth);
         }
 
         /// <summary>
@@ -419,7 +419,7 @@ namespace WaveEngine.Framework.Graphics
             float firstCharOffset = 0f;
             Vector2 position = new Vector2();
 
-            bool sizeMayChange = true;
+            bool firstGlyphOfLine = true;
 
             // When flipped horizontally, drawing starts at the scaled string width and moves right
             // to left.
@@ -457,7 +457,7 @@ namespace WaveEngine.Framework.Graphics
 
                     case '\n':
                         // Unix carriage return
-                        sizeMayChange = true;
+                        firstGlyphOfLine = true;
                         position.X = firstCharOffset;
                         if ((spriteEffects & SpriteEffects.FlipVertically) == SpriteEffects.FlipVertically)
                         {
@@ -478,7 +478,7 @@ namespace WaveEngine.Framework.Graphics
                 // At the start of a line, a negative left bearing is clamped to zero so the first
                 // glyph does not start left of the origin. Font spacing is added only between
                 // glyphs on the same line.
-                if (sizeMayChange)
+                if (firstGlyphOfLine)
                 {
                     kerning.X = Math.Max(kerning.X, 0);
                 }
@@ -514,7 +514,7 @@ namespace WaveEngine.Framework.Graphics
                 // Construct draw vectors
                 this.Draw(spriteFont.FontTexture, posOffset, bound, color, rotation, Vector2.Zero, scale, spriteEffects | SpriteEffects.DontCalculateRotation, depth);
 
-                sizeMayChange = false;
+                firstGlyphOfLine = false;
 
                 // The advance after a glyph is its width (Y) plus its right bearing (Z).
                 position.X += (kerning.Y + kerning.Z) * scale.X * charDirection;

@@ -276,15 +276,16 @@ namespace WaveEngine.Framework.Graphics
                 }
             }
 
-            // An unmapped character falls back to the default character. The check against cr
-            // stops this recursion when the default character itself is unmapped.
+            // An unmapped character falls back to the default character. The check against
+            // fallbackCharacter stops this recursion when the default character itself is
+            // unmapped.
             if (this.defaultCharacter != null)
             {
-                char cr = this.defaultCharacter.Value;
+                char fallbackCharacter = this.defaultCharacter.Value;
 
-                if (character != cr)
+                if (character != fallbackCharacter)
                 {
-                    return this.GetIndexForCharacter(cr);
+                    return this.GetIndexForCharacter(fallbackCharacter);
                 }
             }
 
@@ -315,7 +316,7 @@ namespace WaveEngine.Framework.Graphics
 
             float lastWidth = 0.0f;
 
-            bool size_may_change = true;
+            bool firstGlyphOfLine = true;
             for (int i = 0; i < text.Length; i++)
             {
                 if (text[i] == '\r')
@@ -333,7 +334,7 @@ namespace WaveEngine.Framework.Graphics
                     width = Math.Max(size.X, width);
                     size = Vector2.Zero;
                     size.Y = this.lineSpacing;
-                    size_may_change = true;
+                    firstGlyphOfLine = true;
                     newLineCount++;
 
                     continue;
@@ -341,7 +342,7 @@ namespace WaveEngine.Framework.Graphics
 
                 Vector3 kerningValues = this.kerning[this.GetIndexForCharacter(text[i])];
 
-                if (size_may_change)
+                if (firstGlyphOfLine)
                 {
                     kerningValues.X = Math.Max(kerningValues.X, 0);
                 }
@@ -360,7 +361,7 @@ namespace WaveEngine.Framework.Graphics
                 // A line is at least LineSpacing tall, but a taller cropped glyph enlarges it.
                 // Only the last line's height counts, plus one LineSpacing for each earlier line.
                 size.Y = Math.Max(size.Y, crop.Height);
-                size_may_change = false;
+                firstGlyphOfLine = false;
             }
 
             // As at a line break, the last glyph adds its clamped right bearing and no spacing, so
