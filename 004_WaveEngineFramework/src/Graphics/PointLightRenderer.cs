@@ -59,18 +59,18 @@ namespace WaveEngine.Framework.Graphics
             this.RenderManager.LineBatch3D.DrawBoundingSphere(ref this.sphere, ref color);
 
             // Draw cross
-            var position3D = this.sphere.Center + PointLightRenderer.offset1;
+            var position3D = this.sphere.Center + PointLightRenderer.crossXStart;
             // Each pair of offsets gives one axis line 0.4 units long centred on the light,
             // drawing a small X/Y/Z cross.
-            var target = this.sphere.Center + PointLightRenderer.offset2;
+            var target = this.sphere.Center + PointLightRenderer.crossXEnd;
             this.RenderManager.LineBatch3D.DrawLine(ref position3D, ref target, ref color);
 
-            position3D = this.sphere.Center + PointLightRenderer.offset3;
-            target = this.sphere.Center + PointLightRenderer.offset4;
+            position3D = this.sphere.Center + PointLightRenderer.crossZStart;
+            target = this.sphere.Center + PointLightRenderer.crossZEnd;
             this.RenderManager.LineBatch3D.DrawLine(ref position3D, ref target, ref color);
 
-            position3D = this.sphere.Center + PointLightRenderer.offset5;
-            target = this.sphere.Center + PointLightRenderer.offset6;
+            position3D = this.sphere.Center + PointLightRenderer.crossYStart;
+            target = this.sphere.Center + PointLightRenderer.crossYEnd;
             this.RenderManager.LineBatch3D.DrawLine(ref position3D, ref target, ref color);
         }
 
@@ -85,33 +85,33 @@ namespace WaveEngine.Framework.Graphics
         }
 
         /// <summary>
-        /// The offset1.
+        /// The offset to the start of the cross's X line.
         /// </summary>
-        private static Vector3 offset1 = new Vector3(0.2f, 0, 0);
+        private static Vector3 crossXStart = new Vector3(0.2f, 0, 0);
 
         /// <summary>
-        /// The offset2.
+        /// The offset to the end of the cross's X line.
         /// </summary>
-        private static Vector3 offset2 = new Vector3(-0.2f, 0, 0);
+        private static Vector3 crossXEnd = new Vector3(-0.2f, 0, 0);
 
         /// <summary>
-        /// The offset3.
+        /// The offset to the start of the cross's Z line.
         /// </summary>
-        private static Vector3 offset3 = new Vector3(0, 0, 0.2f);
+        private static Vector3 crossZStart = new Vector3(0, 0, 0.2f);
 
         /// <summary>
-        /// The offset4.
+        /// The offset to the end of the cross's Z line.
         /// </summary>
-        private static Vector3 offset4 = new Vector3(0, 0, -0.2f);
+        private static Vector3 crossZEnd = new Vector3(0, 0, -0.2f);
 
         /// <summary>
-        /// The offset5.
+        /// The offset to the start of the cross's Y line.
         /// </summary>
-        private static Vector3 offset5 = new Vector3(0, 0.2f, 0);
+        private static Vector3 crossYStart = new Vector3(0, 0.2f, 0);
 
         /// <summary>
-        /// The offset6.
+        /// The offset to the end of the cross's Y line.
         /// </summary>
-        private static Vector3 offset6 = new Vector3(0, -0.2f, 0);
+        private static Vector3 crossYEnd = new Vector3(0, -0.2f, 0);
     }
 }
