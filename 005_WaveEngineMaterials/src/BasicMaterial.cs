@@ -331,7 +331,7 @@ namespace WaveEngine.Materials
         /// </summary>
         /// <param name="texture">The texture.</param>
         public BasicMaterial(Texture texture)
-            : this(texture, (TextureCube)null, DefaultLayers.Opaque)
+            : this(texture, null, DefaultLayers.Opaque)
         {
         }
 
@@ -341,7 +341,7 @@ namespace WaveEngine.Materials
         /// <param name="texture">The texture.</param>
         /// <param name="layerType">Type of the layer.</param>
         public BasicMaterial(Texture texture, Type layerType)
-            : this(texture, (TextureCube)null, layerType)
+            : this(texture, null, layerType)
         {
         }
 
