@@ -245,9 +245,6 @@ namespace WaveEngine.Materials
         public NormalMappingMaterial(string diffuseMap, string normalMap, string lightMap, Type layerType)
             :base(layerType)
         {
-            Vector3 lightDirection = new Vector3(1, 1, 1);
-            lightDirection.Normalize();
-
             // The normal map is the one mandatory texture; a null or empty path throws before any
             // field is set.
             if (string.IsNullOrEmpty(normalMap))
