@@ -193,7 +193,7 @@ namespace WaveEngine.Materials
             :base(DefaultLayers.Opaque)
         {
             // Normalising (1, 1, 1) gives about (0.577, 0.577, 0.577), the default LightDirection.
-            Vector3 lightDirection = new Vector3(1, 1, 1);
+            Vector3 lightDirection = Vector3.One;
             lightDirection.Normalize();
 
             // An empty path, as passed by the parameterless constructor, leaves the material

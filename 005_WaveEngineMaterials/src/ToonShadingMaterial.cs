@@ -153,7 +153,7 @@ namespace WaveEngine.Materials
             :base(DefaultLayers.Opaque)
         {
             // Normalising (1, 1, 1) gives about (0.577, 0.577, 0.577), the default LightDirection.
-            Vector3 lightDirection = new Vector3(1, 1, 1);
+            Vector3 lightDirection = Vector3.One;
             lightDirection.Normalize();
 
             // The ramp texture is mandatory and is bound on every SetParameters call, so a null or
