@@ -71,8 +71,8 @@ namespace Tests.Adapter
 
             Assert.Equal(ButtonState.Pressed, pad.Buttons.A);
             Assert.Equal(ButtonState.Released, pad.DPad.Up);
-            Assert.Equal(0.5f, pad.ThumbStricks.Left.X);
-            Assert.Equal(1f, pad.ThumbStricks.Left.Y);
+            Assert.Equal(0.5f, pad.ThumbSticks.Left.X);
+            Assert.Equal(1f, pad.ThumbSticks.Left.Y);
             Assert.Equal(0.25f, pad.Triggers.Right);
             Assert.Equal(ButtonState.Released, input.GamePadGetState(PlayerIndex.One).Buttons.A);
         }

@@ -28,7 +28,7 @@ namespace Tests.Services
             this.application.Frames(1);
             Input input = WaveServices.Input;
 
-            Assert.Equal((ButtonState.Pressed, -0.5f), (input.GamePadState.Buttons.A, input.GamePadState.ThumbStricks.Left.X));
+            Assert.Equal((ButtonState.Pressed, -0.5f), (input.GamePadState.Buttons.A, input.GamePadState.ThumbSticks.Left.X));
             Assert.Equal((30, 40, ButtonState.Pressed), (input.MouseState.X, input.MouseState.Y, input.MouseState.LeftButton));
             Assert.Equal((true, DisplayOrientation.Landscape), (input.DisplayOrientationState.IsConnected, input.DisplayOrientationState.Orientation));
             Assert.Equal((false, false, false), (input.KeyboardState.IsConnected, input.AccelerometerState.IsConnected, input.CompassState.IsConnected));

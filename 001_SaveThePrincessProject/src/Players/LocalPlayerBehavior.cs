@@ -246,7 +246,7 @@ namespace SaveThePrincessProject.Players
             this.inputService = WaveEngine.Framework.Services.WaveServices.Input;
             if (this.inputService.GamePadState.IsConnected)
             {
-                float x = this.inputService.GamePadState.ThumbStricks.Left.X;
+                float x = this.inputService.GamePadState.ThumbSticks.Left.X;
 
                 // Using a exponential function
                 var absX = (float)Math.Abs(x);

@@ -380,13 +380,13 @@ namespace WaveEngine.Adapter.Input
                     return false;
                 }
 
-                this.gamePadState[player].ThumbStricks.Left.X = e.GetAxisValue(Axis.X);
+                this.gamePadState[player].ThumbSticks.Left.X = e.GetAxisValue(Axis.X);
                 // The Y axes are negated so that pushing a stick up gives a positive value.
-                this.gamePadState[player].ThumbStricks.Left.Y = -e.GetAxisValue(Axis.Y);
+                this.gamePadState[player].ThumbSticks.Left.Y = -e.GetAxisValue(Axis.Y);
 
                 // The right stick is read from the Z and Rz axes.
-                this.gamePadState[player].ThumbStricks.Right.X = e.GetAxisValue(Axis.Z);
-                this.gamePadState[player].ThumbStricks.Right.Y = -e.GetAxisValue(Axis.Rz);
+                this.gamePadState[player].ThumbSticks.Right.X = e.GetAxisValue(Axis.Z);
+                this.gamePadState[player].ThumbSticks.Right.Y = -e.GetAxisValue(Axis.Rz);
 
                 this.gamePadState[player].Triggers.Left = e.GetAxisValue(Axis.Ltrigger);
                 this.gamePadState[player].Triggers.Right = e.GetAxisValue(Axis.Rtrigger);

@@ -13,7 +13,7 @@ namespace WaveEngine.Common.Input
 		/// <summary>
 		/// The State of ThumbSticks.
 		/// </summary>
-		public GamePadThumbSticks ThumbStricks;
+		public GamePadThumbSticks ThumbSticks;
 
 		/// <summary>
 		/// The State of Buttons.

@@ -42,7 +42,7 @@ namespace WaveEngine.Components.Cameras
         /// <param name="gameTime">The elapsed time.</param>
         protected override void Update(TimeSpan gameTime)
         {
-            Vector2 stick = WaveServices.Input.GamePadState.ThumbStricks.Left;
+            Vector2 stick = WaveServices.Input.GamePadState.ThumbSticks.Left;
             Vector3 forward = Vector3.Normalize(this.camera.LookAt - this.camera.Position);
             Vector3 right = Vector3.Normalize(new Vector3(-forward.Z, 0, forward.X));
             Vector3 move = ((forward * stick.Y) + (right * stick.X)) * (this.Speed * (float)gameTime.TotalSeconds);
