@@ -239,7 +239,7 @@ namespace WaveEngine.Adapter.Input
                     break;
 
                 case Keycode.ButtonL1: // L1
-                    this.gamePadState[player].Buttons.LefShoulder = ButtonState.Pressed;
+                    this.gamePadState[player].Buttons.LeftShoulder = ButtonState.Pressed;
                     break;
                 // Digital L2 and R2 presses report the trigger as fully pressed (1) and their
                 // release reports 0; analog axis events overwrite these values.
@@ -320,7 +320,7 @@ namespace WaveEngine.Adapter.Input
                     break;
 
                 case Keycode.ButtonL1: // L1
-                    this.gamePadState[player].Buttons.LefShoulder = ButtonState.Released;
+                    this.gamePadState[player].Buttons.LeftShoulder = ButtonState.Released;
                     break;
                 case Keycode.ButtonL2: // L2
                     this.gamePadState[player].Triggers.Left = 0;

@@ -10,7 +10,7 @@ namespace WaveEngine.Common.Input
 		public ButtonState X;
 		public ButtonState Y;
 		public ButtonState Back;
-		public ButtonState LefShoulder;
+		public ButtonState LeftShoulder;
 		public ButtonState RightShoulder;
 		public ButtonState LeftStick;
 		public ButtonState RightStick;
