@@ -172,7 +172,7 @@ namespace WaveEngine.Adapter
         /// <summary>
         /// Gets or sets whether advertisements are shown; the console shows none, so the value is only kept.
         /// </summary>
-        public bool AdvertismentVisible { get; set; }
+        public bool AdvertisementVisible { get; set; }
         #endregion
     }
 }

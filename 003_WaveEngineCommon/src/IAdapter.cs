@@ -104,6 +104,6 @@ namespace WaveEngine.Common
         /// <summary>
         /// Sets whether advertisements are shown.
         /// </summary>
-        bool AdvertismentVisible { set; }
+        bool AdvertisementVisible { set; }
     }
 }

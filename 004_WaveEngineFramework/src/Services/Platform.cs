@@ -31,7 +31,7 @@ namespace WaveEngine.Framework.Services
             {
                 // This is write-only. The value goes straight to the adapter and nothing is kept
                 // here.
-                this.adapter.AdvertismentVisible = value;
+                this.adapter.AdvertisementVisible = value;
             }
         }
 
