@@ -31,10 +31,10 @@ namespace WaveEngine.Common.Helpers
 		/// <summary>
 		/// Long multiplication is unchecked by default, so large results can wrap around.
 		/// </summary>
-		public static TimeSpan Multiply(this TimeSpan time, int multipler)
+		public static TimeSpan Multiply(this TimeSpan time, int multiplier)
 		{
 			long ticks = time.Ticks;
-			long newTime = ticks * multipler;
+			long newTime = ticks * multiplier;
 			return TimeSpan.FromTicks(newTime);
 		}
 
