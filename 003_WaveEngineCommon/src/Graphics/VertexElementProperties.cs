@@ -77,12 +77,12 @@ namespace WaveEngine.Common.Graphics
 		/// </summary>
 		public override int GetHashCode()
 		{
-			int num = 17;
-			num = (num * 29) + this.Offset.GetHashCode();
-			num = (num * 29) + this.Format.GetHashCode();
-			num = (num * 29) + this.Usage.GetHashCode();
-			num = (num * 29) + this.UsageIndex.GetHashCode();
-			return num;
+			int hashCode = 17;
+			hashCode = (hashCode * 29) + this.Offset.GetHashCode();
+			hashCode = (hashCode * 29) + this.Format.GetHashCode();
+			hashCode = (hashCode * 29) + this.Usage.GetHashCode();
+			hashCode = (hashCode * 29) + this.UsageIndex.GetHashCode();
+			return hashCode;
 		}
 
 		public static bool operator ==(VertexElementProperties value1, VertexElementProperties value2)
