@@ -71,34 +71,34 @@ namespace WaveEngine.Adapter.Graphics
 
             // Create a texture object and apply properties to it
             GL.GenTextures(1, out this.textureHandle);
-            GL.BindTexture((All)All.Texture2D, this.textureHandle);
+            GL.BindTexture(All.Texture2D, this.textureHandle);
             // ES 2.0 accepts non-power-of-two textures only with clamp-to-edge and non-mipmap
             // filters; with only level 0 defined, a mipmap min filter would leave the texture
             // unusable.
-            GL.TexParameter((All)All.Texture2D, (All)All.TextureWrapS, (int)All.ClampToEdge);
-            GL.TexParameter((All)All.Texture2D, (All)All.TextureWrapT, (int)All.ClampToEdge);
-            GL.TexParameter((All)All.Texture2D, (All)All.TextureMinFilter, (int)All.Linear);
-            GL.TexParameter((All)All.Texture2D, (All)All.TextureMagFilter, (int)All.Linear);
+            GL.TexParameter(All.Texture2D, All.TextureWrapS, (int)All.ClampToEdge);
+            GL.TexParameter(All.Texture2D, All.TextureWrapT, (int)All.ClampToEdge);
+            GL.TexParameter(All.Texture2D, All.TextureMinFilter, (int)All.Linear);
+            GL.TexParameter(All.Texture2D, All.TextureMagFilter, (int)All.Linear);
             // IntPtr.Zero allocates level 0 without uploading pixels; contents stay undefined
             // until drawn into.
-            GL.TexImage2D((All)All.Texture2D, 0, (int)All.Rgba, texture.Width, texture.Height, 0, (All)All.Rgba, (All)All.UnsignedByte, IntPtr.Zero);
+            GL.TexImage2D(All.Texture2D, 0, (int)All.Rgba, texture.Width, texture.Height, 0, All.Rgba, All.UnsignedByte, IntPtr.Zero);
 
             // Unbind the texture
-            GL.BindTexture((All)All.Texture2D, 0);
+            GL.BindTexture(All.Texture2D, 0);
 
             GL.GenFramebuffers(1, out this.framebuffer);
             GL.GenRenderbuffers(1, out this.depthRenderbuffer);
 
-            GL.BindTexture((All)All.Texture2D, this.TextureHandle);
-            GL.BindRenderbuffer((All)All.Renderbuffer, this.depthRenderbuffer);
+            GL.BindTexture(All.Texture2D, this.TextureHandle);
+            GL.BindRenderbuffer(All.Renderbuffer, this.depthRenderbuffer);
             // Depth storage must match the colour texture's width and height, or ES 2.0 reports
             // the framebuffer incomplete.
-            GL.RenderbufferStorage((All)All.Renderbuffer, (All)All.DepthComponent16, texture.Width, texture.Height);
+            GL.RenderbufferStorage(All.Renderbuffer, All.DepthComponent16, texture.Width, texture.Height);
             // The framebuffer stays bound after the constructor returns, so later draws land here
             // until another framebuffer is bound.
-            GL.BindFramebuffer((All)All.Framebuffer, this.framebuffer);
-            GL.FramebufferTexture2D((All)All.Framebuffer, (All)All.ColorAttachment0, (All)All.Texture2D, this.TextureHandle, 0);
-            GL.FramebufferRenderbuffer((All)All.Framebuffer, (All)All.DepthAttachment, (All)All.Renderbuffer, this.depthRenderbuffer);
+            GL.BindFramebuffer(All.Framebuffer, this.framebuffer);
+            GL.FramebufferTexture2D(All.Framebuffer, All.ColorAttachment0, All.Texture2D, this.TextureHandle, 0);
+            GL.FramebufferRenderbuffer(All.Framebuffer, All.DepthAttachment, All.Renderbuffer, this.depthRenderbuffer);
         }
 
         #endregion
