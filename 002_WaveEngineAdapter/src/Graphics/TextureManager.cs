@@ -303,14 +303,14 @@ namespace WaveEngine.Adapter.Graphics
             GL.GenFramebuffers(1, out framebuffer);
             GL.BindFramebuffer(GLEnum.Framebuffer, framebuffer);
 
-            int colorRenderBuffer;
-            GL.GenRenderbuffers(1, out colorRenderBuffer);
+            int depthRenderBuffer;
+            GL.GenRenderbuffers(1, out depthRenderBuffer);
             // The texture is the color attachment. The renderbuffer made here serves as depth
-            // storage only, despite its name.
+            // storage only.
             GL.FramebufferTexture2D(GLEnum.Framebuffer, GLEnum.ColorAttachment0, GLEnum.Texture2D, (uint)TextureHandles[texture.TextureHandle], 0);
-            GL.BindRenderbuffer(GLEnum.Renderbuffer, colorRenderBuffer);
+            GL.BindRenderbuffer(GLEnum.Renderbuffer, depthRenderBuffer);
             GL.RenderbufferStorage(GLEnum.Renderbuffer, GLEnum.DepthComponent16, texture.Width, texture.Height);
-            GL.FramebufferRenderbuffer(GLEnum.Framebuffer, GLEnum.DepthAttachment, GLEnum.Renderbuffer, colorRenderBuffer);
+            GL.FramebufferRenderbuffer(GLEnum.Framebuffer, GLEnum.DepthAttachment, GLEnum.Renderbuffer, depthRenderBuffer);
 
             //we need to check that the gl status == gl_framebuffer_complete
             GLEnum status = GL.CheckFramebufferStatus(GLEnum.Framebuffer);
@@ -318,7 +318,7 @@ namespace WaveEngine.Adapter.Graphics
             // and renderbuffer and returning rendering to the default framebuffer.
             if (status != GLEnum.FramebufferComplete)
             {
-                GL.DeleteRenderbuffers(1, ref colorRenderBuffer);
+                GL.DeleteRenderbuffers(1, ref depthRenderBuffer);
                 GL.DeleteFramebuffers(1, ref framebuffer);
                 GL.BindFramebuffer(GLEnum.Framebuffer, 0);
                 return null;
@@ -328,7 +328,7 @@ namespace WaveEngine.Adapter.Graphics
             GL.ReadPixels(0, 0, texture.Width, texture.Height, GLEnum.Rgba, GLEnum.UnsignedByte, result);
 
             GL.FramebufferRenderbuffer(GLEnum.Framebuffer, GLEnum.DepthAttachment, GLEnum.Renderbuffer, 0);
-            GL.DeleteRenderbuffers(1, ref colorRenderBuffer);
+            GL.DeleteRenderbuffers(1, ref depthRenderBuffer);
             GL.DeleteFramebuffers(1, ref framebuffer);
             // Unbinding returns rendering to the default framebuffer.
             GL.BindFramebuffer(GLEnum.Framebuffer, 0);
