@@ -648,7 +648,7 @@ namespace WaveEngine.Adapter.Graphics
                     SpriteSettings* currentSprite = spritePtr;
                     VertexPositionColorTexture* currentVertex = vertexPtr;
 
-                    float r, s;
+                    float sin, cos;
                     float te_vy = 0;
                     float te_ux = 0;
 
@@ -656,13 +656,13 @@ namespace WaveEngine.Adapter.Graphics
                     {
                         if (currentSprite->Rotation != 0)
                         {
-                            s = (float)global::System.Math.Cos(currentSprite->Rotation);
-                            r = (float)global::System.Math.Sin(currentSprite->Rotation);
+                            cos = (float)global::System.Math.Cos(currentSprite->Rotation);
+                            sin = (float)global::System.Math.Sin(currentSprite->Rotation);
                         }
                         else
                         {
-                            s = 1f;
-                            r = 0f;
+                            cos = 1f;
+                            sin = 0f;
                         }
 
                         if (currentSprite->Source.Z == 0f)
@@ -699,10 +699,9 @@ namespace WaveEngine.Adapter.Graphics
                             float te_x = (absX - te_ux) * currentSprite->Destination.Z;
                             float te_y = (absY - te_vy) * currentSprite->Destination.W;
 
-                            // Standard 2D rotation about the pivot, with s holding the cosine and
-                            // r the sine despite the names.
-                            float posX = currentSprite->Destination.X + te_x * s - te_y * r;
-                            float posY = currentSprite->Destination.Y + te_x * r + te_y * s;
+                            // Standard 2D rotation about the pivot.
+                            float posX = currentSprite->Destination.X + te_x * cos - te_y * sin;
+                            float posY = currentSprite->Destination.Y + te_x * sin + te_y * cos;
 
                             // Flipping changes only which texels a corner samples, not its
                             // position, so the flip is applied after the position has been
