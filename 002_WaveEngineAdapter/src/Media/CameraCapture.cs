@@ -289,15 +289,15 @@ namespace WaveEngine.Adapter.Media
         /// </summary>
         private void Initialize()
         {
-            int[] texturesTmp = new int[1];
+            int[] textures = new int[1];
             // One texture name is created and bound to the external OES target, which camera
             // frames need.
-            OpenTK.Graphics.ES10.GL.GenTextures(1, texturesTmp);
-            int textIdTmp = texturesTmp[0];
-            OpenTK.Graphics.ES10.GL.BindTexture(TextureExternalOes, textIdTmp);
-            this.PreviewTexture.TextureHandle = (uint)textIdTmp;
+            OpenTK.Graphics.ES10.GL.GenTextures(1, textures);
+            int textureId = textures[0];
+            OpenTK.Graphics.ES10.GL.BindTexture(TextureExternalOes, textureId);
+            this.PreviewTexture.TextureHandle = (uint)textureId;
 
-            this.surfaceTexture = new SurfaceTexture(textIdTmp);
+            this.surfaceTexture = new SurfaceTexture(textureId);
             // FrameAvailable may fire on another thread; it only sets a flag that Update reads.
             this.surfaceTexture.FrameAvailable += (object s, SurfaceTexture.FrameAvailableEventArgs e) =>
             {

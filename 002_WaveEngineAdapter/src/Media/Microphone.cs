@@ -265,11 +265,11 @@ namespace WaveEngine.Adapter.Media
             // The same buffer is reused for every read, so DataAvailable handlers must copy the
             // data before returning.
             buffer = new byte[bufferSize];
-            int bytesReaded = 0;
+            int bytesRead = 0;
 
             do
             {
-                bytesReaded = recorder.Read(
+                bytesRead = recorder.Read(
                     // sampleBuffer
                     this.buffer,
                     // offsetInBytes
@@ -279,19 +279,19 @@ namespace WaveEngine.Adapter.Media
 
                 if (!string.IsNullOrEmpty(this.recordSoundPath))
                 {
-                    this.WriteToFile(this.buffer, bytesReaded);
+                    this.WriteToFile(this.buffer, bytesRead);
                 }
 
                 // The event is raised on the read thread, not the caller's thread.
                 if (this.DataAvailable != null)
                 {
-                    this.DataAvailable(this, new MicrophoneDataEventArgs(this.buffer, bytesReaded));
+                    this.DataAvailable(this, new MicrophoneDataEventArgs(this.buffer, bytesRead));
                 }
             }
             while (recorder.RecordingState == RecordState.Recording);
         }
 
-        private void WriteToFile(byte[] buffer, int bytesReaded)
+        private void WriteToFile(byte[] buffer, int bytesRead)
         {
             // The file is capped at 60 seconds of audio: 88200 bytes per second times 60 gives
             // 5292000 bytes.
@@ -301,10 +301,10 @@ namespace WaveEngine.Adapter.Media
             {                
                 // Only the part of the read that still fits under the cap is written; once the cap
                 // is reached, further reads are dropped.
-                var lengthWriten = (int)Math.Min(maxLength - writer.Length, bytesReaded);
-                if (lengthWriten > 0)
+                var lengthWritten = (int)Math.Min(maxLength - writer.Length, bytesRead);
+                if (lengthWritten > 0)
                 {
-                    writer.Write(buffer, 0, lengthWriten);
+                    writer.Write(buffer, 0, lengthWritten);
                 }
             }
         }

@@ -214,10 +214,10 @@ namespace WaveEngine.Adapter.Media
             
             // A loop count of -1 repeats forever and 0 plays once; 10 is the stream priority and
             // 1.0 the playback rate.
-            int sampleID = this.soundPool.Play(soundId, instance.Volume, instance.Volume, 10, instance.Loop == true ? -1 : 0, 1.0f);
+            int streamId = this.soundPool.Play(soundId, instance.Volume, instance.Volume, 10, instance.Loop == true ? -1 : 0, 1.0f);
 
             // Streams are keyed by instance, so plays of the same sound keep their own stream ids.
-            this.StreamIDHandles[(int)instance.InstanceHandle] = sampleID;
+            this.StreamIDHandles[(int)instance.InstanceHandle] = streamId;
         }
 
         /// <summary>
