@@ -16,7 +16,7 @@ namespace WaveEngine.Adapter.Media
         /// This holds the same instance as videoPlayer, set at creation, so Update can test for it
         /// without triggering creation.
         /// </summary>
-        private IVideoPlayer videoPlayerIfz;
+        private IVideoPlayer videoPlayerInterface;
 
         /// <summary>
         /// The adapter
@@ -43,7 +43,7 @@ namespace WaveEngine.Adapter.Media
 				if (this.videoPlayer == null)
 				{
 					this.videoPlayer = new VideoPlayer(this.adapter);
-					this.videoPlayerIfz = this.videoPlayer;
+					this.videoPlayerInterface = this.videoPlayer;
 				}
 
 				return this.videoPlayer;
@@ -131,7 +131,7 @@ namespace WaveEngine.Adapter.Media
         /// </summary>
         public VideoState State
         {
-            get { return this.videoPlayerIfz == null ? VideoState.Stopped : this.videoPlayerIfz.State; }
+            get { return this.videoPlayerInterface == null ? VideoState.Stopped : this.videoPlayerInterface.State; }
         }
 
 
@@ -236,9 +236,9 @@ namespace WaveEngine.Adapter.Media
         public void Update(TimeSpan gameTime)
         {
 			// Update does nothing until the player has been created.
-			if (this.videoPlayerIfz != null)
+			if (this.videoPlayerInterface != null)
 			{
-				this.videoPlayerIfz.Update(gameTime);
+				this.videoPlayerInterface.Update(gameTime);
 			}
         }
 
@@ -247,9 +247,9 @@ namespace WaveEngine.Adapter.Media
         /// </summary>
 		void IDisposable.Dispose()
 		{
-			if (this.videoPlayerIfz != null)
+			if (this.videoPlayerInterface != null)
 			{
-				this.videoPlayerIfz.Dispose();
+				this.videoPlayerInterface.Dispose();
 			}
 		}
 	}
