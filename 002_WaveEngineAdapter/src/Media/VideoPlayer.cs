@@ -280,8 +280,7 @@ namespace WaveEngine.Adapter.Media
         {
             // No file is opened here, so Width, Height and Duration stay zero until the video is
             // played.
-            var video = new VideoInfo { Path = path };
-            return video;
+            return new VideoInfo { Path = path };
         }
 
         /// <summary>
@@ -344,7 +343,7 @@ namespace WaveEngine.Adapter.Media
             int handle = textureHandle[0];
             // Binding the texture as an external OES texture is required before the SurfaceTexture
             // takes its handle.
-            OpenTK.Graphics.ES20.GL.BindTexture(OpenTK.Graphics.ES20.All.TextureExternalOes, (int)handle);
+            OpenTK.Graphics.ES20.GL.BindTexture(OpenTK.Graphics.ES20.All.TextureExternalOes, handle);
 
             this.VideoTexture.TextureHandle = (uint)handle;
 
