@@ -39,7 +39,7 @@ namespace WaveEngine.Adapter.Media
         /// This size is used only for the probe recorder in the constructor; Start replaces it with
         /// the platform minimum.
         /// </summary>
-        private int bufferSize = 44100 * 16;
+        private int bufferSize = SAMPLERATE * 16;
        
         /// <summary>
         /// Initializes a new instance of the <see cref="Microphone" /> class.
