@@ -43,9 +43,9 @@ namespace SaveThePrincessProject.Managers {
             WaveServices.SoundPlayer.RegisterSoundBank(this.soundsBank);
 
             //load sounds
-            this.sounds = new SoundInfo[39];
+            this.sounds = new SoundInfo[(int)SOUNDS.LAST];
             // The MUSICS.None slot stays null, so PlayMusic skips it.
-            this.musics = new MusicInfo[3];
+            this.musics = new MusicInfo[(int)MUSICS.LAST];
 
 			string extension = ".wpk";
 
@@ -60,8 +60,7 @@ namespace SaveThePrincessProject.Managers {
 			//Coins
 			for (int i = 0; i < 5; i++) {
 				string file = path + "coin" + (i + 1) + extension;
-				// Coin1 is slot 17, so the five coin files fill slots 17 to 21.
-				LoadSound((SOUNDS)(17 + i), file);
+				LoadSound((SOUNDS)((int)SOUNDS.Coin1 + i), file);
 			}
             LoadSound(SOUNDS.Coin_Combo, path + "coin_combo" + extension);
 

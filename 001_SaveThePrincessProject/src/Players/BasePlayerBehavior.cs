@@ -306,7 +306,7 @@ namespace SaveThePrincessProject.Players
                                         {
                                             // Picks one of the first 13 SOUNDS values at random
                                             // for any other ledge type.
-                                            SOUNDS index = (SOUNDS)(WaveServices.Random.NextInt() % 13);
+                                            SOUNDS index = (SOUNDS)(WaveServices.Random.NextInt() % (int)SOUNDS.Jump_Foot_MAX);
                                             SoundsManager.Instance.PlaySound(index);
                                         }
                                         break;
