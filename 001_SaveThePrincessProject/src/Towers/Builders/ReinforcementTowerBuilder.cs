@@ -248,15 +248,15 @@ namespace SaveThePrincessProject.Towers.Builders
             {
                 for (int timber = 0; timber < 2; timber++)
                 {
-                    // At full difficulty every ledge is Timber; below it, the chance of enum value
-                    // 1 over 0 equals the difficulty.
+                    // At full difficulty every ledge is Timber; below it, the chance of Breakable
+                    // over Fixed equals the difficulty.
                     if (this.difficultyLevel == 1)
                     {
                         type = LedgeType.Timber;
                     }
                     else
                     {
-                        type = (LedgeType)((random.Next(100) < 100 * difficultyLevel) ? 1 : 0);
+                        type = (random.Next(100) < 100 * difficultyLevel) ? LedgeType.Breakable : LedgeType.Fixed;
                     }
 
                     // Each ledge chains from the one just made, two per height step (0, 1, 2, 3
@@ -277,7 +277,7 @@ namespace SaveThePrincessProject.Towers.Builders
                 // shifted by one width.
                 for (int i = 0; i < 360 / (4 * lastLedge.collisionWidth); i++)
                 {
-                    LedgeType type = (LedgeType)((random.Next(100) < this.difficultyLevel * 100) ? 1 : 0);
+                    LedgeType type = (random.Next(100) < this.difficultyLevel * 100) ? LedgeType.Breakable : LedgeType.Fixed;
                     float gapPos = i * (3 + this.difficultyLevel) * lastLedge.collisionWidth + ((j % 2 == 0) ? lastLedge.collisionWidth : 0);
                     float timberGap = Segment.height / 3f;
 
@@ -307,9 +307,9 @@ namespace SaveThePrincessProject.Towers.Builders
 
             for (int jump = 0; jump < (Segment.height / 4); jump++)
             {
-                // Both ledges in a row share the type; the chance of enum value 5 over 0 equals
-                // the difficulty.
-                LedgeType ledgeType = (LedgeType)((random.Next(100) < 100 * difficultyLevel) ? 5 : 0);
+                // Both ledges in a row share the type; the chance of Timber over Fixed equals the
+                // difficulty.
+                LedgeType ledgeType = (random.Next(100) < 100 * difficultyLevel) ? LedgeType.Timber : LedgeType.Fixed;
 
                 segment.CreateLedge(lastLedge.angle + lastLedge.collisionWidth * 2, 4 * jump, hasCoin: this.HasCoin(), ledgeType: ledgeType);
                 segment.CreateLedge(lastLedge.angle - lastLedge.collisionWidth * 2, 4 * jump, hasCoin: this.HasCoin(), ledgeType: ledgeType);
