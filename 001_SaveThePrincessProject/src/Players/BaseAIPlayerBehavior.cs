@@ -145,7 +145,7 @@ namespace SaveThePrincessProject.Players
                     this.idleBounces = 2;
                     this.randomSelection = 0.6f;
                     this.powerupUsageChance = 0.2f;
-                    this.powerupChanceTime = (5000);
+                    this.powerupChanceTime = 5000;
                     break;
 
                 case AILEVEL.MEDIUM:
@@ -153,7 +153,7 @@ namespace SaveThePrincessProject.Players
                     this.idleBounces = 1;
                     this.randomSelection = 0.4f;
                     this.powerupUsageChance = 0.5f;
-                    this.powerupChanceTime = (5000);
+                    this.powerupChanceTime = 5000;
 
                     this.powerUpFiringConditions.Add(this.IsHeroHigher);
                     break;
@@ -163,7 +163,7 @@ namespace SaveThePrincessProject.Players
                     this.idleBounces = 0;
                     this.randomSelection = 0.2f;
                     this.powerupUsageChance = 1f;
-                    this.powerupChanceTime = (2000);
+                    this.powerupChanceTime = 2000;
 
                     this.powerUpFiringConditions.Add(this.IsHeroClose);
                     break;
@@ -183,7 +183,7 @@ namespace SaveThePrincessProject.Players
         {
             // Height from the start of the bounce: h = height0 + V0*t - G*t^2, with t the scaled
             // jump time.
-            float heightCal = this.height0 + (float)(BasePlayer.V0 * this.time - BasePlayer.G * Math.Pow((this.time), 2));
+            float heightCal = this.height0 + (float)(BasePlayer.V0 * this.time - BasePlayer.G * Math.Pow(this.time, 2));
             return heightCal;
         }
         public override float GetDeltaMovement(TimeSpan gameTime)
@@ -439,7 +439,7 @@ namespace SaveThePrincessProject.Players
             {
                 difference += 360;
             }
-            result = (float)(difference - 180);
+            result = difference - 180;
 
             return result;
         }

@@ -285,20 +285,20 @@ namespace SaveThePrincessProject.Players
                                     case LedgeType.Platform:
                                     case LedgeType.Drain:
                                         {
-                                            SoundsManager.Instance.PlaySound((SOUNDS.Jump_Wood));
+                                            SoundsManager.Instance.PlaySound(SOUNDS.Jump_Wood);
                                         }
                                         break;
 
                                     case LedgeType.Breakable:
                                     case LedgeType.Timber:
                                         {
-                                            SoundsManager.Instance.PlaySound((SOUNDS.Jump_Shoe));
+                                            SoundsManager.Instance.PlaySound(SOUNDS.Jump_Shoe);
                                         }
                                         break;
 
                                     case LedgeType.Flag:
                                         {
-                                            SoundsManager.Instance.PlaySound((SOUNDS.Jump_Dirt));
+                                            SoundsManager.Instance.PlaySound(SOUNDS.Jump_Dirt);
                                         }
                                         break;
 

@@ -228,7 +228,7 @@ namespace SaveThePrincessProject.Players
                 float accX = this.inputService.AccelerometerState.SmoothAcceleration.X;
 
                 // Using a exponential function
-                var accabs = (float)Math.Abs(accX);
+                var accabs = Math.Abs(accX);
 
                 var intLog = Math.Sign(accX);
                 // delta = sign(x) * min(55 * |x|^1.58, deltaMax). A tilt of 0.1 gives about 1.45,
@@ -249,7 +249,7 @@ namespace SaveThePrincessProject.Players
                 float x = this.inputService.GamePadState.ThumbSticks.Left.X;
 
                 // Using a exponential function
-                var absX = (float)Math.Abs(x);
+                var absX = Math.Abs(x);
 
                 var intLog = Math.Sign(x);
                 delta = intLog * MathHelper.Clamp(accFactorM * (float)Math.Pow(absX, accExp), 0, this.deltaMax);

@@ -327,7 +327,7 @@ namespace SaveThePrincessProject.Towers
             {
                 //angle
                 float angle = float.Parse(item.Attribute("angle").Value, NumberStyles.Float, us);
-                float height = System.Single.Parse(item.Attribute("height").Value, NumberStyles.Float, us);
+                float height = float.Parse(item.Attribute("height").Value, NumberStyles.Float, us);
 
                 this.CreateBoost(angle, height, BoostType.SHORT);
             }

@@ -70,7 +70,7 @@ namespace SaveThePrincessProject.Players.Decorator
             if (this.scene.state == ScreenStates.InGame)
             {
                 RemotePlayerState state;
-                state.tick = (float)this.baseBehavior.currentTime;
+                state.tick = this.baseBehavior.currentTime;
                 state.Position = this.baseBehavior.Transform3D.Position;
                 state.Rotation = this.baseBehavior.Transform3D.Rotation;
                 this.states.Add(state);

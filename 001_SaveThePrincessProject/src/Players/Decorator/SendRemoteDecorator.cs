@@ -36,7 +36,7 @@ namespace SaveThePrincessProject.Players.Decorator
             // One playerState field is reused; all three fields are overwritten before each send.
             this.playerState.Position = this.baseBehavior.Transform3D.Position;
             this.playerState.Rotation = this.baseBehavior.Transform3D.Rotation;
-            this.playerState.tick = (float)this.baseBehavior.currentTime;
+            this.playerState.tick = this.baseBehavior.currentTime;
             MultiplayerServer.Instance.SendData(this.playerState);
         }
     }

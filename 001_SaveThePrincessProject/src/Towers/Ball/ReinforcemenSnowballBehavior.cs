@@ -49,7 +49,7 @@ namespace SaveThePrincessProject.Towers.Ball
                     .AddComponent(new SpriteAtlas(Directories.UIPath + "UIAtlas.wpk", "snowball_warning"))
                     .AddComponent(new SpriteAtlasRenderer(DefaultLayers.GUI));
 
-                this.transform = this.warning.FindComponentOfType<Transform2D>() as Transform2D;
+                this.transform = this.warning.FindComponentOfType<Transform2D>();
 
                 this.EntityManager.Add(this.warning);
             }
@@ -124,7 +124,7 @@ namespace SaveThePrincessProject.Towers.Ball
             // resumes mid-pulse.
             float value = (float)Math.Abs(Math.Cos(this.pulsationTime * 5));
 
-            this.transform.XScale = this.transform.YScale = (float)MathHelper.Clamp(value, 0.5f, 1);
+            this.transform.XScale = this.transform.YScale = MathHelper.Clamp(value, 0.5f, 1);
         }
     }
 }
