@@ -311,19 +311,19 @@ namespace SaveThePrincessProject.Towers
 
         public void RemoveAllBoosts()
         {
-            foreach (Boost ledge in boosts)
+            foreach (Boost boost in boosts)
             {
-                this.entity.RemoveChild(ledge.entity.Name);
+                this.entity.RemoveChild(boost.entity.Name);
             }
             boosts.Clear();
         }
 
         private void LoadBoosts(XElement node)
         {
-            IEnumerable<XElement> ledgesNode = node.Elements("Boost");
+            IEnumerable<XElement> boostsNode = node.Elements("Boost");
             CultureInfo us = new CultureInfo("en-US");
 
-            foreach (XElement item in ledgesNode)
+            foreach (XElement item in boostsNode)
             {
                 //angle
                 float angle = float.Parse(item.Attribute("angle").Value, NumberStyles.Float, us);

@@ -18,7 +18,7 @@ namespace SaveThePrincessProject.Towers.Ball
     /// </summary>
     public class ReinforcemenSnowballBehavior : WaveEngine.Framework.Behavior
     {
-        protected const int maxNexTHeight = 100;
+        protected const int maxNextHeight = 100;
         
         private float nextLaunch = 450f;
         private float recordHeight;
@@ -87,26 +87,26 @@ namespace SaveThePrincessProject.Towers.Ball
                 this.ShowWarning();
 
                 float speedDistance = 2 * Segment.radio;
-                float dd;
+                float angleOffset;
                 // Random offset in [-Segment.radio, Segment.radio), added to the player's tower
                 // angle so the ball lands near them but rarely dead on.
-                dd = (float)(speedDistance * (WaveServices.Random.NextDouble() - 0.5));
+                angleOffset = (float)(speedDistance * (WaveServices.Random.NextDouble() - 0.5));
 
                 //Play Warning
                 SoundsManager.Instance.PlaySound(SOUNDS.Warning);
                 
 
                 // The player's angle and camera height are read when the timer fires 0.85 s later,
-                // not now; only dd is fixed at this point.
+                // not now; only angleOffset is fixed at this point.
                 WaveServices.TimerFactory.CreateTimer("snowball-timer", TimeSpan.FromSeconds(0.85), () => {
                     this.HideWarning();
-                    this.snowBall.Launch(this.playerBehavior.towerDegree + dd, this.playerBehavior.cameraHeight + 20);
+                    this.snowBall.Launch(this.playerBehavior.towerDegree + angleOffset, this.playerBehavior.cameraHeight + 20);
                 }, false);
                 
 
                 // Random.Next(100) gives 0 to 99, so the next launch is up to 99 units above the
                 // current height.
-                nextLaunch = currentY + WaveServices.Random.Next(ReinforcemenSnowballBehavior.maxNexTHeight);
+                nextLaunch = currentY + WaveServices.Random.Next(ReinforcemenSnowballBehavior.maxNextHeight);
             }
 
             if (this.warning != null && this.warning.IsVisible)

@@ -99,12 +99,12 @@ namespace SaveThePrincessProject.Towers.Builders
 
         private void AddDynamicSegment()
         {
-            int lIndex = Tower.Segments[Tower.Segments.Count - 1].index + 1;
+            int index = Tower.Segments[Tower.Segments.Count - 1].index + 1;
             float yPos = Tower.Segments[Tower.Segments.Count - 1].posY + Segment.height;
             // Values 0 to 9, so one segment in ten is an End segment.
             int rand = random.Next(10);
 
-            Segment segment = new Segment(lIndex, yPos, rand < 9 ? SegmentType.Normal : SegmentType.End);
+            Segment segment = new Segment(index, yPos, rand < 9 ? SegmentType.Normal : SegmentType.End);
 
             // Ledges and boosts are generated before the segment joins Tower.Segments, so the
             // generators' Segments.Last() is still the previous segment. That segment must have at

@@ -91,9 +91,9 @@ namespace SaveThePrincessProject.Towers.Halos
             buildings = new Dictionary<int, List<BuildingData>>();
             XDocument xmlDoc = new XDocument();
             string fileName = Directories.ConfigPath + "Building.xml";
-            using (Stream msg = WaveServices.Storage.OpenContentFile(fileName))
+            using (Stream stream = WaveServices.Storage.OpenContentFile(fileName))
             {
-                using (StreamReader reader = new StreamReader(msg))
+                using (StreamReader reader = new StreamReader(stream))
                 {
                     xmlDoc = XDocument.Load(reader);
                 }
