@@ -322,14 +322,14 @@ namespace SaveThePrincessProject.Scenes
 
         public void CreateWelcomeUI()
         {
-            var ww = WaveServices.ViewportManager.VirtualWidth;
-            var wh = WaveServices.ViewportManager.VirtualHeight;
+            var virtualWidth = WaveServices.ViewportManager.VirtualWidth;
+            var virtualHeight = WaveServices.ViewportManager.VirtualHeight;
 
             this.welcomeLogo = new Entity()
                 .AddComponent(new Transform2D()
                 {
                     Origin = Vector2.One / 2,
-                    X = ww / 2,
+                    X = virtualWidth / 2,
                     Y = 170
                 })
                 .AddComponent(new SpriteAtlas(Directories.UIPath + "UIAtlas.wpk", "logo"))
@@ -341,8 +341,8 @@ namespace SaveThePrincessProject.Scenes
                 .AddComponent(new Transform2D()
                 {
                     Origin = Vector2.One / 2,
-                    X = ww / 2,
-                    Y = wh / 2
+                    X = virtualWidth / 2,
+                    Y = virtualHeight / 2
                 })
                 .AddComponent(new SpriteAtlas(Directories.UIPath + "UIAtlas.wpk", "Three"))
                 .AddComponent(new SpriteAtlasRenderer(DefaultLayers.GUI));

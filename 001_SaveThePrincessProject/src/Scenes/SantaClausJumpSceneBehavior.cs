@@ -97,11 +97,11 @@ namespace SaveThePrincessProject.Scenes
         // End reads it.
         this.inputService = WaveServices.Input;
 
-        bool isLeftPressed = this.inputService.KeyboardState.IsConnected &&
+        bool isArrowPressed = this.inputService.KeyboardState.IsConnected &&
                              (this.inputService.KeyboardState.Left == ButtonState.Pressed || this.inputService.KeyboardState.Right == ButtonState.Pressed);
         bool isAPressed = this.inputService.GamePadState.IsConnected && this.inputService.GamePadState.Buttons.A == ButtonState.Pressed;
 
-        if (isLeftPressed || isAPressed)
+        if (isArrowPressed || isAPressed)
         {
           this.scene.UpdateState(ScreenStates.InGame);
         }

@@ -15,7 +15,7 @@ namespace SaveThePrincessProject.Scenes.UI
   /// </summary>
   public class CollectorCoins : BaseDecorator
   {
-    private SingleAnimation collectsX;
+    private SingleAnimation collectX;
     private SingleAnimation collectY;
     private SingleAnimation collectScale;
 
@@ -41,17 +41,17 @@ namespace SaveThePrincessProject.Scenes.UI
       float height = WaveServices.ViewportManager.VirtualHeight;
 
       var from = new Vector2(width / 2, height / 2);
-      var to = new Duration(TimeSpan.FromSeconds(0.4f));
+      var duration = new Duration(TimeSpan.FromSeconds(0.4f));
       int margin = 80;
       // The sprite moves to 80 units from the right edge and 80 from the top; X, Y and scale share
       // the 0.4 s duration.
-      this.collectsX = new SingleAnimation(from.X, width - margin, to);
-      this.collectY = new SingleAnimation(from.Y, margin, to);
-      this.collectScale = new SingleAnimation(1, 0.8f, to);
+      this.collectX = new SingleAnimation(from.X, width - margin, duration);
+      this.collectY = new SingleAnimation(from.Y, margin, duration);
+      this.collectScale = new SingleAnimation(1, 0.8f, duration);
 
       // Only the X animation ends the effect; because the durations match, the Y and scale
       // animations finish at the same time.
-      this.collectsX.Completed += (s, o) =>
+      this.collectX.Completed += (s, o) =>
         {
           this.transform.Opacity = 0;
           this.IsVisible = false;
@@ -62,7 +62,7 @@ namespace SaveThePrincessProject.Scenes.UI
     {
       this.IsVisible = true;
       this.transform.Opacity = 1;
-      this.animation.BeginAnimation(Transform2D.XProperty, this.collectsX);
+      this.animation.BeginAnimation(Transform2D.XProperty, this.collectX);
       this.animation.BeginAnimation(Transform2D.YProperty, this.collectY);
       this.animation.BeginAnimation(Transform2D.XScaleProperty, this.collectScale);
       this.animation.BeginAnimation(Transform2D.YScaleProperty, this.collectScale);

@@ -36,10 +36,10 @@ namespace SaveThePrincessProject.Scenes.UI
       this.IsVisible = false;
 
       Entity child = this.entity.FindChild("TextEntity");
-      Transform2D trasform = child.FindComponent<Transform2D>();
+      Transform2D transform = child.FindComponent<Transform2D>();
       // A centre origin makes the scale animation grow the text around its middle instead of from
       // its corner.
-      trasform.Origin = Vector2.One / 2;
+      transform.Origin = Vector2.One / 2;
 
       this.entity.AddComponent(new AnimationUI());
       this.animation = this.entity.FindComponent<AnimationUI>();
