@@ -65,9 +65,9 @@ namespace SaveThePrincessProject.Managers
                     return;
                 }
 
-                var tmpCurrentHeight = this[GameModel.currentHeightKey];
+                var storedHeight = this[GameModel.currentHeightKey];
                 // Within a run current height only rises, so current 12 set to 8 stays 12.
-                this[GameModel.currentHeightKey] = Math.Max(tmpCurrentHeight, value);
+                this[GameModel.currentHeightKey] = Math.Max(storedHeight, value);
 
                 // A new record resets tries, and through the NumberOfTries setter that also adds
                 // one to matches played.

@@ -174,7 +174,7 @@ namespace SaveThePrincessProject.Players
                 // the gamepad, and accelerometer overrides both. A locked player gets 0.
                 if (this.inputService.GamePadState.IsConnected)
                 {
-                    delta = this.HandlerJoystick(gameTime);
+                    delta = this.HandleJoystick(gameTime);
                 }
 
                 if (this.inputService.KeyboardState.IsConnected && this.HandleKeyboard(gameTime) != 0)
@@ -230,16 +230,16 @@ namespace SaveThePrincessProject.Players
                 // Using a exponential function
                 var accabs = Math.Abs(accX);
 
-                var intLog = Math.Sign(accX);
+                var sign = Math.Sign(accX);
                 // delta = sign(x) * min(55 * |x|^1.58, deltaMax). A tilt of 0.1 gives about 1.45,
                 // and about 0.12 already reaches the cap of 2.
-                delta = intLog * MathHelper.Clamp(accFactorM * (float)Math.Pow(accabs, accExp), 0, this.deltaMax);
+                delta = sign * MathHelper.Clamp(accFactorM * (float)Math.Pow(accabs, accExp), 0, this.deltaMax);
             }
 
             return delta;
         }
 
-        protected float HandlerJoystick(TimeSpan gameTime)
+        protected float HandleJoystick(TimeSpan gameTime)
         {
             float delta = 0;
 
@@ -251,8 +251,8 @@ namespace SaveThePrincessProject.Players
                 // Using a exponential function
                 var absX = Math.Abs(x);
 
-                var intLog = Math.Sign(x);
-                delta = intLog * MathHelper.Clamp(accFactorM * (float)Math.Pow(absX, accExp), 0, this.deltaMax);
+                var sign = Math.Sign(x);
+                delta = sign * MathHelper.Clamp(accFactorM * (float)Math.Pow(absX, accExp), 0, this.deltaMax);
             }
 
             return delta;

@@ -150,11 +150,11 @@ namespace SaveThePrincessProject.Players.Concrete
         /// Every mode change restarts the timer. Entering CHASE picks a waypoint from the current
         /// position, so each leg starts where the last one stopped.
         /// </summary>
-        private void UpdateMode(ChaserAIPlayerBehavior.MODE m)
+        private void UpdateMode(ChaserAIPlayerBehavior.MODE newMode)
         {
             this.currentTravelTime = 0f;
-            this.mode = m;
-            switch (m)
+            this.mode = newMode;
+            switch (newMode)
             {
                 case ChaserAIPlayerBehavior.MODE.CHASE:
                     this.SelectNewWayPoint();

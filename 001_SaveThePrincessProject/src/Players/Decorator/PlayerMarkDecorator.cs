@@ -73,23 +73,23 @@ namespace SaveThePrincessProject.Players.Decorator
         private void UpdateScreenIconPosition(TimeSpan dt)
         {
             // Positive when the tracked player's ground height is above this player.
-            float h = this.player.height0 - this.baseBehavior.Transform3D.Position.Y;
+            float heightGap = this.player.height0 - this.baseBehavior.Transform3D.Position.Y;
             
             float currentScale = 0;
 
             // Gap over 100 gives the minimum 0.1. Gap under 10, including negative, hides the icon
             // with target 0. In between it is linear, e.g. a gap of 50 gives 0.8 * 0.5 = 0.4.
-            if (h > maxDistance)
+            if (heightGap > maxDistance)
             {
                 currentScale = minIconScale;
             }
-            else if (h < minDistance)
+            else if (heightGap < minDistance)
             {
                 this.entity.IsVisible = false;
             }
             else
             {
-                currentScale = maxIconScale * (1 - h / maxDistance);
+                currentScale = maxIconScale * (1 - heightGap / maxDistance);
             }
 
             // Eases toward the target at 0.1 per second and never drops below 0.1. Shrinking from
