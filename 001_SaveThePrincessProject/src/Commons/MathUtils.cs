@@ -28,8 +28,6 @@ namespace SaveThePrincessProject.Commons
 
         public static float SignedAngleTo(float currentAngle, float targetAngle)
         {
-            float signedAngle = 0;
-
             // C# % keeps the sign of the dividend, so a negative result is lifted into 0..360.
             // From 350 to 10 this gives +20.
             var diff = (targetAngle - currentAngle + 180) % 360;
@@ -38,9 +36,7 @@ namespace SaveThePrincessProject.Commons
                 diff += 360.0f;
             }
 
-            signedAngle = diff - 180;
-
-            return signedAngle;
+            return diff - 180;
         }
     }
 }

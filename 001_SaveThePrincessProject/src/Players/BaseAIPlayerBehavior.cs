@@ -183,8 +183,7 @@ namespace SaveThePrincessProject.Players
         {
             // Height from the start of the bounce: h = height0 + V0*t - G*t^2, with t the scaled
             // jump time.
-            float heightCal = this.height0 + (float)(BasePlayer.V0 * this.time - BasePlayer.G * Math.Pow(this.time, 2));
-            return heightCal;
+            return this.height0 + (float)(BasePlayer.V0 * this.time - BasePlayer.G * Math.Pow(this.time, 2));
         }
         public override float GetDeltaMovement(TimeSpan gameTime)
         {
@@ -252,22 +251,19 @@ namespace SaveThePrincessProject.Players
 
         private bool IsHeroHigher(int t)
         {
-            var fire = this.heroBehavior.Transform3D.Position.Y > this.Transform3D.Position.Y;
-            return fire;
+            return this.heroBehavior.Transform3D.Position.Y > this.Transform3D.Position.Y;
         }
 
         private bool IsHeroClose(int t)
         {
             var distance = this.heroBehavior.Transform3D.Position.Y - this.Transform3D.Position.Y;
-            var fire = Math.Abs(distance) < 60;
-            return fire;
+            return Math.Abs(distance) < 60;
         }
 
         private bool EvaluateFireForDifficulty(int t)
         {
             var usageChance = WaveServices.Random.NextDouble();
-            var fire = usageChance <= this.powerupUsageChance;
-            return fire;
+            return usageChance <= this.powerupUsageChance;
         }
 
         private void GoSeeking()
@@ -424,14 +420,11 @@ namespace SaveThePrincessProject.Players
             return this.AngleTo(this.towerDegree, ledge.angle);
         }
 
-        public float AngleTo(float a, float b)
+        public float AngleTo(float fromAngle, float toAngle)
         {
-            float result = 0;
-            float fromAngle = a;
-            float toAngle = b;
-            // Signed shortest angle from a to b, in the range -180 up to but not including 180.
-            // For example, from 350 to 10 gives (10-350+180)%360 = -160; adding 360 gives 200,
-            // minus 180 gives +20.
+            // Signed shortest angle from fromAngle to toAngle, in the range -180 up to but not
+            // including 180. For example, from 350 to 10 gives (10-350+180)%360 = -160; adding 360
+            // gives 200, minus 180 gives +20.
             float difference = (toAngle - fromAngle + 180) % 360;
 
             // This is distance's sign correction
@@ -439,9 +432,7 @@ namespace SaveThePrincessProject.Players
             {
                 difference += 360;
             }
-            result = difference - 180;
-
-            return result;
+            return difference - 180;
         }
 
 

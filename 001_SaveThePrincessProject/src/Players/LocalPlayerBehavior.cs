@@ -48,7 +48,6 @@ namespace SaveThePrincessProject.Players
         public override float GetPlayerHeight(TimeSpan gameTime)
         {
             float current = 0f;
-            float y;
 
             // The boost ends on the frame after remainingTickForBoost reaches 0. It is stepped
             // down by whole ticks from whole numbers, so it hits 0 exactly.
@@ -101,10 +100,9 @@ namespace SaveThePrincessProject.Players
             }
             else
             {
-                y = this.height0;
                 // Ballistic jump with launch speed 12 and gravity 9.8 (4.9 is half of it),
                 // measured from height0.
-                current = y + (float)((12f * this.time) - (4.9f * Math.Pow(this.time, 2)));
+                current = this.height0 + (float)((12f * this.time) - (4.9f * Math.Pow(this.time, 2)));
             }
             return current;        
         }

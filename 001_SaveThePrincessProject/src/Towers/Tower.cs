@@ -159,16 +159,14 @@ namespace SaveThePrincessProject.Towers
             int idxCurrentSegment = Segments[heroBehavior.GetCurrentTowerSegmentIndex()].index;
             int idxToDelete = idxCurrentSegment - keepBefore; 
 
-            int inxLastSegment = idxToDelete;
-
             // Nothing is trimmed until the hero is at least six segments up.
-            if (inxLastSegment < keepBefore)
+            if (idxToDelete < keepBefore)
             {
                 return;
             }
 
             Segment s = Segments[0];
-            while (s.index < inxLastSegment)
+            while (s.index < idxToDelete)
             {
                 RemoveSegment(s);
                 s = Segments[0];

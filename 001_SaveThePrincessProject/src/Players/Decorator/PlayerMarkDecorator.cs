@@ -107,12 +107,9 @@ namespace SaveThePrincessProject.Players.Decorator
 
         private float GetXDelta()
         {
-            float x = 0f;
             float delta = MathUtils.SignedAngleTo(this.player.towerDegree, this.baseBehavior.towerDegree);
 
-            x = (float)Math.Sin(MathHelper.ToRadians(delta));
-
-            return x;
+            return (float)Math.Sin(MathHelper.ToRadians(delta));
         }
 
         protected override void ResolveDependencies()

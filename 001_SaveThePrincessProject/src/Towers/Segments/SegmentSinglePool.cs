@@ -17,9 +17,7 @@ namespace SaveThePrincessProject.Towers.Segments
         {
             var request = req as SegmentRequest;
 
-            Segment s = new Segment(request.index, request.posY, request.type);
-
-            return s;
+            return new Segment(request.index, request.posY, request.type);
         }
 
         /// <summary>
