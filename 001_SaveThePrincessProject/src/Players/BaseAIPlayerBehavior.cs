@@ -206,7 +206,7 @@ namespace SaveThePrincessProject.Players
             }
             // The step is scaled so the speed per second stays about the same at any frame rate;
             // at 30 fps the step per frame doubles.
-            return (this.currentDelta * this.deltapowerUp * scaleDelta) / (this.fps / 60);
+            return (this.currentDelta * this.deltapowerUp * scaleDelta) / (this.fps / OptimalFPS);
         }
 
         protected void GroundWasTouched()

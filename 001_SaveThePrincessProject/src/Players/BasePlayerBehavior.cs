@@ -92,7 +92,7 @@ namespace SaveThePrincessProject.Players
 
             // Falls back to 60 when the frame time is zero so the later division by fps / 60 stays
             // finite.
-            this.fps = 60f;
+            this.fps = OptimalFPS;
             if (gameTime.TotalSeconds > 0)
                 this.fps = 1 / (float)gameTime.TotalSeconds;
 

@@ -78,7 +78,7 @@ namespace SaveThePrincessProject.Players
                 this.cameraHeight = this.height0;
                 // 2 * 12 / 9.8 ≈ 2.45 s is when 12t - 4.9t² returns to 0. When the boost ends, the
                 // jump formula resumes at height0 with the jump finished.
-                this.time = (2f * 12f / 9.8f);
+                this.time = (2f * velocity0 / gravity);
 
                 this.remainingTickForBoost--;
 
@@ -102,7 +102,7 @@ namespace SaveThePrincessProject.Players
             {
                 // Ballistic jump with launch speed 12 and gravity 9.8 (4.9 is half of it),
                 // measured from height0.
-                current = this.height0 + (float)((12f * this.time) - (4.9f * Math.Pow(this.time, 2)));
+                current = this.height0 + (float)((velocity0 * this.time) - (4.9f * Math.Pow(this.time, 2)));
             }
             return current;        
         }
@@ -200,13 +200,13 @@ namespace SaveThePrincessProject.Players
             if (this.inputService.KeyboardState.Right == WaveEngine.Common.Input.ButtonState.Pressed)
             {
                 // Equals 1 per frame when fps is 60.
-                delta = 1f * (this.fps / 60f);
+                delta = 1f * (this.fps / OptimalFPS);
             }
             else
             {
                 if (this.inputService.KeyboardState.Left == WaveEngine.Common.Input.ButtonState.Pressed)
                 {
-                    delta = -(1f * (this.fps / 60f));
+                    delta = -(1f * (this.fps / OptimalFPS));
                 }
             }
 
