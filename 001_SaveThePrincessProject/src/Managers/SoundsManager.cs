@@ -173,10 +173,10 @@ namespace SaveThePrincessProject.Managers {
             this.soundsBank.AddWithouthLoad(this.sounds[soundPos]);
 		}
 
-		private void LoadMusic(MUSICS sound, string file)
+		private void LoadMusic(MUSICS music, string file)
 		{
-			int soundPos = (int)sound;
-            this.musics[soundPos] = new MusicInfo(file);
+			int musicPos = (int)music;
+            this.musics[musicPos] = new MusicInfo(file);
 		}
     }
 }

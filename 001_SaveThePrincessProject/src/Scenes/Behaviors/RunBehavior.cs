@@ -43,10 +43,10 @@ namespace SaveThePrincessProject.Scenes.Behaviors
                 fps = 1f / (float)gameTime.TotalSeconds;
             }
 
-            float teta = MathHelper.ToRadians(this.angle);
-            this.transform.Position.X = (float)Math.Sin(teta) * this.distance;
-            this.transform.Position.Z = (float)Math.Cos(teta) * this.distance;
-            this.transform.Rotation.Y = teta + MathHelper.PiOver2;
+            float theta = MathHelper.ToRadians(this.angle);
+            this.transform.Position.X = (float)Math.Sin(theta) * this.distance;
+            this.transform.Position.Z = (float)Math.Cos(theta) * this.distance;
+            this.transform.Rotation.Y = theta + MathHelper.PiOver2;
             // The step is scaled by 60/fps, so the speed is about 96 degrees per second at any
             // rate. At 30 fps each step is 3.2 degrees.
             this.angle += this.velocity * (OptimalFPS / fps);
