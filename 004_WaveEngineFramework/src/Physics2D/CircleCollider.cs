@@ -33,9 +33,9 @@ namespace WaveEngine.Framework.Physics2D
         private Vector2 internalCenter;
 
         /// <summary>
-        /// The internal radio.
+        /// The internal radius.
         /// </summary>
-        private float internalRadio;
+        private float internalRadius;
 
         /// <summary>
         /// The radius.
@@ -117,7 +117,7 @@ namespace WaveEngine.Framework.Physics2D
             // The effective radius is the scaled sprite half-size times Radius times two, so the
             // default Radius of 0.5 gives exactly the sprite half-size. Example: a 64x32 sprite at
             // scale 1 gives 32 * 0.5 * 2 = 32.
-            float r = this.internalRadio * this.radius * 2;
+            float r = this.internalRadius * this.radius * 2;
 
             // The test is strict, so a point exactly on the circle is outside.
             return Vector2.Distance(point, c) < r;
@@ -135,7 +135,7 @@ namespace WaveEngine.Framework.Physics2D
             }
 
             Vector2 c = this.internalCenter;
-            float r = this.internalRadio * this.radius * 2;
+            float r = this.internalRadius * this.radius * 2;
             // Same radius formula as Contain, so the outline matches the containment test.
             lineBatch.DrawCircleVM(ref c, r, ref this.lineColor);
         }
@@ -146,19 +146,19 @@ namespace WaveEngine.Framework.Physics2D
         /// <param name="gameTime">The frame time.</param>
         protected override void Update(TimeSpan gameTime)
         {
-            float scalationX = this.Transform2D.XScale;
-            float scalationY = this.Transform2D.YScale;
-            float sizeX = this.Transform2D.Rectangle.Width * scalationX;
-            float sizeY = this.Transform2D.Rectangle.Height * scalationY;
+            float scaleX = this.Transform2D.XScale;
+            float scaleY = this.Transform2D.YScale;
+            float sizeX = this.Transform2D.Rectangle.Width * scaleX;
+            float sizeY = this.Transform2D.Rectangle.Height * scaleY;
             // The circle takes the larger scaled side, so a non-square sprite is fully covered.
             // Example: 40x20 at scale 2 gives max(80, 40) / 2 = 40.
-            this.internalRadio = MathHelper.Max(sizeX, sizeY) / 2.0f;
+            this.internalRadius = MathHelper.Max(sizeX, sizeY) / 2.0f;
 
             this.origin = this.Transform2D.Origin;
             // Origin is stored as a fraction of the size, so it is turned into scaled pixels here.
             // Example: origin 0.5 on a width of 64 at scale 2 gives 64.
-            this.origin.X *= scalationX * this.Transform2D.Rectangle.Width;
-            this.origin.Y *= scalationY * this.Transform2D.Rectangle.Height;
+            this.origin.X *= scaleX * this.Transform2D.Rectangle.Width;
+            this.origin.Y *= scaleY * this.Transform2D.Rectangle.Height;
 
             this.position.X = this.Transform2D.Rectangle.X + this.Transform2D.X + this.ShapeCenter.X;
             this.position.Y = this.Transform2D.Rectangle.Y + this.Transform2D.Y + this.ShapeCenter.Y;
@@ -179,7 +179,7 @@ namespace WaveEngine.Framework.Physics2D
             // frame update.
             this.Update(TimeSpan.Zero);
             Vector2 c = this.internalCenter;
-            float r = this.internalRadio * this.radius * 2;
+            float r = this.internalRadius * this.radius * 2;
             var physicsBody2D = simulation.CreateCircle(c, r);
             // From here on Radius throws, because the body was built with the old value.
             this.isPhysicsBodyCreated = true;

@@ -192,16 +192,16 @@ namespace WaveEngine.Framework.Physics2D
         /// <param name="gameTime">The frame time.</param>
         protected override void Update(TimeSpan gameTime)
         {
-            float scalationX = this.Transform2D.XScale;
-            float scalationY = this.Transform2D.YScale;
+            float scaleX = this.Transform2D.XScale;
+            float scaleY = this.Transform2D.YScale;
             // Size is overwritten every frame from the scaled sprite, so a value set through Size
             // only lasts until the next Update.
-            this.size.X = this.Transform2D.Rectangle.Width * scalationX;
-            this.size.Y = this.Transform2D.Rectangle.Height * scalationY;
+            this.size.X = this.Transform2D.Rectangle.Width * scaleX;
+            this.size.Y = this.Transform2D.Rectangle.Height * scaleY;
 
             this.origin = this.Transform2D.Origin;
-            this.origin.X *= scalationX * this.Transform2D.Rectangle.Width;
-            this.origin.Y *= scalationY * this.Transform2D.Rectangle.Height;
+            this.origin.X *= scaleX * this.Transform2D.Rectangle.Width;
+            this.origin.Y *= scaleY * this.Transform2D.Rectangle.Height;
 
             this.position.X = this.Transform2D.Rectangle.X + this.Transform2D.X + this.ShapeCenter.X;
             this.position.Y = this.Transform2D.Rectangle.Y + this.Transform2D.Y + this.ShapeCenter.Y;
