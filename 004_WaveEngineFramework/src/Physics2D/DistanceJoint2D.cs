@@ -25,14 +25,14 @@ namespace WaveEngine.Framework.Physics2D
         private Vector2 localAnchorB;
 
         /// <summary>
-        /// The lenght.
+        /// The length.
         /// </summary>
-        private float lenght;
+        private float length;
 
         /// <summary>
         /// In order to set the value even if it is initialized.
         /// </summary>
-        private bool lenghtSetted;
+        private bool lengthSet;
 
         /// <summary>
         /// Gets or sets the lenght.
@@ -45,19 +45,19 @@ namespace WaveEngine.Framework.Physics2D
             get
             {
                 // The field stays in simulation units; the property exposes display units.
-                return Physic2DConvertUnits.ToDisplayUnits(this.lenght);
+                return Physic2DConvertUnits.ToDisplayUnits(this.length);
             }
 
             set
             {
-                this.lenght = Physic2DConvertUnits.ToSimUnits(value);
-                this.lenghtSetted = true;
+                this.length = Physic2DConvertUnits.ToSimUnits(value);
+                this.lengthSet = true;
 
                 // Before Initialize there is no joint, so the value is only stored and applied
                 // later.
                 if (this.physicsJoint2D != null)
                 {
-                    this.physicsJoint2D.Length = this.lenght;
+                    this.physicsJoint2D.Length = this.length;
                 }
             }
         }
@@ -89,9 +89,9 @@ namespace WaveEngine.Framework.Physics2D
             this.physicsJoint2D = this.Owner.Scene.PhysicsManager.Simulation2D.CreateDistanceJoint(this.RigidBodyA.PhysicsBody, this.RigidBodyB.PhysicsBody, this.localAnchorA, this.localAnchorB, this.breakpoint);
             // Only an explicitly set length overrides the length the simulation chose at creation,
             // which is why the flag is kept apart from the value.
-            if (this.lenghtSetted)
+            if (this.lengthSet)
             {
-                this.physicsJoint2D.Length = this.lenght;
+                this.physicsJoint2D.Length = this.length;
             }
 
             base.Initialize();

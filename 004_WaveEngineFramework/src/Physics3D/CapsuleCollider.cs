@@ -28,7 +28,7 @@ namespace WaveEngine.Framework.Physics3D
         private AxisDirection direction;
         private bool directionChanged;
         private float radius;
-        private float lenght;
+        private float length;
         private bool boundingInitialized;
         private Vector3 secondVertex = Vector3.Zero;
         private Matrix translationMatrix;
@@ -115,7 +115,7 @@ namespace WaveEngine.Framework.Physics3D
         {
             get
             {
-                return this.lenght;
+                return this.length;
             }
 
             // Marking scale dirty makes the next Update recompute halfExtent, so a new length
@@ -123,7 +123,7 @@ namespace WaveEngine.Framework.Physics3D
             set
             {
                 this.scaleDirty = true;
-                this.lenght = value;
+                this.length = value;
             }
         }
 
