@@ -35,12 +35,12 @@ namespace WaveEngine.Framework.Physics2D
         private bool lengthSet;
 
         /// <summary>
-        /// Gets or sets the lenght.
+        /// Gets or sets the length.
         /// </summary>
         /// <value>
-        /// The lenght.
+        /// The length.
         /// </value>
-        public float Lenght
+        public float Length
         {
             get
             {
