@@ -71,7 +71,7 @@ namespace Tests.Services
                 this.corner = corner;
             }
 
-            public event EventHandler TouchOrdenChanged;
+            public event EventHandler TouchOrderChanged;
 
             public int TouchOrder { get; private set; }
 

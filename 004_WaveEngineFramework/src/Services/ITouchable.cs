@@ -12,7 +12,7 @@ namespace WaveEngine.Framework.Services
         /// <summary>
         /// Raised when <see cref="TouchOrder"/> changes.
         /// </summary>
-        event EventHandler TouchOrdenChanged;
+        event EventHandler TouchOrderChanged;
 
         /// <summary>
         /// Gets the touch order: higher orders are tested first.

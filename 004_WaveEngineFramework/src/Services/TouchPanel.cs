@@ -113,7 +113,7 @@ namespace WaveEngine.Framework.Services
 
             // The list is sorted again whenever an entity's TouchOrder changes, keeping hit-test
             // priority current.
-            touchable.TouchOrdenChanged += this.OnTouchOrdenChanged;
+            touchable.TouchOrderChanged += this.OnTouchOrderChanged;
 
             this.touchableEntities.Add(touchable);
             this.touchableEntities.Sort(this.touchComparison);
@@ -137,7 +137,7 @@ namespace WaveEngine.Framework.Services
                 throw new ArgumentNullException("touchable");
             }
 
-            touchable.TouchOrdenChanged -= this.OnTouchOrdenChanged;
+            touchable.TouchOrderChanged -= this.OnTouchOrderChanged;
             this.touchableEntities.Remove(touchable);
             this.touchableEntities.Sort(this.touchComparison);
         }
@@ -277,7 +277,7 @@ namespace WaveEngine.Framework.Services
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="e">Event args.</param>
-        private void OnTouchOrdenChanged(object sender, EventArgs e)
+        private void OnTouchOrderChanged(object sender, EventArgs e)
         {
             this.SortTouchableEntities();
         }

@@ -45,7 +45,7 @@ namespace WaveEngine.Components.Gestures
         /// <summary>
         /// Occurs when the touch order changes; it does not, entities are tested in subscription order.
         /// </summary>
-        public event EventHandler TouchOrdenChanged;
+        public event EventHandler TouchOrderChanged;
 
         /// <summary>
         /// Gets the touch order.
