@@ -16,10 +16,10 @@ namespace WaveEngine.Framework.Physics3D
         internal Collision3DGroup InternalGroup;
 
         /// <summary>
-        /// Gets the  DefaulCollisionGroup.
+        /// Gets the  DefaultCollisionGroup.
         /// </summary>
         /// <value>The default collision group.</value>
-        public static Physic3DCollisionGroup DefaulCollisionGroup
+        public static Physic3DCollisionGroup DefaultCollisionGroup
         {
             get
             {
@@ -39,11 +39,11 @@ namespace WaveEngine.Framework.Physics3D
         {
             this.InternalGroup = new Collision3DGroup();
 
-            // By default collide with itself and with DefaulCollisionGroup.
+            // By default collide with itself and with DefaultCollisionGroup.
             this.DefineCollisionWith(this);
             // The default group is fetched here, so constructing any group also creates the shared
             // default one.
-            this.DefineCollisionWith(DefaulCollisionGroup);
+            this.DefineCollisionWith(DefaultCollisionGroup);
         }
 
         /// <summary>

@@ -262,7 +262,7 @@ namespace WaveEngine.Framework.Physics3D
         /// </summary>
         private static int instances = 0;
         private RigidBody3D.Physic3DCollisionEventHandler bp;
-        private Physic3DCollisionGroup collisionGroup = Physic3DCollisionGroup.DefaulCollisionGroup;
+        private Physic3DCollisionGroup collisionGroup = Physic3DCollisionGroup.DefaultCollisionGroup;
 
         /// <summary>
         /// Gets or sets the collision group.
