@@ -261,7 +261,7 @@ namespace WaveEngine.Framework.Physics3D
         /// distinct component name, for example RigidBody3D0, RigidBody3D1.
         /// </summary>
         private static int instances = 0;
-        private RigidBody3D.Physic3DCollisionEventHandler bp;
+        private RigidBody3D.Physic3DCollisionEventHandler onPhysic3DCollision;
         private Physic3DCollisionGroup collisionGroup = Physic3DCollisionGroup.DefaultCollisionGroup;
 
         /// <summary>
@@ -295,15 +295,15 @@ namespace WaveEngine.Framework.Physics3D
         {
             add
             {
-                // Lock-free add: the combined delegate is written only if bp is still the value it
-                // was built from, and otherwise the loop retries with the newer value.
-                Physic3DCollisionEventHandler handler = this.bp;
+                // Lock-free add: the combined delegate is written only if onPhysic3DCollision is still
+                // the value it was built from, and otherwise the loop retries with the newer value.
+                Physic3DCollisionEventHandler handler = this.onPhysic3DCollision;
                 Physic3DCollisionEventHandler oldEvent;
                 do
                 {
                     oldEvent = handler;
                     Physic3DCollisionEventHandler newEvent = (Physic3DCollisionEventHandler)Delegate.Combine(oldEvent, value);
-                    handler = System.Threading.Interlocked.CompareExchange<Physic3DCollisionEventHandler>(ref this.bp, newEvent, oldEvent);
+                    handler = System.Threading.Interlocked.CompareExchange<Physic3DCollisionEventHandler>(ref this.onPhysic3DCollision, newEvent, oldEvent);
                 }
                 while (handler != oldEvent);
             }
@@ -312,13 +312,13 @@ namespace WaveEngine.Framework.Physics3D
             {
                 // Same compare-and-swap retry as add, so concurrent removals cannot lose one
                 // another.
-                Physic3DCollisionEventHandler handler = this.bp;
+                Physic3DCollisionEventHandler handler = this.onPhysic3DCollision;
                 Physic3DCollisionEventHandler oldEvent;
                 do
                 {
                     oldEvent = handler;
                     Physic3DCollisionEventHandler newEvent = (Physic3DCollisionEventHandler)Delegate.Remove(oldEvent, value);
-                    handler = System.Threading.Interlocked.CompareExchange<Physic3DCollisionEventHandler>(ref this.bp, newEvent, oldEvent);
+                    handler = System.Threading.Interlocked.CompareExchange<Physic3DCollisionEventHandler>(ref this.onPhysic3DCollision, newEvent, oldEvent);
                 }
                 while (handler != oldEvent);
             }
@@ -392,7 +392,7 @@ namespace WaveEngine.Framework.Physics3D
         private Vector3 offset;
         private Vector3 internalRotation;
         private Matrix physicsOrientationMatrix;
-        private Matrix temp;
+        private Matrix offsetMatrix;
         #endregion
 
         #region Public Methods
@@ -446,8 +446,8 @@ namespace WaveEngine.Framework.Physics3D
 
             this.physicsOrientationMatrix = Matrix.Identity;            
             this.offset = Vector3.Zero;
-            // Only M41 to M43 of temp are ever written, so it stays a pure translation matrix.
-            this.temp = Matrix.Identity;
+            // Only M41 to M43 of offsetMatrix are ever written, so it stays a pure translation matrix.
+            this.offsetMatrix = Matrix.Identity;
         }
 
         /// <summary>
@@ -487,25 +487,25 @@ namespace WaveEngine.Framework.Physics3D
                 this.offset.Y = this.MeshCollider.InitialBoundingBox.Center.Y * this.Transform3D.Scale.Y;
                 this.offset.Z = this.MeshCollider.InitialBoundingBox.Center.Z * this.Transform3D.Scale.Z;
 
-                // temp moves by the negative offset before rotating, which maps the body centre
-                // back to the entity origin.
-                this.temp.M41 = -this.offset.X;
-                this.temp.M42 = -this.offset.Y;
-                this.temp.M43 = -this.offset.Z;
+                // offsetMatrix moves by the negative offset before rotating, which maps the body
+                // centre back to the entity origin.
+                this.offsetMatrix.M41 = -this.offset.X;
+                this.offsetMatrix.M42 = -this.offset.Y;
+                this.offsetMatrix.M43 = -this.offset.Z;
                 
                 // Orientation must be set before the matrix is built, because the matrix is
                 // computed from the field that was just assigned.
                 this.Transform3D.Orientation = this.PhysicsBody.Orientation;
                 Matrix.CreateFromQuaternion(ref this.Transform3D.Orientation, out this.physicsOrientationMatrix);                
 
-                Vector3 cPosition = this.PhysicsBody.Position;
-                this.Transform3D.TranslationMatrix.M41 = cPosition.X;
-                this.Transform3D.TranslationMatrix.M42 = cPosition.Y;
-                this.Transform3D.TranslationMatrix.M43 = cPosition.Z;
+                Vector3 bodyPosition = this.PhysicsBody.Position;
+                this.Transform3D.TranslationMatrix.M41 = bodyPosition.X;
+                this.Transform3D.TranslationMatrix.M42 = bodyPosition.Y;
+                this.Transform3D.TranslationMatrix.M43 = bodyPosition.Z;
                 
                 // The product is translate(-offset) times rotation; row-vector matrices apply the
                 // offset removal first.
-                Matrix.Multiply(ref this.temp, ref this.physicsOrientationMatrix, out this.Transform3D.QuaternionMatrix);                
+                Matrix.Multiply(ref this.offsetMatrix, ref this.physicsOrientationMatrix, out this.Transform3D.QuaternionMatrix);                
                 // Writing the matrices directly bypasses the transform setters, so this flag is
                 // what forces the world matrix to be rebuilt.
                 this.Transform3D.LocalWorldTransformChanged = true;
@@ -557,7 +557,7 @@ namespace WaveEngine.Framework.Physics3D
         private void PhysicsBody_OnCollision(Collision3DEventArgs args)
         {
             // Event args are allocated only when someone is subscribed.
-            if (this.bp != null)
+            if (this.onPhysic3DCollision != null)
             {
                 Physic3DCollisionEventArgs eventArgs = new Physic3DCollisionEventArgs()
                 {
@@ -567,7 +567,7 @@ namespace WaveEngine.Framework.Physics3D
                     Body3DB = (RigidBody3D)args.Body3DB.UserData
                 };
 
-                this.bp(this, eventArgs);
+                this.onPhysic3DCollision(this, eventArgs);
             }
         }
         #endregion
