@@ -197,10 +197,8 @@ namespace WaveEngine.Framework.Physics3D
             // matters to the result.
             this.bounding = camera.BoundingFrustum;
 
-            ContainmentType contained = ContainmentType.Disjoint;
-
             // Any overlap, full or partial, counts as contained; only Disjoint returns false.
-            return this.bounding.Contains(this.boxCollider.ConvertToFrustum()) != contained;
+            return this.bounding.Contains(this.boxCollider.ConvertToFrustum()) != ContainmentType.Disjoint;
         }
 
         /// <summary>

@@ -142,8 +142,7 @@ namespace WaveEngine.Framework.Physics3D
             // reflects the transform at creation time.
             Vector3.Transform(vertices, ref this.Transform3D.LocalWorld, transformVertex);
 
-            var mesh = simulation.CreateTriangleMesh(transformVertex, indices);
-            return mesh;
+            return simulation.CreateTriangleMesh(transformVertex, indices);
         }
 
         /// <summary>

@@ -166,8 +166,7 @@ namespace WaveEngine.Framework.Physics3D
         /// <returns>true if the composition of this instance and the supplied BoundingFrustum intersects.</returns>
         public bool Intersects(ref BoundingFrustum boundingFrustum)
         {
-            bool intersect = this.BoundingSphere.Intersects(boundingFrustum);
-            return intersect;
+            return this.BoundingSphere.Intersects(boundingFrustum);
         }
 
         /// <summary>
