@@ -202,9 +202,7 @@ namespace WaveEngine.Framework.Services
                 // data.
                 string expectedTypeName = typeof(TAsset).FullName + " v" + asset.ReaderVersion;
 
-                int compare = 0;
-                compare = string.Compare(typeName, expectedTypeName, StringComparison.InvariantCulture);
-                if (compare != 0)
+                if (string.Compare(typeName, expectedTypeName, StringComparison.InvariantCulture) != 0)
                 {
                     throw new InvalidOperationException("Expected type \"" + expectedTypeName + "\", found type \"" + typeName + ".");
                 }
