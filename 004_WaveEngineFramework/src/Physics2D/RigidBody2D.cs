@@ -440,8 +440,8 @@ namespace WaveEngine.Framework.Physics2D
             // is computed as a centre point.
             if (this.Transform2D.Origin.X != 0.5 || this.Transform2D.Origin.Y != 0.5)
             {
-                this.Transform2D.Origin.X = (float)0.5;
-                this.Transform2D.Origin.Y = (float)0.5;
+                this.Transform2D.Origin.X = 0.5f;
+                this.Transform2D.Origin.Y = 0.5f;
             }
 
             // Apply the physic position

@@ -187,7 +187,7 @@ namespace WaveEngine.Framework.Services
             {
                 if (disposing)
                 {
-                    ((IDisposable)this.microphone).Dispose();
+                    this.microphone.Dispose();
                 }
 
                 this.disposed = true;
