@@ -99,10 +99,10 @@ namespace WaveEngine.Framework.Services
 
             // The components use the device registered with WaveServices, which may not be the
             // instance passed to the constructor.
-            GraphicsDevice grtx = WaveServices.GetService<GraphicsDevice>();
-            this.diagnosticComponents.Add(new FpsCounter(grtx));
-            this.diagnosticComponents.Add(new Timers(grtx));
-            this.diagnosticComponents.Add(new Labels(grtx));
+            GraphicsDevice registeredDevice = WaveServices.GetService<GraphicsDevice>();
+            this.diagnosticComponents.Add(new FpsCounter(registeredDevice));
+            this.diagnosticComponents.Add(new Timers(registeredDevice));
+            this.diagnosticComponents.Add(new Labels(registeredDevice));
 
             // Components are initialized only after all three have been added. Update and Draw
             // then run them in the same order.

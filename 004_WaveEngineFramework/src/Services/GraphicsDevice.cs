@@ -14,7 +14,7 @@ namespace WaveEngine.Framework.Services
         private IGraphics graphics;
         private VertexBuffer cachedVertexBuffer;
         private IndexBuffer cachedIndexBuffer;
-        private Effect cachedMaterial;
+        private Effect cachedEffect;
 
         /// <summary>
         /// Gets the texture manager.
@@ -221,8 +221,8 @@ namespace WaveEngine.Framework.Services
         {
             // The provider is told whether this effect is the same as the last one applied, so it
             // can skip redundant setup.
-            this.graphics.ShaderManager.ApplyEffect(effect, this.cachedMaterial == effect);
-            this.cachedMaterial = effect;
+            this.graphics.ShaderManager.ApplyEffect(effect, this.cachedEffect == effect);
+            this.cachedEffect = effect;
         }
 
         /// <summary>

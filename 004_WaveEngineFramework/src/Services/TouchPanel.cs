@@ -219,8 +219,8 @@ namespace WaveEngine.Framework.Services
                             }
 
                             // True is passed when this id was absent from last frame's state.
-                            bool stillTouching = this.lastTouchState.Contains(loc.Id) ? false : true;
-                            touchable.AddTouch(loc, stillTouching);
+                            bool isNew = !this.lastTouchState.Contains(loc.Id);
+                            touchable.AddTouch(loc, isNew);
                             break;
                         }
                     }
