@@ -429,14 +429,14 @@ namespace WaveEngine.Framework.Physics2D
 
             // Builds a mask with one entry per pixel, in row-major order, that Contain and
             // Intersects index as y * width + x.
-            Color[] array = this.Texture.GetData();
-            int length = array.Length;
+            Color[] pixels = this.Texture.GetData();
+            int length = pixels.Length;
             this.textureData = new bool[length];
             for (int n = 0; n < length; n++)
             {
                 // The threshold is compared against alpha from 0 to 255, so a threshold of 0 keeps
                 // every pixel with any alpha.
-                this.textureData[n] = array[n].A > this.threshold;
+                this.textureData[n] = pixels[n].A > this.threshold;
             }
         }
 

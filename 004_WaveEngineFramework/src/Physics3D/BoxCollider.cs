@@ -200,8 +200,8 @@ namespace WaveEngine.Framework.Physics3D
                 this.localCenter = this.BoundingBox.Center;
                 this.halfExtent = this.BoundingBox.HalfExtent;
 
-                float maxBoxHalfExtent = MathHelper.Max(ref this.InitialBoundingBox.HalfExtent) * 2;
-                this.BoundingSphere = new BoundingSphere(this.localCenter, maxBoxHalfExtent);
+                float sphereRadius = MathHelper.Max(ref this.InitialBoundingBox.HalfExtent) * 2;
+                this.BoundingSphere = new BoundingSphere(this.localCenter, sphereRadius);
 
                 this.boundingInitialized = true;
                 this.positionDirty = true;

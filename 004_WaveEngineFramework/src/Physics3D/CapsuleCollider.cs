@@ -483,12 +483,12 @@ namespace WaveEngine.Framework.Physics3D
             if (!this.boundingInitialized || this.Model != null && this.Model.BoundingBoxRefreshed)
             {
                 this.internalScale = this.Transform3D.Scale;
-                Vector3[] vectors = this.Model.BoundingBox.GetCorners();
+                Vector3[] corners = this.Model.BoundingBox.GetCorners();
 
                 // Length is taken from the Y span of the eight box corners and radius from half
                 // the Z span, so the model is assumed to be Y-aligned.
-                this.CalculateLength(ref vectors);
-                this.CalculateRadius(ref vectors);
+                this.CalculateLength(ref corners);
+                this.CalculateRadius(ref corners);
 
                 this.CalculateHalfExtent();
 
@@ -515,7 +515,7 @@ namespace WaveEngine.Framework.Physics3D
             this.halfExtent.Y = this.halfExtent.Y / (2 + this.Radius);
         }
 
-        private void CalculateLength(ref Vector3[] array)
+        private void CalculateLength(ref Vector3[] corners)
         {
             float minY = float.MaxValue;
             float maxY = float.MinValue;
@@ -523,23 +523,23 @@ namespace WaveEngine.Framework.Physics3D
             // GetCorners yields the eight box corners, hence the fixed count.
             for (int i = 0; i < 8; ++i)
             {
-                minY = Math.Min(minY, array[i].Y);
-                maxY = Math.Max(maxY, array[i].Y);
+                minY = Math.Min(minY, corners[i].Y);
+                maxY = Math.Max(maxY, corners[i].Y);
             }
 
             // Setting through the property also marks scale dirty.
             this.Length = Math.Abs(minY - maxY);
         }
 
-        private void CalculateRadius(ref Vector3[] array)
+        private void CalculateRadius(ref Vector3[] corners)
         {
             float minZ = float.MaxValue;
             float maxZ = float.MinValue;
 
             for (int i = 0; i < 8; ++i)
             {
-                minZ = Math.Min(minZ, array[i].Z);
-                maxZ = Math.Max(maxZ, array[i].Z);
+                minZ = Math.Min(minZ, corners[i].Z);
+                maxZ = Math.Max(maxZ, corners[i].Z);
             }
 
             // Half of the Z span. For example, corners from Z = -1 to Z = 1 give radius 1.
