@@ -47,7 +47,7 @@ namespace WaveEngine.Framework.Physics3D
         private Vector3 internalScale;
         private bool scaleDirty;
         private Vector3 localCenter;
-        private Matrix m;
+        private Matrix drawMatrix;
 
         /// <summary>
         /// The orientation of the capsule.
@@ -269,14 +269,14 @@ namespace WaveEngine.Framework.Physics3D
         {
             // The matrix for the two end circles: scale, then capsule rotation, then a quarter
             // turn about X so the circles lie across the axis, then translation to the box center.
-            this.m = this.Transform3D.LocalWorld;
-            Matrix.CreateScale(ref this.Transform3D.Scale, out this.m);
-            Matrix.Multiply(ref this.m, ref this.rotationMatrix, out this.m);
-            Matrix.Multiply(ref this.xRotation, ref this.m, out this.m);
+            this.drawMatrix = this.Transform3D.LocalWorld;
+            Matrix.CreateScale(ref this.Transform3D.Scale, out this.drawMatrix);
+            Matrix.Multiply(ref this.drawMatrix, ref this.rotationMatrix, out this.drawMatrix);
+            Matrix.Multiply(ref this.xRotation, ref this.drawMatrix, out this.drawMatrix);
             Matrix.CreateTranslation(ref this.boxCollider.Center, out this.translationMatrix);
-            Matrix.Multiply(ref this.m, ref this.translationMatrix, out this.m);
-            // Offsets below are built around the origin and moved into place by m, so the base
-            // position is zero.
+            Matrix.Multiply(ref this.drawMatrix, ref this.translationMatrix, out this.drawMatrix);
+            // Offsets below are built around the origin and moved into place by drawMatrix, so the
+            // base position is zero.
             this.currentTransformPosition = Vector3.Zero;
 
             // Half the length of the straight section between the two hemispheres. For example,
@@ -296,16 +296,16 @@ namespace WaveEngine.Framework.Physics3D
             this.downCircle.Y = this.currentTransformPosition.Y;
             this.downCircle.Z = this.currentTransformPosition.Z - h;
 
-            lineBatch.DrawCircle(ref this.upCircle, this.Radius, ref this.m, ref this.lineColor);
-            lineBatch.DrawCircle(ref this.downCircle, this.Radius, ref this.m, ref this.lineColor);
+            lineBatch.DrawCircle(ref this.upCircle, this.Radius, ref this.drawMatrix, ref this.lineColor);
+            lineBatch.DrawCircle(ref this.downCircle, this.Radius, ref this.drawMatrix, ref this.lineColor);
 
-            // Rebuild m without the X quarter turn. The side lines and arcs below are drawn in the
-            // capsule's own frame, not in the circles' frame.
-            this.m = this.Transform3D.LocalWorld;
-            Matrix.CreateScale(ref this.Transform3D.Scale, out this.m);
-            Matrix.Multiply(ref this.m, ref this.rotationMatrix, out this.m);
+            // Rebuild drawMatrix without the X quarter turn. The side lines and arcs below are drawn
+            // in the capsule's own frame, not in the circles' frame.
+            this.drawMatrix = this.Transform3D.LocalWorld;
+            Matrix.CreateScale(ref this.Transform3D.Scale, out this.drawMatrix);
+            Matrix.Multiply(ref this.drawMatrix, ref this.rotationMatrix, out this.drawMatrix);
             Matrix.CreateTranslation(ref this.boxCollider.Center, out this.translationMatrix);
-            Matrix.Multiply(ref this.m, ref this.translationMatrix, out this.m);
+            Matrix.Multiply(ref this.drawMatrix, ref this.translationMatrix, out this.drawMatrix);
 
             // Four side lines run from -height to +height at ±radius on Z and on X, outlining the
             // cylinder part.
@@ -317,16 +317,16 @@ namespace WaveEngine.Framework.Physics3D
             this.firstVertex.Y = this.currentTransformPosition.Y - height;
             this.firstVertex.Z = this.currentTransformPosition.Z - this.Radius;
 
-            Vector3.Transform(ref this.secondVertex, ref this.m, out this.secondVertex);
-            Vector3.Transform(ref this.firstVertex, ref this.m, out this.firstVertex);
+            Vector3.Transform(ref this.secondVertex, ref this.drawMatrix, out this.secondVertex);
+            Vector3.Transform(ref this.firstVertex, ref this.drawMatrix, out this.firstVertex);
             lineBatch.DrawLine(ref this.firstVertex, ref this.secondVertex, ref this.lineColor);
 
             // The two arcs close the outline at each end: angle 0 for the top, Pi for the bottom.
             this.transformVector.X = this.currentTransformPosition.X;
             this.transformVector.Y = this.currentTransformPosition.Y + height;
-            lineBatch.DrawParabole(ref this.transformVector, 0, 0, ref this.m, ref this.lineColor, ref this.radius, ref this.radius);
+            lineBatch.DrawParabole(ref this.transformVector, 0, 0, ref this.drawMatrix, ref this.lineColor, ref this.radius, ref this.radius);
             this.transformVector.Y = this.currentTransformPosition.Y - height;
-            lineBatch.DrawParabole(ref this.transformVector, MathHelper.Pi, 0, ref this.m, ref this.lineColor, ref this.radius, ref this.radius);
+            lineBatch.DrawParabole(ref this.transformVector, MathHelper.Pi, 0, ref this.drawMatrix, ref this.lineColor, ref this.radius, ref this.radius);
 
             this.secondVertex.X = this.currentTransformPosition.X;
             this.secondVertex.Y = this.currentTransformPosition.Y + height;
@@ -335,17 +335,17 @@ namespace WaveEngine.Framework.Physics3D
             this.firstVertex.Y = this.currentTransformPosition.Y - height;
             this.firstVertex.Z = this.currentTransformPosition.Z + this.Radius;
 
-            Vector3.Transform(ref this.secondVertex, ref this.m, out this.secondVertex);
-            Vector3.Transform(ref this.firstVertex, ref this.m, out this.firstVertex);
+            Vector3.Transform(ref this.secondVertex, ref this.drawMatrix, out this.secondVertex);
+            Vector3.Transform(ref this.firstVertex, ref this.drawMatrix, out this.firstVertex);
             lineBatch.DrawLine(ref this.firstVertex, ref this.secondVertex, ref this.lineColor);
 
             // The same caps drawn a quarter turn around, so the ends show in the second plane too.
             this.transformVector.X = this.currentTransformPosition.X;
             this.transformVector.Y = this.currentTransformPosition.Y + height;
-            lineBatch.DrawParabole(ref this.transformVector, 0, MathHelper.PiOver2, ref this.m, ref this.lineColor, ref this.radius, ref height);
+            lineBatch.DrawParabole(ref this.transformVector, 0, MathHelper.PiOver2, ref this.drawMatrix, ref this.lineColor, ref this.radius, ref height);
             this.transformVector.X = this.currentTransformPosition.X;
             this.transformVector.Y = this.currentTransformPosition.Y - height;
-            lineBatch.DrawParabole(ref this.transformVector, MathHelper.Pi, MathHelper.PiOver2, ref this.m, ref this.lineColor, ref this.radius, ref height);
+            lineBatch.DrawParabole(ref this.transformVector, MathHelper.Pi, MathHelper.PiOver2, ref this.drawMatrix, ref this.lineColor, ref this.radius, ref height);
 
             this.secondVertex.X = this.currentTransformPosition.X + this.Radius;
             this.secondVertex.Y = this.currentTransformPosition.Y + height;
@@ -354,8 +354,8 @@ namespace WaveEngine.Framework.Physics3D
             this.firstVertex.Y = this.currentTransformPosition.Y - height;
             this.firstVertex.Z = this.currentTransformPosition.Z;
 
-            Vector3.Transform(ref this.secondVertex, ref this.m, out this.secondVertex);
-            Vector3.Transform(ref this.firstVertex, ref this.m, out this.firstVertex);
+            Vector3.Transform(ref this.secondVertex, ref this.drawMatrix, out this.secondVertex);
+            Vector3.Transform(ref this.firstVertex, ref this.drawMatrix, out this.firstVertex);
             lineBatch.DrawLine(ref this.firstVertex, ref this.secondVertex, ref this.lineColor);
 
             this.secondVertex.X = this.currentTransformPosition.X - this.Radius;
@@ -365,8 +365,8 @@ namespace WaveEngine.Framework.Physics3D
             this.firstVertex.Y = this.currentTransformPosition.Y - height;
             this.firstVertex.Z = this.currentTransformPosition.Z;
 
-            Vector3.Transform(ref this.secondVertex, ref this.m, out this.secondVertex);
-            Vector3.Transform(ref this.firstVertex, ref this.m, out this.firstVertex);
+            Vector3.Transform(ref this.secondVertex, ref this.drawMatrix, out this.secondVertex);
+            Vector3.Transform(ref this.firstVertex, ref this.drawMatrix, out this.firstVertex);
             lineBatch.DrawLine(ref this.firstVertex, ref this.secondVertex, ref this.lineColor);
         }
 
