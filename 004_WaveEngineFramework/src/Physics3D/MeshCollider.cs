@@ -137,12 +137,12 @@ namespace WaveEngine.Framework.Physics3D
             Vector3[] vertices = this.Model.GetVertices();
             var indices = this.Model.GetIndices();
 
-            Vector3[] transformVertex = new Vector3[vertices.Length];
+            Vector3[] worldVertices = new Vector3[vertices.Length];
             // Vertices are baked into world space with the current transform, so the body's mesh
             // reflects the transform at creation time.
-            Vector3.Transform(vertices, ref this.Transform3D.LocalWorld, transformVertex);
+            Vector3.Transform(vertices, ref this.Transform3D.LocalWorld, worldVertices);
 
-            return simulation.CreateTriangleMesh(transformVertex, indices);
+            return simulation.CreateTriangleMesh(worldVertices, indices);
         }
 
         /// <summary>
