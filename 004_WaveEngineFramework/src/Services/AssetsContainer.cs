@@ -77,12 +77,12 @@ namespace WaveEngine.Framework.Services
                 // The service type that receives the load call is the generic argument of T's
                 // ILoadable`1 interface. If T does not implement that interface, GetInterface
                 // returns null and this line throws a NullReferenceException.
-                Type[] assetInfo = typeof(T).GetInterface("ILoadable`1", true).GetGenericArguments();
-                if (assetInfo.Length > 0)
+                Type[] serviceTypes = typeof(T).GetInterface("ILoadable`1", true).GetGenericArguments();
+                if (serviceTypes.Length > 0)
                 {
                     // If the interface had no generic arguments, no asset would be loaded and
                     // default(T) would be returned.
-                    asset = this.LoadAssetInternal<T>(name, stream, assetInfo[0]);
+                    asset = this.LoadAssetInternal<T>(name, stream, serviceTypes[0]);
                 }
             }
 
@@ -118,10 +118,10 @@ namespace WaveEngine.Framework.Services
             // Same service-type lookup as the name-based overload; the caller owns the stream
             // here. The stream is still disposed, because LoadAssetInternal wraps it in a
             // BinaryReader.
-            Type[] assetInfo = typeof(T).GetInterface("ILoadable`1", true).GetGenericArguments();
-            if (assetInfo.Length > 0)
+            Type[] serviceTypes = typeof(T).GetInterface("ILoadable`1", true).GetGenericArguments();
+            if (serviceTypes.Length > 0)
             {
-                return this.LoadAssetInternal<T>(assetName, stream, assetInfo[0]);
+                return this.LoadAssetInternal<T>(assetName, stream, serviceTypes[0]);
             }
 
             return default(T);
@@ -214,13 +214,13 @@ namespace WaveEngine.Framework.Services
                 {
                     // The gzip wrapper reads directly from the stream, whose position is just past
                     // the header fields read above.
-                    using (Ionic.Zlib.GZipStream gzs = new Ionic.Zlib.GZipStream(stream, Ionic.Zlib.CompressionMode.Decompress))
+                    using (Ionic.Zlib.GZipStream gzipStream = new Ionic.Zlib.GZipStream(stream, Ionic.Zlib.CompressionMode.Decompress))
                     {
                         Type instanceType = asset.GetType();
                         // Load is found by reflection on the runtime type. It is called with the
                         // registered service for serviceType and the payload stream.
                         MethodInfo methodInfo = instanceType.GetMethod("Load");
-                        methodInfo.Invoke(asset, new object[] { WaveServices.GetService(serviceType), gzs });
+                        methodInfo.Invoke(asset, new object[] { WaveServices.GetService(serviceType), gzipStream });
                     }
                 }
                 else
