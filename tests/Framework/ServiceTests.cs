@@ -122,7 +122,7 @@ namespace Tests.Framework
             int plays = SoundPool.Plays;
 
             WaveServices.SoundPlayer.RegisterSoundBank(bank);
-            bank.AddWithouthLoad(beep);
+            bank.AddWithoutLoad(beep);
             Assert.NotNull(WaveServices.SoundPlayer.Play(beep));
             Assert.Null(WaveServices.SoundPlayer.Play(beep));
             this.application.Frames(1);

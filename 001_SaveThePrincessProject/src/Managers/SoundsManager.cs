@@ -170,7 +170,7 @@ namespace SaveThePrincessProject.Managers {
 			int soundPos = (int)sound;
             this.sounds[soundPos] = new SoundInfo(file);
             // Registers the sound without loading it, so the constructor builds only descriptions.
-            this.soundsBank.AddWithouthLoad(this.sounds[soundPos]);
+            this.soundsBank.AddWithoutLoad(this.sounds[soundPos]);
 		}
 
 		private void LoadMusic(MUSICS music, string file)

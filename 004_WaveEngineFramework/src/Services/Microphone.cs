@@ -145,7 +145,7 @@ namespace WaveEngine.Framework.Services
                 this.soundPlayer.RegisterSoundBank(this.currentSoundBank);
             }
 
-            this.currentSoundBank.AddWithouthLoad(soundInfo);
+            this.currentSoundBank.AddWithoutLoad(soundInfo);
 
             return soundInfo;
         }

@@ -48,7 +48,7 @@ namespace WaveEngine.Framework.Sound
         /// Adds a sound whose data is loaded when it first plays.
         /// </summary>
         /// <param name="sound">The sound.</param>
-        public void AddWithouthLoad(SoundInfo sound)
+        public void AddWithoutLoad(SoundInfo sound)
         {
             sound.BankId = this.BankId;
         }
