@@ -179,12 +179,12 @@ namespace WaveEngine.Adapter.Graphics
                     // Two triangles per quad, (0,1,2) and (2,3,0), matching the corner order of
                     // xCornerOffsets and yCornerOffsets: top-left, top-right, bottom-right,
                     // bottom-left.
-                    indices[i * 6] = (ushort)(i * 4);
-                    indices[i * 6 + 1] = (ushort)(i * 4 + 1);
-                    indices[i * 6 + 2] = (ushort)(i * 4 + 2);
-                    indices[i * 6 + 3] = (ushort)(i * 4 + 2);
-                    indices[i * 6 + 4] = (ushort)(i * 4 + 3);
-                    indices[i * 6 + 5] = (ushort)(i * 4);
+                    indices[i * SpriteIndexCount] = (ushort)(i * 4);
+                    indices[i * SpriteIndexCount + 1] = (ushort)(i * 4 + 1);
+                    indices[i * SpriteIndexCount + 2] = (ushort)(i * 4 + 2);
+                    indices[i * SpriteIndexCount + 3] = (ushort)(i * 4 + 2);
+                    indices[i * SpriteIndexCount + 4] = (ushort)(i * 4 + 3);
+                    indices[i * SpriteIndexCount + 5] = (ushort)(i * 4);
                 }
 
                 this.indexBuffer = new IndexBuffer(indices);
