@@ -649,8 +649,8 @@ namespace WaveEngine.Adapter.Graphics
                     VertexPositionColorTexture* currentVertex = vertexPtr;
 
                     float sin, cos;
-                    float te_vy = 0;
-                    float te_ux = 0;
+                    float pivotV = 0;
+                    float pivotU = 0;
 
                     for (int i = 0; i < count; i += 1)
                     {
@@ -670,23 +670,23 @@ namespace WaveEngine.Adapter.Graphics
                             // A zero-width source rectangle would divide by zero, so the origin is
                             // scaled by a very large factor instead, pushing the pivot far outside
                             // the quad rather than producing NaN or infinity.
-                            te_ux = currentSprite->Origin.X * 2E+32f;
+                            pivotU = currentSprite->Origin.X * 2E+32f;
                         }
                         else
                         {
                             // The origin is in source texels; dividing by the source width gives
                             // the pivot as a fraction of the quad, e.g. origin 16 on a 32-wide
                             // source gives 0.5, so the sprite rotates about its centre.
-                            te_ux = currentSprite->Origin.X / currentSprite->Source.Z;
+                            pivotU = currentSprite->Origin.X / currentSprite->Source.Z;
                         }
 
                         if (currentSprite->Source.W == 0f)
                         {
-                            te_vy = currentSprite->Origin.Y * 2E+32f;
+                            pivotV = currentSprite->Origin.Y * 2E+32f;
                         }
                         else
                         {
-                            te_vy = currentSprite->Origin.Y / currentSprite->Source.W;
+                            pivotV = currentSprite->Origin.Y / currentSprite->Source.W;
                         }
 
                         for (int v = 0; v < 4; v += 1)
@@ -696,12 +696,12 @@ namespace WaveEngine.Adapter.Graphics
                             // Corner offsets are shifted by the normalized pivot before scaling to
                             // destination size, so the pivot ends up at Destination.X/Y. With
                             // pivot 0.5 and width 100, corners sit at -50 and +50.
-                            float te_x = (absX - te_ux) * currentSprite->Destination.Z;
-                            float te_y = (absY - te_vy) * currentSprite->Destination.W;
+                            float offsetX = (absX - pivotU) * currentSprite->Destination.Z;
+                            float offsetY = (absY - pivotV) * currentSprite->Destination.W;
 
                             // Standard 2D rotation about the pivot.
-                            float posX = currentSprite->Destination.X + te_x * cos - te_y * sin;
-                            float posY = currentSprite->Destination.Y + te_x * sin + te_y * cos;
+                            float posX = currentSprite->Destination.X + offsetX * cos - offsetY * sin;
+                            float posY = currentSprite->Destination.Y + offsetX * sin + offsetY * cos;
 
                             // Flipping changes only which texels a corner samples, not its
                             // position, so the flip is applied after the position has been
